@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace ZalnoZo.XForms
+{
+    /// <summary>
+    /// Declares no members, so it holds no constants or state.
+    /// </summary>
+    public class AppColor
+    {
+    }
+}
