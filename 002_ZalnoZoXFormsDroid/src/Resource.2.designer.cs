@@ -5,7 +5,6 @@ namespace ZalnoZo.XForms.Droid
 	/// <summary>
 	/// Helper class that exposes all the resources within this project
 	/// </summary>
-	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
 	public partial class Resource
 	{
 		/// <summary>
