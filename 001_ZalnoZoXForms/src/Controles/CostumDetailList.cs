@@ -130,7 +130,7 @@ namespace ZalnoZo.XForms.Controles
             };
             // Both inner controls use this control as binding context, so CLPadding and CLSpacing
             // changes flow into them.
-            _scrollView.SetBinding(Layout.PaddingProperty, new Binding("CLPadding"));
+            _scrollView.SetBinding(PaddingProperty, new Binding("CLPadding"));
 
             _itemsStackLayout = new StackLayout
             {

@@ -14,6 +14,8 @@ namespace ZalnoZo.XForms.Controles
 
         private LastAppsViewModel vm;
 
+        private Color navigationColor;
+
         public StackOrientation ListOrientation { get; set; }
 
 		public double Spacing { get; set; }

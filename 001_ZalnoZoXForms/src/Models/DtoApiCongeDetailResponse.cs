@@ -1,4 +1,3 @@
-using ZalnoZo.XForms.SettingsManager;
 using System;
 
 namespace ZalnoZo.XForms.Models

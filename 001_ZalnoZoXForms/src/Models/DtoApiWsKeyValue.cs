@@ -1,4 +1,3 @@
-using ZalnoZo.XForms.SettingsManager;
 using Xamarin.Forms;
 
 namespace ZalnoZo.XForms.Models

@@ -1,4 +1,3 @@
-using ZalnoZo.XForms.SettingsManager;
 using System.Collections.Generic;
 using ZalnoZo.XForms.Interfaces;
 using Newtonsoft.Json;

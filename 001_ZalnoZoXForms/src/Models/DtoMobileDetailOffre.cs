@@ -1,4 +1,3 @@
-using ZalnoZo.XForms.Views.Offres;
 using System.Collections.Generic;
 using Xamarin.Forms;
 

@@ -19,7 +19,7 @@ namespace ZalnoZo.XForms.Popups
         /// <summary>
         /// Raised before the popup is popped.
         /// </summary>
-        public event EventHandler<(bool confirm, string comment)> OnEventAcquired;
+        public event EventHandler<(bool validate, string text)> OnEventAcquired;
 
         public ConfirmationPopUp(string titleText = "", string infoText = "", string cancelText = "", string confirmText = "", string color = "", string icon = "", bool isHasCancelChoice = false, bool isHasComment = false)
         {

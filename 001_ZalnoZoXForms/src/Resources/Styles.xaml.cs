@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 namespace ZalnoZo.XForms.Resources
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Resources/Values/Styles.xaml")]
     public partial class Styles : ResourceDictionary
     {
     }

@@ -8,11 +8,9 @@ using Xamarin.Forms;
 using ZalnoZo.XForms.httpREST.enums;
 using Newtonsoft.Json.Linq;
 using ZalnoZo.XForms.Helpers;
-using ZalnoZo.XForms.Resx;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http.Headers;
-using ZalnoZo.XForms.Models.Notes;
 
 namespace ZalnoZo.XForms.Services
 {

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using ZalnoZo.XForms.httpREST;
 using ZalnoZo.XForms.httpREST.enums;
 using ZalnoZo.XForms.Models;
-using ZalnoZo.XForms.Models.Notes;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;

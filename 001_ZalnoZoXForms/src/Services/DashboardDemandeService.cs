@@ -6,7 +6,6 @@ using ZalnoZo.XForms.httpREST;
 using ZalnoZo.XForms.httpREST.enums;
 using ZalnoZo.XForms.Models;
 using Xamarin.Forms;
-using ZalnoZo.XForms.Resx;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Newtonsoft.Json;

@@ -10,7 +10,6 @@ using ZalnoZo.XForms.Services;
 using ZalnoZo.XForms.Views.DayToDay.AccesSite;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
-using ZalnoZo.XForms.Data;
 
 namespace ZalnoZo.XForms.ViewModels
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
+using ZalnoZo.XForms.Interfaces;
 using ZalnoZo.XForms.Services;
 using Xamarin.Forms;
 

@@ -1,6 +1,5 @@
 using FormsToolkit;
 using ZalnoZo.XForms.Helpers;
-using ZalnoZo.XForms.Messages;
 using ZalnoZo.XForms.Models;
 using ZalnoZo.XForms.Services;
 using ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE;

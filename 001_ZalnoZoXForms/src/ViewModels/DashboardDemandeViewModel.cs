@@ -2,7 +2,6 @@ using ZalnoZo.XForms.Helpers;
 using ZalnoZo.XForms.httpREST;
 using ZalnoZo.XForms.Models;
 using ZalnoZo.XForms.Services;
-using ZalnoZo.XForms.Views.Medical;
 using ZalnoZo.XForms.Views.Medical.ConvertureMedical;
 using Newtonsoft.Json;
 using System;

@@ -1940,7 +1940,7 @@ namespace ZalnoZo.XForms.ViewModels
                                 "OK",
                                 AppsHelper.LookupColor("BlueColor"),
                                 "\U0000f27a",
-                                false, isEntryResponse: false
+                                false, isHasComment: false
                             );
 
                         await PopupNavigation.Instance.PushPopupAsyncSingle(popup);

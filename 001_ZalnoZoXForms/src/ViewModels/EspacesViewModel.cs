@@ -51,7 +51,7 @@ namespace ZalnoZo.XForms.ViewModels
                 new EspacesDto() {Id=2, LocalEcpace=AppEcpace.ADMINISTRATIF,LocalName=LocalAppNames.MELVOLIX_ETAT,Image= "iconAttestation.png", Destination = typeof(NouvelleAttestationPage), Name="Attestations" },
                 new EspacesDto() {Id=3, LocalEcpace=AppEcpace.ADMINISTRATIF,LocalName=LocalAppNames.DEM_ABSENCE,Image= "iconCongeAbsence.png", Destination = typeof(NouvelleCongeAbsencePage) ,Name="Congés & absences"},
                 new EspacesDto() {Id=4, LocalEcpace=AppEcpace.ADMINISTRATIF,LocalName=LocalAppNames.DECL_RECORE,Image= "iconRecore.png",Destination = typeof(RecorePage) , Name="Recore"},
-                new EspacesDto() {Id=5, LocalEcpace=AppEcpace.ADMINISTRATIF,LocalName=LocalAppNames.RCAR,Image= "iconRCAR.png",Destination = typeof(RecorePage), Name="RCAR" },
+                new EspacesDto() {Id=5, LocalEcpace=AppEcpace.ADMINISTRATIF,LocalName=LocalAppNames.RCAR,Image= "iconRCAR.png",Destination = typeof(Views.Administratif.RCAR.RCARPage), Name="RCAR" },
 
                 //localEcpaceMedical
                 new EspacesDto() {Id=6, LocalEcpace=AppEcpace.MEDICAL, LocalName=LocalAppNames.CouvertureMedicale,Image= "iconConvertureMedical.png",Destination = typeof(ConvertureMedicalPage) ,Name="Couverture médicale"},

@@ -1,4 +1,3 @@
-using ZalnoZo.XForms.Model;
 using ZalnoZo.XForms.Models;
 using ZalnoZo.XForms.Services;
 using ZalnoZo.XForms.Views.Medical.CliniqueAgrees;

@@ -1,4 +1,3 @@
-using ZalnoZo.XForms.ApplicationInsights;
 using ZalnoZo.XForms.Interfaces;
 using Xamarin.Forms;
 using System;

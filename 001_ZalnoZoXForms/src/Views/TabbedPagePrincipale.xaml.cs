@@ -1,17 +1,10 @@
 using FormsToolkit;
 using ZalnoZo.XForms.Controles;
 using ZalnoZo.XForms.ViewModels;
-using ZalnoZo.XForms.ViewModels.DemandeVM;
-using ZalnoZo.XForms.ViewModels.E_ShopVM;
-using ZalnoZo.XForms.ViewModels.EvenementVM;
 using ZalnoZo.XForms.Views.Demande;
 using ZalnoZo.XForms.Views.MyApps;
 using ZalnoZo.XForms.Views.Notification;
-using ZalnoZo.XForms.Views.PopupPage.PopupPageFeedback;
 using ZalnoZo.XForms.Views.Profil;
-using ZalnoZo.XForms.Views.PromoEventReunion;
-using ZalnoZo.XForms.Views.PromoEventReunion.PromoEventReunionDetailPage;
-using ZalnoZo.XForms.Views.PromoEventReunion.ReunionDetailPage;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using ZalnoZo.XForms.Settings;
 
 namespace ZalnoZo.XForms.Resources.Values
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ZalnoZo.XForms.Tools;
 
 namespace ZalnoZo.XForms.Views.Espaces
 {

@@ -2,6 +2,7 @@ using Acr.UserDialogs;
 using FormsToolkit;
 using ZalnoZo.XForms.Controles;
 using ZalnoZo.XForms.Helpers;
+using ZalnoZo.XForms.Interfaces;
 using ZalnoZo.XForms.Models;
 using ZalnoZo.XForms.Views.Welcome.Confidentialite;
 using ZalnoZo.XForms.Views.Welcome.Connexion;

@@ -1,6 +1,6 @@
 using FormsToolkit;
 using ZalnoZo.XForms.Controles;
-using ZalnoZo.XForms.Helper;
+using ZalnoZo.XForms.Helpers;
 using ZalnoZo.XForms.Services;
 using ZalnoZo.XForms.Views.Welcome.Connexion;
 using Newtonsoft.Json;

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZalnoZo.XForms.Services;
 using Rg.Plugins.Popup.Services;
-using ZalnoZo.XForms.Views.Popup;
 
 namespace ZalnoZo.XForms.Views.Login
 {

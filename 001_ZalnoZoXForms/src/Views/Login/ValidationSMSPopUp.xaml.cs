@@ -91,19 +91,19 @@ namespace ZalnoZo.XForms.Views.Login
         private async Task ValidationMachine(string codeSMS)
         {
             //Vérifier si le code SMS n'est pas vide
-            if (!ZalnoZo.XForms.Views.AppsHelper.AreInputsNullOrEmpty(new string[] { codeSMS }))
+            if (!AppsHelper.AreInputsNullOrEmpty(new string[] { codeSMS }))
             {
-                ZalnoZo.XForms.Views.AppsHelper.Snack("Code SMS vide");
+                AppsHelper.Snack("Code SMS vide");
                 return;
             }
 
             List<View> ViewsList = new List<View>() { txtSMS, BtnConfirmer };
-            ZalnoZo.XForms.Views.AppsHelper.DisableViews(ViewsList);
+            AppsHelper.DisableViews(ViewsList);
             // Early returns inside this try still run the finally block, so the entry and button
             // are always re-enabled and the loading dialog always hidden.
             try
             {
-                ZalnoZo.XForms.Views.AppsHelper.DialogLoadingShow("");
+                AppsHelper.DialogLoadingShow("");
 
                 string strApiADTokenUrl = "https://authapi.example/ADToken";
                 // The account type selects which token endpoint validates the code.
@@ -118,26 +118,26 @@ namespace ZalnoZo.XForms.Views.Login
                 if (_result == null)
                 {
                     // If the result is null try again
-                    ZalnoZo.XForms.Views.AppsHelper.Snack("code incorrect.");
+                    AppsHelper.Snack("code incorrect.");
                     return;
                 }
                 // error takes precedence over error_description; only the first non-empty one is
                 // shown.
                 if (_result.error?.Length > 0)
                 {
-                    ZalnoZo.XForms.Views.AppsHelper.Snack(_result.error);
+                    AppsHelper.Snack(_result.error);
                     return;
 
                 }
                 if (_result.error_description?.Length > 0)
                 {
-                    ZalnoZo.XForms.Views.AppsHelper.Snack(_result.error_description);
+                    AppsHelper.Snack(_result.error_description);
                     return;
                 }
                 
-                if (!ZalnoZo.XForms.Views.AppsHelper.AreInputsNullOrEmpty(new string[] { _result.access_token }))
+                if (!AppsHelper.AreInputsNullOrEmpty(new string[] { _result.access_token }))
                 {
-                    ZalnoZo.XForms.Views.AppsHelper.Snack("Token est vide");
+                    AppsHelper.Snack("Token est vide");
                     return;
                 }
                 
@@ -208,12 +208,12 @@ namespace ZalnoZo.XForms.Views.Login
             }
             catch (Exception ex)
             {
-                ZalnoZo.XForms.Views.AppsHelper.Snack(ex.Message, 5000, ex);
+                AppsHelper.Snack(ex.Message, 5000, ex);
             }
             finally
             {
-                ZalnoZo.XForms.Views.AppsHelper.EnableViews(ViewsList);
-                ZalnoZo.XForms.Views.AppsHelper.DialogLoadingHide();
+                AppsHelper.EnableViews(ViewsList);
+                AppsHelper.DialogLoadingHide();
             }
         }
 

@@ -3,7 +3,6 @@ using System.Net.Http;
 using FormsToolkit;
 using ZalnoZo.XForms.Helpers;
 using ZalnoZo.XForms.Models;
-using ZalnoZo.XForms.Service;
 using ZalnoZo.XForms.Views.Login;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -1,4 +1,3 @@
-using ZalnoZo.XForms.AppContent;
 using ZalnoZo.XForms.Helpers;
 using ZalnoZo.XForms.Models;
 using System;

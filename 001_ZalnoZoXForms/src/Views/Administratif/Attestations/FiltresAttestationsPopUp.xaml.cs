@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 
-using ZalnoZo.Resources;
-using ZalnoZo.XForms.Components.Elements;
-using ZalnoZo.XForms.Components.Toolkit.Extensions;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;

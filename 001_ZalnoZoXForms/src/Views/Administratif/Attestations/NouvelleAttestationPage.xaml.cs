@@ -3,7 +3,6 @@ using ZalnoZo.XForms.httpREST;
 using ZalnoZo.XForms.httpREST.enums;
 using ZalnoZo.XForms.Models;
 using ZalnoZo.XForms.ViewModels;
-using ZalnoZo.XForms.Views.BaseViews;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -2,8 +2,6 @@ using ZalnoZo.XForms.Controles;
 using ZalnoZo.XForms.Models;
 using ZalnoZo.XForms.ViewModels;
 using ZalnoZo.XForms.Views.Administratif;
-using ZalnoZo.XForms.Views.Components;
-using ZalnoZo.XForms.Views.Planning;
 using System;
 using System.Linq;
 using Xamarin.Forms;

@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 
-using ZalnoZo.XForms.Pages;
 using ZalnoZo.XForms.ViewModels;
 using ZalnoZo.XForms.Models;
 using ZalnoZo.XForms.Services;

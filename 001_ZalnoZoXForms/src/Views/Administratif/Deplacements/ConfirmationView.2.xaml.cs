@@ -1,7 +1,5 @@
-using ZalnoZo.XForms.Analytics;
 using ZalnoZo.XForms.Resources;
 using ZalnoZo.XForms.Services;
-using ZalnoZo.XForms.ViewModels.Administratif;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -10,22 +8,6 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ConfirmationView : ContentView
     {
-        /// <summary>
-        /// Builds the content of the trip-request confirmation step, plus a factory for the card
-        /// shown for each trip leg.
-        /// </summary>
-        public ConfirmationView()
-        {
-            // The view model comes from the service container rather than from the parent, so this
-            // view always binds to whatever instance the container returns. It is assigned before
-            // the XAML loads, so the child elements are bound to it as they are added.
-            BindingContext = FormsApp.ServiceContainer.Resolve<ConfirmationViewModel>();
-
-            // This fills Resources from the XAML. FindResource looks there first, so cards built
-            // before this runs would only see application-level resources.
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds a new leg card on every call, so no view instance is ever shared between two
         /// items. The result is typed object to fit a DataTemplate factory. None of the bindings

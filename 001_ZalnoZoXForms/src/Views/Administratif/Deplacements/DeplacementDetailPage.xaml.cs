@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using ZalnoZo.XForms.Models;
 using ZalnoZo.XForms.ViewModels;
-using ZalnoZo.XForms.Views.Tools;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -16,6 +15,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
         public DeplacementDetailPage()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(workflowLayout, new DataTemplate(LoadDataTemplate));
         }
 
         /// <summary>

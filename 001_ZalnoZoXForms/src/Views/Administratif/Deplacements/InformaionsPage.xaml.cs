@@ -1,8 +1,5 @@
 using ZalnoZo.XForms.Controles;
-using ZalnoZo.XForms.Helpers.Utils;
-using ZalnoZo.XForms.Services.Navigation;
 using ZalnoZo.XForms.ViewModels;
-using ZalnoZo.XForms.ViewModels.Administratif.Deplacments;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -11,11 +8,6 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
 {
     public partial class InformaionsPage : BasePage
     {
-        public InformaionsPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Each input shares a grid cell with its read-only label. Their visibility binds to
         /// InformationsEditMode and to its inverse, so only one of them shows at a time.
@@ -169,7 +161,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
             var attachedFilesLayout = new StackLayout { Spacing = 10 };
             attachedFilesLayout.SetBinding(VisualElement.IsVisibleProperty, "IsHasDetailsFiles");
             attachedFilesLayout.SetBinding(BindableLayout.ItemsSourceProperty, "AttachedFilesList");
-            var attachedFileTemplateLoader = new AttachedFileTemplate();
+            var attachedFileTemplateLoader = new ow();
             var attachedFileTemplate = new DataTemplate(attachedFileTemplateLoader.LoadDataTemplate);
             attachedFileTemplateLoader.parentValues = new object[]
             {

@@ -8,7 +8,6 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
     {
         public ParcoursView()
         {
-            // Loads the compiled XAML, which declares no content, so Content stays empty.
             InitializeComponent();
         }
    }

@@ -141,11 +141,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
 			// trajectTemplate; a null or empty list shows no legs.
 			trajectsList.SetBinding (BindableLayout.ItemsSourceProperty, new Binding ("TrajectsList"));
 			var trajectTemplate = new DataTemplate ();
-			var trajectTemplateLoader = new TrajectTemplateLoader {
-				ParentValues = new object[] { trajectTemplate, trajectsList, trajectsSection, root, this },
-				Root = this
-			};
-			((Xamarin.Forms.Internals.IDataTemplate)trajectTemplate).LoadTemplate = trajectTemplateLoader.LoadDataTemplate;
+			((Xamarin.Forms.Internals.IDataTemplate)trajectTemplate).LoadTemplate = LoadDataTemplate;
 			// The template's loader is set above before the template is attached here.
 			BindableLayout.SetItemTemplate (trajectsList, trajectTemplate);
 			trajectsSection.Children.Add (trajectsList);

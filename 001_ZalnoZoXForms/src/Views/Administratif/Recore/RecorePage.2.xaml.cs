@@ -7,14 +7,8 @@ using Xamarin.Forms.Xaml;
 
 namespace ZalnoZo.XForms.Views.Administratif.Recore
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RecorePage : BasePage
     {
-        public RecorePage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the page in code. The three request views start hidden and the picker shows one
         /// at a time. In the contact grid the buttons take their natural width and the contact
@@ -338,52 +332,6 @@ namespace ZalnoZo.XForms.Views.Administratif.Recore
             };
             button.Clicked += clicked;
             return button;
-        }
-
-        void Info_Clicked(object sender, EventArgs e)
-        {
-            Navigator.OpenModal(new InformationPage());
-        }
-
-        void Mail_Clicked(object sender, EventArgs e)
-        {
-            // The address is whatever text the mail span currently shows.
-            string adresse = labelMail.Text;
-            Device.OpenUri(new Uri("mailto:" + adresse + "?subject=CydeTec Mail"));
-        }
-
-        void Phone_Clicked(object sender, EventArgs e)
-        {
-            string phone = labelPhone.Text;
-            // The number is used exactly as shown in the phone span.
-            Device.OpenUri(new Uri("tel:" + phone));
-        }
-
-        void PickerTypeRecore_SelectedIndexChanged(object sender, System.EventArgs e)
-        {
-            int index = pickerTypeRecore.SelectedIndex;
-
-            // Branches follow the ItemsSource order Affiliation, Avance, Rachat, so reordering the
-            // items means reordering these branches. An index of -1 (nothing selected) matches
-            // none and leaves visibility unchanged.
-            if (index == 0)
-            {
-                viewAffiliation.IsVisible = true;
-                viewAvance.IsVisible = false;
-                viewRachat.IsVisible = false;
-            }
-            else if (index == 1)
-            {
-                viewAffiliation.IsVisible = false;
-                viewAvance.IsVisible = true;
-                viewRachat.IsVisible = false;
-            }
-            else if (index == 2)
-            {
-                viewAffiliation.IsVisible = false;
-                viewAvance.IsVisible = false;
-                viewRachat.IsVisible = true;
-            }
         }
     }
 }

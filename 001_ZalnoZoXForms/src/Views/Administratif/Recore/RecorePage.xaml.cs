@@ -1,4 +1,3 @@
-using ZalnoZo.MVVM.D_Controller.Shared;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using System;
@@ -53,7 +52,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Recore
             base.OnPageParamsLoadAcquired(sender, e);
 
             // Cache la page
-            this.HidePageAsync(Content, (Color)Application.Current.Resources["BlueColor"], forceShow: false);
+            this.HidePageAsync(Content, (Color)Application.Current.Resources["BlueColor"], false);
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using ZalnoZo.XForms.ViewModels;
-using ZalnoZo.XForms.ViewModels.Manager;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

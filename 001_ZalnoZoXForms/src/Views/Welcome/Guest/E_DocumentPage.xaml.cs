@@ -8,12 +8,9 @@ using Plugin.Media.Abstractions;
 using Plugin.FilePicker;
 using Newtonsoft.Json;
 using Acr.UserDialogs;
-using ZalnoZo.BO;
-using ZalnoZo.Services;
 using Plugin.Settings;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using ZalnoZo.Properties;
 
 namespace ZalnoZo.XForms.Views.Welcome.Guest
 {

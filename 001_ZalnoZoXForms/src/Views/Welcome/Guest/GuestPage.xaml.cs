@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using ZalnoZo.XForms.Helpers;
-using ZalnoZo.XForms.ViewModels.Guest;
 using Plugin.Settings;
 
 namespace ZalnoZo.XForms.Views.Welcome.Guest
@@ -27,7 +26,7 @@ namespace ZalnoZo.XForms.Views.Welcome.Guest
         {
             try
             {
-                await Xamarin.Forms.Application.Current.MainPage.Navigation.PushModalAsyncSingle(new Verification.E_DocumentPage(), true);
+                await Xamarin.Forms.Application.Current.MainPage.Navigation.PushModalAsyncSingle(new E_DocumentPage(), true);
             }
             catch (Exception ex)
             {

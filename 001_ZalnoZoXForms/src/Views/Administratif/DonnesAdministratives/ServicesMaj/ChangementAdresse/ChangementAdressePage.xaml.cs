@@ -1,9 +1,5 @@
-using ZalnoZo.XForms.enums;
 using ZalnoZo.XForms.Models;
-using ZalnoZo.XForms.Models.DtoRequests;
-using ZalnoZo.XForms.Models.DtoResponses;
 using ZalnoZo.XForms.ViewModels;
-using ZalnoZo.XForms.Views.UserConnexion;
 using System;
 using System.Linq;
 using Xamarin.Forms;

@@ -1,8 +1,5 @@
 using ZalnoZo.XForms.httpREST;
-using ZalnoZo.XForms.httpREST.API.auth;
 using ZalnoZo.XForms.Models;
-using ZalnoZo.XForms.SettingsManagments;
-using ZalnoZo.XForms.Views.Abonnement.AbonnementModel.AbonnementIAM.AbonnementIamCrt;
 using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup.Pages;
 using System;

@@ -1,6 +1,5 @@
 using FFImageLoading;
 using FFImageLoading.Forms;
-using ZalnoZo.XForms.Helper;
 using ZalnoZo.XForms.Interfaces;
 using ZalnoZo.XForms.Models;
 using ZalnoZo.XForms.Services;

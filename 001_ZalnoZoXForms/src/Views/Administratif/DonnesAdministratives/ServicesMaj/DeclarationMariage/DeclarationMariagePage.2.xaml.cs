@@ -34,7 +34,7 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.D
             refreshView.Refreshing += RefreshView_Refreshing;
 
             var scroll = new ScrollView();
-            scroll.SetValue(Layout.PaddingProperty, new Thickness(15, 8));
+            scroll.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(15, 8));
 
             var card = new Frame();
             card.SetValue(StyleProperty, resources["CardStyle"]);
@@ -284,7 +284,7 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.D
             viewClose.SetValue(HeightRequestProperty, 20d);
             viewClose.SetValue(WidthRequestProperty, 20d);
             viewClose.SetValue(Frame.HasShadowProperty, false);
-            viewClose.SetValue(Layout.PaddingProperty, new Thickness(5));
+            viewClose.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(5));
             viewClose.SetValue(BackgroundColorProperty, Color.FromHex("#20000000"));
 
             var imgClose = new CachedImage();

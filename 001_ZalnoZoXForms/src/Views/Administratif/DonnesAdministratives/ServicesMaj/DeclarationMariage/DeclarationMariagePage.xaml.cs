@@ -1,6 +1,5 @@
 using ZalnoZo.XForms.Enums;
 using ZalnoZo.XForms.Models;
-using ZalnoZo.XForms.Models.Administratif;
 using ZalnoZo.XForms.ViewModels;
 using System;
 using System.Linq;
@@ -79,7 +78,7 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.D
             }
             catch (Exception ex)
             {
-                AppsHelper.Snack(ex.Message, showException: ex);
+                AppsHelper.Snack(ex.Message, exception: ex);
             }
         }
 
@@ -209,7 +208,7 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.D
             }
             catch (Exception ex)
             {
-                AppsHelper.Snack(ex.Message, showException: ex);
+                AppsHelper.Snack(ex.Message, exception: ex);
             }
             finally
             {
@@ -251,7 +250,7 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.D
             }
             catch (Exception ex)
             {
-                AppsHelper.Snack(ex.Message, showException: ex);
+                AppsHelper.Snack(ex.Message, exception: ex);
             }
             finally
             {
@@ -284,7 +283,7 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.D
             }
             catch (Exception ex)
             {
-                AppsHelper.Snack(ex.Message, showException: ex);
+                AppsHelper.Snack(ex.Message, exception: ex);
             }
             finally
             {
@@ -338,7 +337,7 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.D
             }
             catch (Exception ex)
             {
-                AppsHelper.Snack(ex.Message, showException: ex);
+                AppsHelper.Snack(ex.Message, exception: ex);
                 // The preview is hidden when picking fails.
                 viewAttestation.IsVisible = false;
             }

@@ -1,4 +1,3 @@
-using ZalnoZo.XForms.Framework;
 using ZalnoZo.XForms.Interfaces;
 using ZalnoZo.XForms.Models;
 using System;

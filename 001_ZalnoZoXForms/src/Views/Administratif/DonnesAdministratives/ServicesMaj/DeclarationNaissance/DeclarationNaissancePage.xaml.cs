@@ -1,4 +1,3 @@
-using ZalnoZo.XForms.Extensions;
 using ZalnoZo.XForms.httpREST;
 using ZalnoZo.XForms.httpREST.enums;
 using ZalnoZo.XForms.Interfaces;

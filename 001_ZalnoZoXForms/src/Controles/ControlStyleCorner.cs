@@ -1,0 +1,9 @@
+namespace ZalnoZo.XForms.Controles
+{
+    public enum ControlStyleCorner
+    {
+        Default,
+        Circle,
+        RoundCorner
+    }
+}

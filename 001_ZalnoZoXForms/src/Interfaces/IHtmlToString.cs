@@ -1,0 +1,7 @@
+namespace ZalnoZo.XForms.Interfaces
+{
+    public interface IHtmlToString
+    {
+        string HtmlToString(string html);
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZalnoZo.XForms.Interfaces
+{
+    public interface IOpenLocalPath
+    {
+        void OpenPath(string path);
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZalnoZo.XForms.Interfaces
+{
+    public interface IValidator
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZalnoZo.XForms.Models
+{
+    public class DtoApiUrls
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+
+namespace ZalnoZo.XForms.Views.Administratif.Attestations
+{
+    public partial class ShortAttestationDetailsPopup
+    {
+        private Grid viewStatut;
+
+        async void GoMore_Clicked(object sender, EventArgs e)
+        {
+            await PopupNavigation.Instance.PopAsync();
+        }
+    }
+}

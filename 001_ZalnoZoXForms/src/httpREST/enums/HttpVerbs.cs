@@ -1,0 +1,8 @@
+namespace ZalnoZo.XForms.httpREST.enums
+{
+    public enum HttpVerbs
+    {
+        GET,
+        POST
+    }
+}
