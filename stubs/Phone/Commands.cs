@@ -59,7 +59,7 @@ namespace ZalnoZo.Phone
                 case "toggle": Toggle(Find(rest, "switch", "check", "field")); break;
                 case "row": Row(rest); break;
                 case "refresh":
-                    var r = Find("", "refresh").Target;
+                    var r = Find(rest, "refresh").Target;
                     if (r is RefreshView rv) rv.IsRefreshing = true; else ((ListView)r).BeginRefresh();
                     break;
                 case "back": Back(); break;
@@ -173,12 +173,7 @@ namespace ZalnoZo.Phone
             var popup = Phone.PopupTop();
             if (popup != null)
             {
-                if (!popup.SendBackButtonPressed())
-                {
-                    var nav = Type.GetType("Rg.Plugins.Popup.Services.PopupNavigation, Rg.Plugins.Popup")?.GetProperty("Instance")?.GetValue(null);
-                    var pop = nav?.GetType().GetMethods().FirstOrDefault(m => m.Name == "PopAsync");
-                    Watch(pop?.Invoke(nav, pop.GetParameters().Select(p => p.HasDefaultValue ? p.DefaultValue : null).ToArray()) as Task);
-                }
+                if (!popup.SendBackButtonPressed()) Watch(Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync());
                 return;
             }
             if (Phone.Chain.FirstOrDefault()?.SendBackButtonPressed() == true) return;

@@ -3,10 +3,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms.Internals;
 using ZalnoZo.XForms.Interfaces;
 
@@ -49,9 +49,7 @@ namespace ZalnoZo.Phone
             MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (p, a) => Dialogs.Add(a));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName, (p, a) => Dialogs.Add(a));
             MessagingCenter.Subscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName, (p, a) => Dialogs.Add(a));
-            var dialogs = Type.GetType("Acr.UserDialogs.UserDialogs, Acr.UserDialogs")?.GetProperty("Instance");
-            var impl = Type.GetType("Acr.UserDialogs.UserDialogsImpl, Acr.UserDialogs");
-            if (dialogs?.CanWrite == true && impl != null) dialogs.SetValue(null, Activator.CreateInstance(impl));
+            Acr.UserDialogs.UserDialogs.Instance = new Acr.UserDialogs.UserDialogsImpl();
             App = create();
             App.NavigationProxy.Inner = modal;
             App.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage)) modal.Clear(); };
@@ -61,16 +59,14 @@ namespace ZalnoZo.Phone
 
         public static void Stop()
         {
-            var popups = Popups();
-            popups?.GetType().GetMethod("PopAllAsync")?.Invoke(popups, new object[] { false });
+            PopupNavigation.Instance.PopAllAsync(false);
             MessagingCenter.Unsubscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName);
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName);
             MessagingCenter.Unsubscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName);
             Dialogs.Clear(); Opened.Clear(); Errors.Clear(); Chain = new(); modal.Clear(); popupSeen = null; App = null; Quit = false;
         }
 
-        static object Popups() => Type.GetType("Rg.Plugins.Popup.Services.PopupNavigation, Rg.Plugins.Popup")?.GetProperty("Instance")?.GetValue(null);
-        public static Page PopupTop() => (Popups()?.GetType().GetProperty("PopupStack")?.GetValue(Popups()) as IEnumerable<Page>)?.LastOrDefault();
+        public static Page PopupTop() => PopupNavigation.Instance.PopupStack.LastOrDefault();
 
         static Page Child(Page p) => p switch { NavigationPage n => n.CurrentPage, TabbedPage t => t.CurrentPage, CarouselPage c => c.CurrentPage, FlyoutPage f => f.Detail, _ => null };
 

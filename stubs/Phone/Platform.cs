@@ -41,7 +41,11 @@ namespace ZalnoZo.Phone
             }
         }
 
-        public void Run(Action a, bool busy = true) { if (busy) LastBusy = Environment.TickCount64; if (!queue.IsAddingCompleted) queue.Add((a, busy)); }
+        public void Run(Action a, bool busy = true)
+        {
+            if (busy) LastBusy = Environment.TickCount64;
+            try { queue.Add((a, busy)); } catch (InvalidOperationException) { }
+        }
         public override void Post(SendOrPostCallback d, object state) => Run(() => d(state));
         public override void Send(SendOrPostCallback d, object state) => Invoke(() => { d(state); return 0; });
         public override SynchronizationContext CreateCopy() => this;
@@ -52,6 +56,7 @@ namespace ZalnoZo.Phone
             if (Thread.CurrentThread == Thread) return f();
             var tcs = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
             Run(() => { try { tcs.SetResult(f()); } catch (Exception e) { tcs.SetException(e); } });
+            if (!((IAsyncResult)tcs.Task).AsyncWaitHandle.WaitOne(30000)) throw new TimeoutException("the UI thread is blocked");
             return tcs.Task.GetAwaiter().GetResult();
         }
     }
@@ -129,13 +134,13 @@ namespace ZalnoZo.Phone
         }
         public void Clear() => modals.Clear();
         public void InsertPageBefore(Page page, Page before) => throw new NotSupportedException();
-        public Task<Page> PopAsync() => throw new NotSupportedException();
-        public Task<Page> PopAsync(bool animated) => throw new NotSupportedException();
-        public Task PopToRootAsync() => throw new NotSupportedException();
-        public Task PopToRootAsync(bool animated) => throw new NotSupportedException();
-        public Task PushAsync(Page page) => throw new NotSupportedException();
-        public Task PushAsync(Page page, bool animated) => throw new NotSupportedException();
         public void RemovePage(Page page) => throw new NotSupportedException();
+        public Task<Page> PopAsync() => throw new NotSupportedException();
+        public Task<Page> PopAsync(bool animated) => PopAsync();
+        public Task PopToRootAsync() => throw new NotSupportedException();
+        public Task PopToRootAsync(bool animated) => PopToRootAsync();
+        public Task PushAsync(Page page) => throw new NotSupportedException();
+        public Task PushAsync(Page page, bool animated) => PushAsync(page);
     }
 
     class PhoneDevice : IDevice, IKeyboardService, IHtmlToString, IOpenLocalPath

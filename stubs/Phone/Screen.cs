@@ -51,9 +51,11 @@ namespace ZalnoZo.Phone
                     s.Add("", "toolbar", null, ti.Text, ti);
             }
             s.Walk(page, "");
-            var dialogs = Type.GetType("Acr.UserDialogs.UserDialogs, Acr.UserDialogs")?.GetProperty("Instance")?.GetValue(null);
-            foreach (var k in new[] { "LoadingTitle", "LastToast" })
-                if (dialogs?.GetType().GetProperty(k)?.GetValue(dialogs) is string v) s.Add("", k == "LastToast" ? "toast" : "loading", null, v);
+            if (Acr.UserDialogs.UserDialogs.Instance is Acr.UserDialogs.UserDialogsImpl ud)
+            {
+                if (ud.LoadingTitle != null) s.Add("", "loading", null, ud.LoadingTitle);
+                if (ud.LastToast != null) s.Add("", "toast", null, ud.LastToast);
+            }
             foreach (var o in Phone.Opened) s.Add("", "opened", null, o);
             return s;
         }
@@ -128,7 +130,7 @@ namespace ZalnoZo.Phone
             int at = Items.Count;
             walk(ind + "    ");
             var inner = Items.Skip(at).ToList();
-            row.Text = $"[{k}] " + string.Join(" | ", inner.Where(i => i.Kind == "label").Select(i => i.Text));
+            row.Text = $"[{k}] " + string.Join(" | ", inner.Where(i => i.Kind is "label" or "button" && i.Text != "").Select(i => i.Text));
             Items.RemoveRange(at, Items.Count - at);
             foreach (var i in inner.Where(i => i.Target != null)) { if (i.Name != null) i.Name += "#" + k; Items.Add(i); }
         }

@@ -29,7 +29,9 @@ namespace ZalnoZo.XForms.ViewModels
         List<DtoApiDemandeAccesHistorique> accesSiteList;
         ObservableCollection<DtoVisiteur> visiteursList;
         List<DtoZone> zoneAccesList;
+        List<DtoVP> listeVp;
         AccesSitePage AccesSitePage;
+        NouvelleVisiteurPopup NouvelleVisiteurPopup;
         #endregion
         #region Constructors
         public AccesSiteViewModel() : base()
@@ -72,6 +74,14 @@ namespace ZalnoZo.XForms.ViewModels
             set
             {
                 SetProperty(ref zoneAccesList, value);
+            }
+        }
+        public List<DtoVP> ListeVp
+        {
+            get { return listeVp; }
+            set
+            {
+                SetProperty(ref listeVp, value);
             }
         }
         public bool IsDeleteAuthorized { get; set; }
@@ -129,6 +139,18 @@ namespace ZalnoZo.XForms.ViewModels
             var response = await accesSiteService.InitierCreateAccesSite();
 
             return response != null ? response  : null ;
+        }
+        /// <summary>
+        /// Reloads the new request form: responsables, zones, and no visitor.
+        /// </summary>
+        public async Task OnActualiser()
+        {
+            var response = await InitierCreateAccesSite();
+            if (response == null)
+                return;
+            ListeVp = response.ListeVp.OrderBy(x => x.Nom).ToList();
+            ZoneAccesList = response.ListeZone;
+            VisiteursList.Clear();
         }
         public async Task<DtoApiAccesSiteInitierEditOutput> InitierEditAccesSite(DtoApiAccesSiteActionRequest postParam)
         {
@@ -209,6 +231,28 @@ namespace ZalnoZo.XForms.ViewModels
                             AccesSitePage = new AccesSitePage(this);
                         }
                         await Application.Current.MainPage.Navigation.PushAsyncSingle(AccesSitePage, true);
+                    }
+                    catch (Exception ex)
+                    {
+                        AppsHelper.Snack(ex.Message, 5000, ex);
+                    }
+                });
+            }
+        }
+        public Command<bool> OuvrirVisiteurAccesSitePage_Command
+        {
+            get
+            {
+                return new Command<bool>(async (bool sansResponsable) =>
+                {
+                    try
+                    {
+                        if (NouvelleVisiteurPopup == null)
+                        {
+                            NouvelleVisiteurPopup = new NouvelleVisiteurPopup();
+                            NouvelleVisiteurPopup.ParamsAddedAcquired += (object s, DtoVisiteur visiteur) => AjouterVisiteur.Execute(visiteur);
+                        }
+                        await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushPopupAsyncSingle(NouvelleVisiteurPopup, true);
                     }
                     catch (Exception ex)
                     {

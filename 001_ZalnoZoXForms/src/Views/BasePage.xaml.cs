@@ -40,6 +40,8 @@ namespace ZalnoZo.XForms.Views
 
         protected bool isSizeAllocated = false;
 
+        public Color NavColor { get; set; }
+
         protected override void OnAppearing()
         {
             base.OnAppearing();

@@ -25,6 +25,16 @@ namespace ZalnoZo.Server.Endpoints
                     return Api.Fail("Demande introuvable.");
                 return c.Store.ShortDetails.TryGetValue(r.CodeService, out var details) ? Api.Ok(details(r)) : Api.Fail("Aucun détail disponible pour ce service.");
             });
+            // Short details of the popups' kinds, unless their area keeps its own: the request's details under the DTO's names, and its common fields.
+            foreach (var code in new[] { "DemandeReservationHotel", "DemandeAcces", "ReservationSalleReunion" })
+                store.ShortDetails.TryAdd(code, r =>
+                {
+                    var o = (JObject)r.Details.DeepClone();
+                    var owner = store.User(r.Owner);
+                    o["DemandeId"] = r.Id; o["CodeStatut"] = r.StatusLabel; o["TitreDetail"] = r.ServiceName; o["DateDemande"] = r.Created.ToString("dd/MM/yyyy");
+                    o["NumeroDemande"] ??= r.Id.ToString(); o["NomDemandeur"] ??= $"{owner?.Prenom} {owner?.Nom}";
+                    return o;
+                });
             Api.Post(app, store, "/mobileapi/Dashboard/AccepterMentionCNDPMobile", c =>
             {
                 c.User.HasAcceptedCNDPMobile = true;

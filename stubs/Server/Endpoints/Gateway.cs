@@ -96,7 +96,8 @@ namespace ZalnoZo.Server.Endpoints
             };
         }
 
-        static IResult Error(string description, string error = "invalid_grant") => Api.Json(new { error, error_description = description }, 400);
+        /// <summary>The app shows "error" before "error_description": both carry the message.</summary>
+        static IResult Error(string description) => Api.Json(new { error = description, error_description = description }, 400);
 
         /// <summary>OAuth grants: password (username, password; ad: true = AD accounts only, false = non-AD only) and
         /// refresh_token (refresh_token; with refresh_step=ValidationMachine and codeSMS, validates the device).</summary>
@@ -111,11 +112,11 @@ namespace ZalnoZo.Server.Endpoints
                     var login = F("username", "login") ?? "";
                     var u = s.User(login[(login.LastIndexOf('\\') + 1)..]);
                     if (u == null || u.Password != F("password")) return Error("Nom d'utilisateur ou mot de passe incorrect.");
-                    if (!u.Active) return Error("Votre compte n'est pas autorisé à utiliser l'application mobile.", "access_denied");
+                    if (!u.Active) return Error("Votre compte n'est pas autorisé à utiliser l'application mobile.");
                     if (ad != null && ad == u.IsNonADAccount) return Error(u.IsNonADAccount ? "Ce compte n'est pas un compte AD." : "Ce compte est un compte AD.");
                     return Api.Json(LoginResult(s, u, F("device", "device_id", "input_3") ?? "", true));
                 }
-                if (grant != "refresh_token") return Error("grant_type non pris en charge.", "unsupported_grant_type");
+                if (grant != "refresh_token") return Error("grant_type non pris en charge.");
                 var t = s.Token(F("refresh_token"), true);
                 var user = t == null ? null : s.User(t.Login);
                 if (user == null || !user.Active) return Error("Votre session a expiré, veuillez vous reconnecter.");

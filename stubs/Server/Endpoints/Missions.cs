@@ -8,7 +8,7 @@ namespace ZalnoZo.Server.Endpoints
     public static class Missions
     {
         const string Code = "HC_MISSIONS", P = "/mobileapi/Administratif/";
-        const string Draft = "Brouillon", Pending = "ENCOURS", Valid = "VALIDE", Refused = "REFUS", Cancelled = "Annulée";
+        const string Draft = "Brouillon", Pending = "ENCOURS", Valid = "VALIDE", Refused = "REFUS", Cancelled = "Annulée", Returned = "A compléter";
         static readonly Dictionary<string, string> Labels = new() { [Draft] = "Brouillon", [Pending] = "En cours", [Valid] = "Validée", [Refused] = "Refusée", [Cancelled] = "Annulée" };
         static readonly string[] YN = { "Y", "N" };
 
@@ -16,7 +16,7 @@ namespace ZalnoZo.Server.Endpoints
         {
             Api.Post(app, store, P + "ListeDeplacements", c => Api.Ok(c.Store.Of(c.User, Code).Select(r => Row(c, r)).ToList()));
             Api.Post(app, store, P + "ListeDeplacementsManager", c => !c.User.IsManager ? Api.Fail("Cet espace est réservé aux managers.")
-                : Api.Ok(c.Store.Requests(r => r.CodeService == Code && r.Status != Draft && IsTeam(c, r)).Select(r => Row(c, r)).ToList()));
+                : Api.Ok(c.Store.Requests(r => r.CodeService == Code && Submitted(r) && IsTeam(c, r)).Select(r => Row(c, r)).ToList()));
             Api.Post(app, store, P + "InitDeplacement", c => Api.Ok(Init(c)));
             Api.Post(app, store, P + "DeplacementDetails", c =>
             {
@@ -61,10 +61,10 @@ namespace ZalnoZo.Server.Endpoints
                 var step = c.Arg("StepId");
                 if (r == null || c.Arg("CodeProcess") != Code) return Refuse(new() { "Déplacement introuvable." });
                 if (!Steps(c, r, true).Any(s => s.Code == step)) return Refuse(new() { "Ce déplacement n'attend pas votre décision." });
-                var status = step == "4" ? Valid : Refused;
-                r.SetStatus(status, Labels[status], c.Arg("Comment"), c.User);
+                var status = step == "4" ? Valid : step == "5" ? Refused : Draft;
+                r.SetStatus(status, status == Draft ? Returned : Labels[status], c.Arg("Comment"), c.User);
                 r.Approver = null;
-                return Done(r, status == Valid ? "Le déplacement a été approuvé." : "Le déplacement a été refusé.");
+                return Done(r, status == Valid ? "Le déplacement a été approuvé." : status == Refused ? "Le déplacement a été refusé." : "Le déplacement a été retourné au collaborateur.");
             });
             Api.Post(app, store, P + "MeteoParCoordonnees", c =>
             {
@@ -164,6 +164,7 @@ namespace ZalnoZo.Server.Endpoints
 
         static bool IsTeam(Call c, Request r) => string.Equals(c.Store.User(r.Owner)?.Manager, c.User.Login, StringComparison.OrdinalIgnoreCase);
         static bool Updatable(Request r) => r.Status == Draft;
+        static bool Submitted(Request r) => r.History.Any(h => h.Status == Labels[Pending]);
         static JArray Legs(Request r) => r.Details["TRAJETS"] as JArray ?? new JArray();
         static JArray Files(Request r) => (JArray)(r.Details["attachments"] ??= new JArray());
         static DateTime Date(JToken t) => t.Type == JTokenType.Date ? (DateTime)t : DateTime.ParseExact(((string)t)[..19], "yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
@@ -172,11 +173,11 @@ namespace ZalnoZo.Server.Endpoints
         {
             var r = long.TryParse(id, out var n) ? c.Store.Get(n) : null;
             if (r == null || r.CodeService != Code) return null;
-            return (manager ? c.User.IsManager && IsTeam(c, r) && r.Status != Draft : r.Owner == c.User.Login) ? r : null;
+            return (manager ? c.User.IsManager && IsTeam(c, r) && Submitted(r) : r.Owner == c.User.Login) ? r : null;
         }
 
         static List<Step> Steps(Call c, Request r, bool manager) =>
-            manager ? (r.Approver == c.User.Login && r.Status == Pending ? new List<Step> { new("4", "Approuver", true), new("5", "Refuser", true) } : new List<Step>())
+            manager ? (r.Approver == c.User.Login && r.Status == Pending ? new List<Step> { new("4", "Approuver", true), new("5", "Refuser", true), new("6", "Retourner pour complément", true) } : new List<Step>())
             : r.Status == Draft ? new List<Step> { new("1", "Enregistrer", false, false), new("2", "Envoyer au manager", true) }
             : r.Status == Pending ? new List<Step> { new("3", "Annuler la demande", true) } : new List<Step>();
 
@@ -293,8 +294,8 @@ namespace ZalnoZo.Server.Endpoints
             var flow = ((JArray)Ref(c)["workflow"]).Select((g, i) => new
             {
                 NOM_GROUPE = (string)g, ORDRE_GROUPE = i + 1,
-                IsActive = i == 0 ? r.Status != Draft : r.Status == Valid,
-                Comment = i == 0 ? Said(Labels[Pending], Labels[Refused], Labels[Cancelled]) : Said(Labels[Valid])
+                IsActive = i == 0 ? r.Status != Draft || Submitted(r) : r.Status == Valid,
+                Comment = i == 0 ? Said(Labels[Pending], Labels[Refused], Labels[Cancelled], Returned) : Said(Labels[Valid])
             }).ToList();
             return new
             {
@@ -326,7 +327,7 @@ namespace ZalnoZo.Server.Endpoints
         {
             var f = Files(r).FirstOrDefault(x => (string)x["Kind"] == kind);
             if (f != null) return (int)f["ATTACHEMENT_ID"];
-            var id = (int)(r.Id * 100 + 90 + Files(r).Count);
+            var id = (int)(r.Id * 100 + (kind == "OM" ? 98 : 99));
             Files(r).Add(new JObject { ["ATTACHEMENT_ID"] = id, ["Kind"] = kind, ["ATTACHEMENT_NAME"] = $"{kind}_{r.Id}.txt", ["Content"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(
                 $"{(kind == "OM" ? "ORDRE DE MISSION" : "NOTE DE FRAIS")} N° {r.Id}\nObjet : {r.Details["OBJET_MISSION"]}\nStatut : {r.StatusLabel}\n")) });
             return id;

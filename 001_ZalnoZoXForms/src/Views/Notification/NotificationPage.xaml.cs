@@ -7,7 +7,6 @@ using Color = Xamarin.Forms.Color;
 
 namespace ZalnoZo.XForms.Views.Notification
 {
-    [XamlFilePath("Views/Notification/NotificationPage.xaml")]
     public partial class NotificationPage : BasePage
     {
         public NotificationPage()

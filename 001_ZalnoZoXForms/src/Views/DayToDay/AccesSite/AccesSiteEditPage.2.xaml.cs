@@ -4,7 +4,7 @@ using Xamarin.Forms;
 namespace ZalnoZo.XForms.Views.DayToDay.AccesSite {
     public partial class AccesSiteEditPage : BasePage {
         /// <summary>
-        /// Page resources override app ones; send, save, delete buttons start hidden.
+        /// Page resources override app ones; send, save, cancel, delete buttons show as the request allows.
         /// </summary>
         private void InitializeComponent() {
             object Resource(string key) =>
@@ -59,7 +59,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite {
             Grid.SetColumn(dateDebutLayout, 0);
             dateDebutLayout.Children.Add(new Label { Text = "Date début", Style = (Style)Resource("TitleBoldStyle") });
             dateDebut = new CustomDatePicker();
-            dateDebut.SetBinding(DatePicker.DateProperty, "DateHeureDebutVisite");
+            dateDebut.SetBinding(DatePicker.DateProperty, "DateHeureDebutVisite", BindingMode.OneWay);
             dateDebut.Style = (Style)Resource("DatePickerStyle");
             dateDebutLayout.Children.Add(dateDebut);
             debutGrid.Children.Add(dateDebutLayout);
@@ -80,7 +80,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite {
             Grid.SetColumn(dateFinLayout, 0);
             dateFinLayout.Children.Add(new Label { Text = "Date fin", Style = (Style)Resource("TitleBoldStyle") });
             dateFin = new CustomDatePicker();
-            dateFin.SetBinding(DatePicker.DateProperty, "DateHeureDebutVisite");
+            dateFin.SetBinding(DatePicker.DateProperty, "DateHeureFinVisite", BindingMode.OneWay);
             dateFin.Style = (Style)Resource("DatePickerStyle");
             dateFinLayout.Children.Add(dateFin);
             finGrid.Children.Add(dateFinLayout);
@@ -106,11 +106,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite {
 
             ZoneAccesListView = new StackLayout();
             ZoneAccesListView.SetBinding(BindableLayout.ItemsSourceProperty, "ZoneAccesListEdit");
-            var zoneAccesLoader = new ZoneAccesTemplateLoader();
-            var zoneAccesTemplate = new DataTemplate(zoneAccesLoader.LoadDataTemplate);
-            zoneAccesLoader.parentValues = new object[] { zoneAccesTemplate, ZoneAccesListView, zoneAccesLayout, mainLayout, frame, scrollView, refreshView, this };
-            zoneAccesLoader.root = this;
-            BindableLayout.SetItemTemplate(ZoneAccesListView, zoneAccesTemplate);
+            BindableLayout.SetItemTemplate(ZoneAccesListView, LoadDataTemplate());
             zoneAccesLayout.Children.Add(ZoneAccesListView);
             mainLayout.Children.Add(zoneAccesLayout);
 
@@ -124,11 +120,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite {
 
             VisiteursListView = new StackLayout();
             VisiteursListView.SetBinding(BindableLayout.ItemsSourceProperty, "VisiteursListEdit");
-            var visiteurLoader = new VisiteurTemplateLoader();
-            var visiteurTemplate = new DataTemplate(visiteurLoader.LoadDataTemplate);
-            visiteurLoader.parentValues = new object[] { visiteurTemplate, VisiteursListView, visiteursLayout, mainLayout, frame, scrollView, refreshView, this };
-            visiteurLoader.root = this;
-            BindableLayout.SetItemTemplate(VisiteursListView, visiteurTemplate);
+            BindableLayout.SetItemTemplate(VisiteursListView, CreateVisitorItemTemplate());
             visiteursLayout.Children.Add(VisiteursListView);
             mainLayout.Children.Add(visiteursLayout);
 
@@ -138,22 +130,22 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite {
             mainLayout.Children.Add(borderAction);
 
             btnSend = new CustomButton {
-                IsVisible = false,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 CBText = "ENVOYER",
                 CBTextColor = (Color)Resource("White"),
                 CBBackgroundColor = (Color)Resource("DarkBlueColor"),
             };
+            btnSend.SetBinding(VisualElement.IsVisibleProperty, "IsSendAuthorized");
             btnSend.Clicked += Envoyer_Clicked;
             mainLayout.Children.Add(btnSend);
 
             btnSave = new CustomButton {
-                IsVisible = false,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 CBText = "ENREGISTER",
                 CBTextColor = (Color)Resource("White"),
                 CBBackgroundColor = (Color)Resource("DarkBlueColor"),
             };
+            btnSave.SetBinding(VisualElement.IsVisibleProperty, "IsSaveAuthorized");
             btnSave.Clicked += Enregister_Clicked;
             mainLayout.Children.Add(btnSave);
 
@@ -167,12 +159,12 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite {
             mainLayout.Children.Add(btnCancel);
 
             btnDelete = new CustomButton {
-                IsVisible = false,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 CBText = "SUPPRIMER",
                 CBTextColor = (Color)Resource("White"),
                 CBBackgroundColor = (Color)Resource("DarkBlueColor"),
             };
+            btnDelete.SetBinding(VisualElement.IsVisibleProperty, "IsDeleteAuthorized");
             btnDelete.Clicked += Supprimer_Clicked;
             mainLayout.Children.Add(btnDelete);
 

@@ -1,8 +1,4 @@
 using FFImageLoading.Forms;
-using ZalnoZo.Models;
-using ZalnoZo.Services;
-using ZalnoZo.ViewModels;
-using ZalnoZo.ViewModels.Base;
 using ZalnoZo.XForms.Controles;
 using ZalnoZo.XForms.Helpers;
 using System;

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AccesSiteEditPage : BasePage
     {
         private DataTemplate CreateVisitorItemTemplate()

@@ -152,6 +152,32 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
                 AppsHelper.Snack(ex.Message, 5000, ex);
             }
         }
+        public async void Envoyer_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                AppsHelper.LoadingShow();
+                DtoApiAccesSiteActionRequest param = new DtoApiAccesSiteActionRequest()
+                {
+                    DemandeId = InitierEdit.demande_id
+                };
+                RESTServiceResponse<DtoApiAccesSiteEditOutput> response = await RESTHelper.GetRequest<DtoApiAccesSiteEditOutput>(AppUrls.EnvoyerDemandeAcces, HttpVerbs.POST, null, param, "application/json", "");
+                AppsHelper.Snack(response.message, 5000, null);
+                if (response.success)
+                {
+                    Vm.CanLoadMore = true;
+                    await Navigation.PopAsync();
+                }
+            }
+            catch (Exception ex)
+            {
+                AppsHelper.Snack(ex.Message, 5000, ex);
+            }
+            finally
+            {
+                AppsHelper.LoadingHide();
+            }
+        }
         public void Supprimer_Clicked(object sender, EventArgs e)
         {
             try

@@ -2,15 +2,12 @@ using Acr.UserDialogs;
 using FFImageLoading.Forms;
 using FormsToolkit;
 using ZalnoZo.XForms.Controles;
-using ZalnoZo.XForms.Modeles.Rest;
-using ZalnoZo.XForms.Outils;
 using ZalnoZo.XForms.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NouvelleAccesSitePage : BasePage
     {
         private DataTemplate CreerZoneAccesTemplate()

@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
-using ZalnoZo.Models;
-using ZalnoZo.ViewModels.DayToDay;
+using ZalnoZo.XForms.httpREST;
+using ZalnoZo.XForms.httpREST.enums;
+using ZalnoZo.XForms.Models;
+using ZalnoZo.XForms.ViewModels;
 using ZalnoZo.XForms.Controles;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -24,7 +26,16 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
         #endregion
 
         #region Constructeur
-        
+        private AccesSiteViewModel ViewModel;
+
+        public NouvelleAccesSitePage()
+        {
+            InitializeComponent();
+            ViewModel = new AccesSiteViewModel();
+            BindingContext = ViewModel;
+            pickerTypeResponsable.SetBinding(Picker.ItemsSourceProperty, "ListeVp");
+            ViewModel.OnActualiser();
+        }
         #endregion
 
         #region Mise en page
@@ -121,8 +132,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
             zoneAcces.Children.Add(zoneAccesEntete);
             ZoneAccesListView = new StackLayout();
             ZoneAccesListView.SetBinding(BindableLayout.ItemsSourceProperty, "ZoneAccesList");
-            ZoneAccesItemTemplate zoneAccesTemplate = new ZoneAccesItemTemplate { root = this };
-            BindableLayout.SetItemTemplate(ZoneAccesListView, new DataTemplate(zoneAccesTemplate.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(ZoneAccesListView, CreerZoneAccesTemplate());
             zoneAcces.Children.Add(ZoneAccesListView);
             contenu.Children.Add(zoneAcces);
 
@@ -135,7 +145,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
             visiteurs.Children.Add(visiteursEntete);
             VisiteursListView = new StackLayout();
             VisiteursListView.SetBinding(BindableLayout.ItemsSourceProperty, "VisiteursList");
-            VisiteurItemTemplate visiteurTemplate = new VisiteurItemTemplate { root = this };
+            kx visiteurTemplate = new kx { root = this };
             BindableLayout.SetItemTemplate(VisiteursListView, new DataTemplate(visiteurTemplate.LoadDataTemplate));
             visiteurs.Children.Add(VisiteursListView);
             contenu.Children.Add(visiteurs);
@@ -238,11 +248,63 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
 
         private void NouvelleVisiteur_Clicked(object sender, EventArgs e)
         {
-            TypeResponsableModel type = (TypeResponsableModel)pickerTypeResponsable.SelectedItem;
+            DtoVP type = (DtoVP)pickerTypeResponsable.SelectedItem;
 
-            // Expects a responsable to be selected, and passes true when its Id equals
+            // Expects a responsable to be selected, and passes true when its IdVP equals
             // ConstanteApp.Zero.
-            ViewModel.OuvrirVisiteurAccesSitePage_Command.Execute(type.Id == ConstanteApp.Zero);
+            ViewModel.OuvrirVisiteurAccesSitePage_Command.Execute(type.IdVP == ConstanteApp.Zero);
+        }
+
+        private async void Annuler_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PopAsync();
+        }
+
+        private async void Confirmer_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                AppsHelper.LoadingShow();
+                DtoApiAccesSiteCreateInput param = new DtoApiAccesSiteCreateInput()
+                {
+                    EntiteHote = txtEntite.Text,
+                    SelectedAcces = ViewModel.ZoneAccesList.Where(x => x.IsSelected).Select(d => d.ZoneId).ToList(),
+                    Visiteurs = ViewModel.VisiteursList.ToList(),
+                    DateHeureDebutVisite = dateDebut.Date.Add(dateHeuredebut.Time),
+                    DateHeureFinVisite = dateFin.Date.Add(dateHeureFin.Time),
+                    IdVP = (pickerTypeResponsable.SelectedItem as DtoVP)?.IdVP,
+                    IsSaveToBrouillon = false
+                };
+                var response = await RESTHelper.GetRequest<DtoApiAccesSiteCreateOutput>(AppUrls.CreateDemandeAcces, HttpVerbs.POST, null, param, "application/json", "");
+                AppsHelper.Snack(response.message, 5000);
+                if (response.success)
+                {
+                    ViewModel.CanLoadMore = true;
+                    await ViewModel.OnActualiser();
+                    ViewModel.Historique_Command.Execute(null);
+                }
+            }
+            catch (Exception ex)
+            {
+                AppsHelper.Snack(ex.Message, 5000, ex);
+            }
+            finally
+            {
+                AppsHelper.LoadingHide();
+            }
+        }
+
+        private void Zone_Clicked(object sender, EventArgs e)
+        {
+            CustomTemplateButton bouton = (CustomTemplateButton)sender;
+            DtoZone zone = (DtoZone)bouton.BindingContext;
+            zone.IsSelected = !zone.IsSelected;
+            ((StackLayout)((Frame)bouton.Content).Content).Children.OfType<CustomRadioButton>().First().CRChecked = zone.IsSelected;
+        }
+
+        private void RemoveVisiteur_Clicked(object sender, EventArgs e)
+        {
+            ViewModel.RemoveVisiteur.Execute((sender as View)?.BindingContext as DtoVisiteur);
         }
         #endregion
 
@@ -259,6 +321,14 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
         #endregion
 
         #region Methodes
+        private void AndroidControlSize()
+        {
+            // Android draws pickers and entries shorter than their styles expect.
+            if (Device.RuntimePlatform == Device.Android)
+                foreach (View vue in new View[] { pickerTypeResponsable, txtEntite, dateDebut, dateHeuredebut, dateFin, dateHeureFin })
+                    vue.HeightRequest = 45;
+        }
+
         private void AfficherVisiteur()
         {
             // Copies the children first, because removing from the live collection while
@@ -270,5 +340,10 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
         }
 
         #endregion
+
+        private sealed partial class kx
+        {
+            internal NouvelleAccesSitePage root;
+        }
     }
 }

@@ -4,14 +4,12 @@ using Xamarin.Forms.Xaml;
 
 using Xamarin.Essentials;
 using ZalnoZo.XForms.Models;
-using ZalnoZo.XForms.Utils;
 using ZalnoZo.XForms.Controles;
 using Acr.UserDialogs;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 
 namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NouvelleSalleReunionPage : BasePage
     {
         #region Fields
@@ -199,7 +197,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
             participantsLayout.Children.Add(participantsTitleLayout);
             ParticipantsListView.HorizontalOptions = LayoutOptions.FillAndExpand;
             ParticipantsListView.SetBinding(BindableLayout.ItemsSourceProperty, "ParticipantsList");
-            BindableLayout.SetItemTemplate(ParticipantsListView, new DataTemplate(LoadParticipantTemplate));
+            BindableLayout.SetItemTemplate(ParticipantsListView, CreateParticipantTemplate());
             participantsLayout.Children.Add(ParticipantsListView);
             mainLayout.Children.Add(participantsLayout);
 

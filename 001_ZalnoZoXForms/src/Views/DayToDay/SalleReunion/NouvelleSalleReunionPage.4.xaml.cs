@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     [XamlFilePath("Views/DayToDay/SalleReunion/NouvelleSalleReunionPage.xaml")]
     public partial class NouvelleSalleReunionPage : BasePage
     {
@@ -73,6 +72,44 @@ namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
                 grid.Children.Add(frame);
                 return grid;
             });
+        }
+
+        // List entry for an equipment item: its name and a radio showing whether it is chosen.
+        private object LoadMoyenTemplate()
+        {
+            var libelle = new Label
+            {
+                TextColor = (Color)FindStaticResource("BlackTextColor"),
+                FontSize = 14,
+                VerticalTextAlignment = TextAlignment.Center,
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalOptions = LayoutOptions.Start
+            };
+            libelle.SetBinding(Label.TextProperty, "Libelle");
+            var radio = new CustomRadioButton
+            {
+                IsEnabled = false,
+                CRColor = (Color)FindStaticResource("DarkBlueColor"),
+                HorizontalOptions = LayoutOptions.EndAndExpand
+            };
+            radio.SetBinding(CustomRadioButton.CRCheckedProperty, "IsSelected");
+            var bouton = new CustomTemplateButton
+            {
+                Padding = new Thickness(0, 5),
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Content = new Frame
+                {
+                    Padding = new Thickness(1),
+                    CornerRadius = 8,
+                    HasShadow = false,
+                    OutlineColor = (Color)FindStaticResource("LightBackgroundColor"),
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    IsClippedToBounds = true,
+                    Content = new StackLayout { Padding = new Thickness(10), Orientation = StackOrientation.Horizontal, Children = { libelle, radio } }
+                }
+            };
+            bouton.Clicked += Moyen_Clicked;
+            return bouton;
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using ZalnoZo.XForms.httpREST;
 using ZalnoZo.XForms.Models;
 using ZalnoZo.XForms.ViewModels;
 using ZalnoZo.XForms.Services;
-using ZalnoZo.XForms.Views.AccessSite;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SalleReunionEditPage : BasePage
     {
         private static T FindAppResource<T>(string key)
@@ -20,7 +19,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
         }
 
         /// <summary>
-        /// Send, save and delete start hidden, and no binding here shows them.
+        /// Send, save, cancel and delete show as the booking allows.
         /// </summary>
         private void InitializeComponent()
         {
@@ -199,7 +198,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
             moyensLayout.Children.Add(moyensHeader);
             MoyenSalleReunionLisView = new StackLayout();
             BindableLayout.SetItemTemplate(MoyenSalleReunionLisView,
-                new DataTemplate(new MoyenSalleReunionTemplate { root = this }.LoadDataTemplate));
+                (DataTemplate)LoadDataTemplate());
             MoyenSalleReunionLisView.SetBinding(BindableLayout.ItemsSourceProperty, "MoyenSalleReunionListEdit");
             moyensLayout.Children.Add(MoyenSalleReunionLisView);
             mainLayout.Children.Add(moyensLayout);
@@ -229,25 +228,23 @@ namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
 
             btnSend = new CustomButton
             {
-                IsEnabled = false,
-                IsVisible = false,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 CBText = "ENVOYER",
                 CBTextColor = FindAppResource<Color>("White"),
                 CBBackgroundColor = FindAppResource<Color>("DarkBlueColor")
             };
+            btnSend.SetBinding(VisualElement.IsVisibleProperty, "IsSendAuthorized");
             btnSend.Clicked += Envoyer_Clicked;
             mainLayout.Children.Add(btnSend);
 
             btnSave = new CustomButton
             {
-                IsEnabled = false,
-                IsVisible = false,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 CBText = "ENREGISTER",
                 CBTextColor = FindAppResource<Color>("White"),
                 CBBackgroundColor = FindAppResource<Color>("DarkBlueColor")
             };
+            btnSave.SetBinding(VisualElement.IsVisibleProperty, "IsSaveAuthorized");
             btnSave.Clicked += Enregister_Clicked;
             mainLayout.Children.Add(btnSave);
 
@@ -264,12 +261,12 @@ namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
 
             btnDelete = new CustomButton
             {
-                IsVisible = false,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 CBText = "SUPPRIMER",
                 CBTextColor = FindAppResource<Color>("White"),
                 CBBackgroundColor = FindAppResource<Color>("DarkBlueColor")
             };
+            btnDelete.SetBinding(VisualElement.IsVisibleProperty, "IsDeleteAuthorized");
             btnDelete.Clicked += Supprimer_Clicked;
             mainLayout.Children.Add(btnDelete);
 

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SalleReunionEditPage : BasePage
     {
         private object LoadDataTemplate()

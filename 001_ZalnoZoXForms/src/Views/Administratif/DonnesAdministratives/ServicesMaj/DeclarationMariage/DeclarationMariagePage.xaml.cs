@@ -1,4 +1,3 @@
-using ZalnoZo.XForms.Enums;
 using ZalnoZo.XForms.Models;
 using ZalnoZo.XForms.ViewModels;
 using System;
