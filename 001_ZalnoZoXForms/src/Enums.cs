@@ -30,5 +30,5 @@ namespace ZalnoZo.XForms
         XXOA_ATTEST_SALAIRE_PERIODE, XXOCP_SS_PRELEVEMENT_IGR, XXOCP_SS_PRELEV_IGR_PERIODE
     }
 
-    public enum EnumPayementType { LIGNE }
+    public enum EnumPayementType { LIGNE, DEMANDE }
 }
