@@ -67,7 +67,7 @@ namespace ZalnoZo.Server.Endpoints
                 if (c.Store.Of(c.User, Code).Any(r => Active(r) && from < Span(r).to && Span(r).from < to))
                     errors.Add("Vous avez déjà une demande d'absence sur cette période.");
                 var ifc = type["Ifc"] != null ? ((string)d["IFC"] == "N" ? "N" : "Y") : "";
-                if (ifc == "Y" && IfcTaken(c, null)) errors.Add("L'indemnité forfaitaire de congé a déjà été demandée cette année.");
+                if (ifc == "Y" && IfcTaken(c, null)) errors.Add("L'indemnité forfaitaire de congé a déjà été demandée.");
                 var birth = type["BirthDate"] != null ? Date(d["DATE_NAISSANCE"]) : null;
                 if (type["BirthDate"] != null && (birth == null || birth > DateTime.Today)) errors.Add("Merci de renseigner une date de naissance passée.");
                 if (errors.Any()) return Refuse(errors);
@@ -136,12 +136,12 @@ namespace ZalnoZo.Server.Endpoints
             return Types(c).FirstOrDefault(t => (string)t["Code"] == code && t["Droit"] != null);
         }
         static bool Active(Request r) => r.Status == Pending || r.Status == Valid;
-        /// <summary>Days taken or asked this year (pending and validated) on a balance.</summary>
+        /// <summary>Days taken or asked (pending and validated) on a balance.</summary>
         static double Used(Call c, JObject balance, Request except) => c.Store.Of(c.User, Code)
-            .Where(r => r != except && Active(r) && Day(r, "DATE_START").Year == DateTime.Today.Year && (string)Balance(c, Types(c).First(t => (int)t["Code"] == (int)r.Details["ABSENCE_ATTENDANCE_TYPE_ID"]))?["Code"] == (string)balance["Code"])
+            .Where(r => r != except && Active(r) && (string)Balance(c, Types(c).First(t => (int)t["Code"] == (int)r.Details["ABSENCE_ATTENDANCE_TYPE_ID"]))?["Code"] == (string)balance["Code"])
             .Sum(r => (double)r.Details["DUREE"]);
         static double Left(Call c, JObject balance) => (double)balance["Droit"] + ((double?)balance["Reliquat"] ?? 0) - Used(c, balance, null);
-        static bool IfcTaken(Call c, Request except) => c.Store.Of(c.User, Code).Any(r => r != except && Active(r) && (string)r.Details["IFC"] == "Y" && Day(r, "DATE_START").Year == DateTime.Today.Year);
+        static bool IfcTaken(Call c, Request except) => c.Store.Of(c.User, Code).Any(r => r != except && Active(r) && (string)r.Details["IFC"] == "Y");
 
         static DateTime? Date(JToken t)
         {

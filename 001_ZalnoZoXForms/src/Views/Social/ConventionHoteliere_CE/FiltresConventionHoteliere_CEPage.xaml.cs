@@ -1,11 +1,5 @@
-using Plugin.Settings.Abstractions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ZalnoZo.DataObjects.Offre;
-using ZalnoZo.DataObjects.CE;
-using ZalnoZo.DataObjects;
-using ZalnoZo.XForms.Controles.DatePicker;
-using ZalnoZo.XForms.Services.CE_ConventionHoteliere;
 
 namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
 {
