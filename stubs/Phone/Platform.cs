@@ -96,7 +96,7 @@ namespace ZalnoZo.Phone
     {
         readonly UiThread ui; Timer timer;
         public PhoneTicker(UiThread ui) => this.ui = ui;
-        protected override void EnableTimer() => timer = new Timer(_ => ui.Run(() => SendSignals(16)), null, 16, 16);
+        protected override void EnableTimer() => timer = new Timer(_ => ui.Run(() => SendSignals(16), false), null, 16, 16);
         protected override void DisableTimer() => timer?.Dispose();
     }
 

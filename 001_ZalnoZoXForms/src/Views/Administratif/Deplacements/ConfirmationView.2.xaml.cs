@@ -48,7 +48,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
                                         new Image() {
                                             WidthRequest = 10,
                                             Source = new FontImageSource() {
-                                                FontFamily = (string)FindResource("AppFontFamily"),
+                                                FontFamily = (OnPlatform<string>)FindResource("AppFontFamily"),
                                                 Glyph = "\uE90B",
                                                 Color = (Color)FindResource("DarkTextColor")
                                             }
@@ -78,7 +78,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
                                                     // route arrow, so the detail rows line up.
                                                     WidthRequest = 15,
                                                     Source = new FontImageSource() {
-                                                        FontFamily = (string)FindResource("AppFontFamily"),
+                                                        FontFamily = (OnPlatform<string>)FindResource("AppFontFamily"),
                                                         Glyph = "\uE907",
                                                         Color = (Color)FindResource("LightTextColor")
                                                     }
@@ -143,7 +143,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
                                             // than failing.
                                             WidthRequest = 15,
                                             Source = new FontImageSource() {
-                                                FontFamily = (string)FindResource("AppFontFamily"),
+                                                FontFamily = (OnPlatform<string>)FindResource("AppFontFamily"),
                                                 Glyph = "\uE918",
                                                 Color = (Color)FindResource("LightTextColor")
                                             }
@@ -188,7 +188,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
                                             // The glyph must exist in AppFontFamily.
                                             WidthRequest = 15,
                                             Source = new FontImageSource() {
-                                                FontFamily = (string)FindResource("AppFontFamily"),
+                                                FontFamily = (OnPlatform<string>)FindResource("AppFontFamily"),
                                                 Glyph = "\uE91E",
                                                 Color = (Color)FindResource("LightTextColor")
                                             }
@@ -233,7 +233,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
                                             // The glyph must exist in AppFontFamily.
                                             WidthRequest = 15,
                                             Source = new FontImageSource() {
-                                                FontFamily = (string)FindResource("AppFontFamily"),
+                                                FontFamily = (OnPlatform<string>)FindResource("AppFontFamily"),
                                                 Glyph = "\uE91D",
                                                 Color = (Color)FindResource("LightTextColor")
                                             }

@@ -233,7 +233,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
         {
             return new FontImageSource
             {
-                FontFamily = FindResource<string>("AppFontFamily"),
+                FontFamily = FindResource<OnPlatform<string>>("AppFontFamily"),
                 Glyph = glyph,
                 Color = FindResource<Color>(colorKey)
             };

@@ -63,7 +63,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
             addTrajectButton.SetBinding(Button.CommandProperty, "OpenAddTrajectViewCommand");
             addTrajectButton.ImageSource = new FontImageSource
             {
-                FontFamily = (string)GetResource("AppFontFamily"),
+                FontFamily = (OnPlatform<string>)GetResource("AppFontFamily"),
                 Glyph = "\uE908",
                 Color = (Color)GetResource("White"),
                 Size = 40

@@ -40,7 +40,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
 				BackgroundColor = Resource<Color> ("DarkBackgroundColor")
 			};
 			objectIcon.Source = new FontImageSource {
-				FontFamily = Resource<string> ("AppFontFamily"),
+				FontFamily = Resource<OnPlatform<string>> ("AppFontFamily"),
 				Glyph = "\uE917",
 				Color = Resource<Color> ("White")
 			};
@@ -77,7 +77,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
 				BackgroundColor = Resource<Color> ("DarkBackgroundColor")
 			};
 			descriptionIcon.Source = new FontImageSource {
-				FontFamily = Resource<string> ("AppFontFamily"),
+				FontFamily = Resource<OnPlatform<string>> ("AppFontFamily"),
 				Glyph = "\uE910",
 				Color = Resource<Color> ("White")
 			};
@@ -112,7 +112,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
 				BackgroundColor = Resource<Color> ("DarkBackgroundColor")
 			};
 			typeIcon.Source = new FontImageSource {
-				FontFamily = Resource<string> ("AppFontFamily"),
+				FontFamily = Resource<OnPlatform<string>> ("AppFontFamily"),
 				Glyph = "\uE919",
 				Color = Resource<Color> ("White")
 			};
