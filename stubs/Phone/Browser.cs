@@ -170,6 +170,7 @@ namespace ZalnoZo.Phone
             string r = null;
             if (set.Success) { var f = Field(set.Groups[1].Value); if (f != null) r = f.Value = set.Groups[3].Value; }
             else if (get.Success) r = Field(get.Groups[1].Value)?.Value;
+            else if (Regex.IsMatch(script, @"\.submit\(\)")) { _ = Submit(null); r = ""; }
             else if (Regex.IsMatch(script, "innerHTML|outerHTML")) r = Body;
             else if (Regex.IsMatch(script, "innerText|textContent")) r = Text;
             return Task.FromResult(r == null ? "null" : JsonConvert.SerializeObject(r));

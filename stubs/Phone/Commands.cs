@@ -79,6 +79,7 @@ namespace ZalnoZo.Phone
                 case TabbedPage t: t.CurrentPage = (Page)i.Extra; break;
                 case Browser b: Watch(b.Submit((WebField)i.Extra)); break;
                 case Switch or CheckBox: Toggle(i); break;
+                case Plugin.Segmented.Control.SegmentedControl sc: sc.SelectedSegment = (int)i.Extra; break;
                 case ListView or ItemsView: RowTap(i); break;
                 case View v: Raise(v); break;
             }
@@ -242,6 +243,7 @@ namespace ZalnoZo.Phone
 
         public void Dispose()
         {
+            if (current != this) return;
             Phone.Ui.Invoke(() => { Phone.Stop(); return 0; });
             Phone.Ui.Stop();
             current = null;

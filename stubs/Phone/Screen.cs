@@ -48,7 +48,7 @@ namespace ZalnoZo.Phone
                 foreach (var t in chain.OfType<TabbedPage>())
                     foreach (var c in t.Children) s.Add("", "tab", null, c.Title + (c == t.CurrentPage ? " *" : ""), t, c);
                 foreach (var ti in chain.AsEnumerable().Reverse().SelectMany(p => p.ToolbarItems))
-                    s.Add("", "toolbar", null, ti.Text, ti);
+                    s.Add("", "toolbar", null, string.IsNullOrEmpty(ti.Text) ? Icon(ti.IconImageSource) : ti.Text, ti);
             }
             s.Walk(page, "");
             if (Acr.UserDialogs.UserDialogs.Instance is Acr.UserDialogs.UserDialogsImpl ud)
@@ -83,6 +83,8 @@ namespace ZalnoZo.Phone
             e.GetType().GetProperties().Where(p => p.PropertyType == typeof(string) && p.Name.EndsWith("Text") && p.GetIndexParameters().Length == 0)
                 .OrderBy(p => p.Name == "Text" ? 0 : 1).Select(p => p.GetValue(e) as string).FirstOrDefault(t => !string.IsNullOrEmpty(t));
 
+        static string Icon(ImageSource source) => source switch { FileImageSource f => f.File, FontImageSource f => f.Glyph, _ => "" };
+
         static string Ph(string placeholder) => string.IsNullOrEmpty(placeholder) ? "" : $" ({placeholder})";
 
         public static bool Tappable(Element e) => e is View v && (v.GestureRecognizers.OfType<TapGestureRecognizer>().Any() || e.GetType().GetEvent("Clicked") != null);
@@ -101,8 +103,8 @@ namespace ZalnoZo.Phone
                 case Entry x: Add(ind, "entry", n, (x.IsPassword ? new string('*', x.Text?.Length ?? 0) : x.Text) + Ph(x.Placeholder), x); return;
                 case Editor x: Add(ind, "editor", n, x.Text + Ph(x.Placeholder), x); return;
                 case SearchBar x: Add(ind, "search", n, x.Text + Ph(x.Placeholder), x); return;
-                case Button x: Add(ind, "button", n, x.Text + (x.IsEnabled ? "" : " (disabled)"), x); return;
-                case ImageButton x: Add(ind, "button", n, "", x); return;
+                case Button x: Add(ind, "button", n, (string.IsNullOrEmpty(x.Text) ? Icon(x.ImageSource) : x.Text) + (x.IsEnabled ? "" : " (disabled)"), x); return;
+                case ImageButton x: Add(ind, "button", n, Icon(x.Source), x); return;
                 case Picker x: Add(ind, "picker", n, $"{(x.SelectedIndex >= 0 && x.SelectedIndex < x.Items.Count ? x.Items[x.SelectedIndex] : x.Title)} [{string.Join(" | ", x.Items)}]", x); return;
                 case Switch x: Add(ind, "switch", n, x.IsToggled ? "on" : "off", x); return;
                 case CheckBox x: Add(ind, "check", n, x.IsChecked ? "on" : "off", x); return;
@@ -112,6 +114,9 @@ namespace ZalnoZo.Phone
                 case ItemsView x: ItemRows(x, n, ind); return;
                 case WebView x: Web(x, n, ind); return;
                 case RefreshView x: Add(ind, "refresh", n, "", x).Hidden = true; break;
+                case Plugin.Segmented.Control.SegmentedControl x:
+                    for (int k = 0; k < x.Children.Count; k++) Add(ind, "button", n == null ? null : n + "#" + k, x.Children[k].Text + (k == x.SelectedSegment ? " *" : ""), x, k);
+                    return;
             }
             int at = Items.Count;
             if (Tappable(e)) Add(ind, "button", n, OwnText(e), e);

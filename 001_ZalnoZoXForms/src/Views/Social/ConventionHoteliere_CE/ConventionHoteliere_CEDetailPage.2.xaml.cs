@@ -69,8 +69,6 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
                     AppsHelper.Snack("Votre demande a été traitée avec succès.");
                     await Navigation.PopAsyncSafe();
                 }
-                else
-                    AppsHelper.Snack("L'action n'a pas pu être effectuée.");
             };
             view.Children.Add(button);
         }

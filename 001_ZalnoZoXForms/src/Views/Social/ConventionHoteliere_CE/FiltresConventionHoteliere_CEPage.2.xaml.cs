@@ -18,7 +18,8 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
             rdGroupEtablissment.CGRItemsSource = new Dictionary<string, bool> { { "Centre d'estivage", false }, { "Hôtel", false } };
             rdGroupVue.CGRItemsSource = new Dictionary<string, bool> { { "STANDARD", false }, { "VUE MER", false }, { "VUE PISCINE", false } };
             rdGroupFormule.CGRItemsSource = new Dictionary<string, bool> { { "PC", false }, { "PCM", false }, { "PCI", false } };
-            pickerNbrEnfants.ItemsSource = new List<string> { "TOUS", "0", "1", "2" };
+            pickerNbrEnfants.ItemsSource = new List<string> { "Autre", "0", "1", "2" };
+            pickerNbrEnfants.SelectedIndex = 0;
             viewAutoCompleted.IsVisible = false;
             txtCherche.TextChanged += (s, e) =>
             {
@@ -55,7 +56,7 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
                 TypeFormule = rdGroupFormule.GetSource(),
                 NbrEtoiles = new Dictionary<int, bool> { { 5, rdEtoileFive.CRChecked }, { 4, rdEtoileFour.CRChecked }, { 3, rdEtoileThree.CRChecked }, { 2, rdEtoileTwo.CRChecked }, { 1, rdEtoileOne.CRChecked } },
                 DateDebutFin = DateDebutFin,
-                NbrEnfant = pickerNbrEnfants.SelectedItem as string
+                NbrEnfant = pickerNbrEnfants.SelectedItem as string ?? "Autre"
             });
             await Navigation.PopAsyncSafe();
         }
