@@ -1,0 +1,127 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using ZalnoZo.Phone;
+
+namespace ZalnoZo.XForms.Tests
+{
+    [Collection("app")]
+    public class ConventionHoteliereTests
+    {
+        readonly AppFixture app;
+        public ConventionHoteliereTests(AppFixture app) => this.app = app;
+
+        async Task<PhoneHost> Hotels()
+        {
+            var phone = await app.SignInAsync("salaoui", "Samira2026!");
+            try
+            {
+                phone.Do("tap Social");
+                phone.Do("row Centres d'éstivages");
+                phone.WaitFor("1 / 4");
+                return phone;
+            }
+            catch { phone.Dispose(); throw; }
+        }
+
+        /// <summary>A call to the server as the app makes it, with salaoui's token.</summary>
+        async Task<JObject> Post(string action, object body)
+        {
+            using var http = new HttpClient();
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", app.Store.NewToken(app.Store.User("salaoui"), "", false).Value);
+            var res = await http.PostAsync($"{app.Url}/mobileapi/ConventionHoteliere/{action}", new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json"));
+            return JObject.Parse(await res.Content.ReadAsStringAsync());
+        }
+
+        async Task<long> Book(string action, int detail, string du, string au, int[] conjoints = null, int[] enfants = null)
+        {
+            var r = await Post(action, new { detail_offre_id = detail, dateEntree = DateTime.Parse(du), dateSortie = DateTime.Parse(au), listeEnfant = enfants ?? new int[0],
+                listeConjoint = conjoints ?? new int[0], isCollabParticipant = true, listeAccompagnateurs = new object[0], telephone = "0661234567" });
+            Assert.True((bool)r["success"], (string)r["message"]);
+            return (long)r["data"]["demande_id"];
+        }
+
+        [Fact]
+        public async Task CatalogueIsBrowsedAndFilteredBySearchAndDates()
+        {
+            using var phone = await Hotels();
+            Assert.Contains("Centre Cabo Negro Melvolix", phone.Screen());
+            phone.Do("tap iconFilter.png");
+            phone.Do("tap viewDateDebut");
+            phone.Do($"date dateDebut {DateTime.Today.AddDays(20):yyyy-MM-dd}");
+            phone.Do($"date dateFin {DateTime.Today.AddDays(22):yyyy-MM-dd}");
+            phone.Do("tap Valider");
+            phone.Do("type txtCherche agadir");
+            phone.Do("tap Valider");
+            var screen = phone.WaitFor("1 / 1");
+            Assert.Contains("Hôtel Atlas Melvolix", screen);
+            Assert.Contains("Agadir", screen);
+        }
+
+        [Fact]
+        public async Task MyBookingsListSentOnesButNotDrafts()
+        {
+            var sent = await Book("EnvoyerReservation", 31, "2027-03-01", "2027-03-05");
+            var draft = await Book("EnregistrerReservation", 21, "2027-03-10", "2027-03-12");
+            using var phone = await Hotels();
+            phone.Do("tap iconHistory.png");
+            var screen = phone.WaitFor("CH-" + sent);
+            Assert.Contains("Riad Mogador", screen);
+            Assert.Contains("En cours", screen);
+            Assert.DoesNotContain("CH-" + draft, screen);
+        }
+
+        [Fact]
+        public async Task AProposalIsAcceptedFromTheDashboardAndAwaitsPayment()
+        {
+            var id = await Book("EnvoyerReservation", 22, "2027-04-01", "2027-04-04", new[] { 501 }, new[] { 601 });
+            var r = app.Store.Get(id);
+            Assert.Equal(4500m, (decimal)r.Details["Montant"]);
+            r.SetStatus("ENCOURS", "Proposition");
+            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
+            phone.Do("tap Demandes");
+            var screen = phone.WaitFor("Demande N° : " + id);
+            screen = phone.Do("row Demande N° : " + id);
+            Assert.Contains("popup ShortConvetionHoteliereDetailsPopup", screen);
+            screen = phone.Do("tap ");
+            screen = phone.WaitFor("Accepter la proposition");
+            Assert.Contains("Refuser la proposition", screen);
+            Assert.DoesNotContain("Supprimer", screen);
+            phone.Do("tap Accepter la proposition");
+            phone.WaitFor("traitée avec succès");
+            Assert.Equal("En attente de paiement", r.StatusLabel);
+            Assert.Contains(app.Store.Data["epaiement"]["lignes"], l => (long?)l["DemandeEstivageId"] == id && (decimal)l["MontantTotal"] == 4500m);
+        }
+
+        [Fact]
+        public async Task ACancelTheStatusNoLongerAllowsIsRefused()
+        {
+            var id = await Book("EnvoyerReservation", 41, "2027-07-05", "2027-07-10");
+            using var phone = await Hotels();
+            phone.Do("tap iconHistory.png");
+            phone.WaitFor("CH-" + id);
+            var screen = phone.Do("row CH-" + id);
+            screen = phone.WaitFor("Annuler");
+            app.Store.Get(id).SetStatus("REFUS", "Refusée");
+            phone.Do("tap Annuler");
+            phone.WaitFor("Action impossible");
+            Assert.Equal("Refusée", app.Store.Get(id).StatusLabel);
+        }
+
+        [Fact]
+        public async Task AQuoteOutsideTheOfferPeriodsIsRefused()
+        {
+            var r = await Post("Reserver", new { detail_offre_id = 11, dateEntree = new DateTime(2027, 9, 10), dateSortie = new DateTime(2027, 9, 12), isCollabParticipant = true });
+            Assert.False((bool)r["success"]);
+            Assert.Contains("n'est pas disponible", (string)r["message"]);
+            r = await Post("Reserver", new { detail_offre_id = 11, dateEntree = new DateTime(2027, 7, 1), dateSortie = new DateTime(2027, 7, 3), isCollabParticipant = true, listeEnfant = new[] { 601 } });
+            Assert.True((bool)r["success"]);
+            Assert.Equal(500m, (decimal)r["data"]["Montant"]);
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using ZalnoZo.Server;
+
+namespace ZalnoZo.XForms.Tests
+{
+    [Collection("app")]
+    public class DashboardTests
+    {
+        readonly AppFixture app;
+        public DashboardTests(AppFixture app) => this.app = app;
+
+        Request Add(string owner, string code, string univers, string name, string status, string label, int daysAgo, JObject details = null, string approver = null)
+        {
+            var r = app.Store.Add(app.Store.User(owner), code, univers, name, name + " " + Guid.NewGuid().ToString("N")[..6], status, label, details, approver);
+            r.Created = DateTime.Now.AddDays(-daysAgo);
+            return r;
+        }
+
+        static int Row(string screen, Request r) => screen.IndexOf("Demande N° : " + r.Id);
+
+        [Fact]
+        public async Task DemandesMergesBothListsKeepsTheKnownServicesNewestFirst()
+        {
+            var access = Add("yidrissi", "DemandeAcces", "DAY2DAY", "Accès Site", "ENCOURS", "En cours", 3);
+            var room = Add("yidrissi", "ReservationSalleReunion", "DAY2DAY", "Salles de Réunions", "VALIDE", "Validée", 1);
+            var certificate = Add("yidrissi", "MELVOLIX_ETAT", "ADMINISTRATIF", "Attestations", "REFUS", "Refusée", 2);
+            var phoneChange = Add("yidrissi", "CHGT_PHONE", "ADMINISTRATIF", "Changement de téléphone", "ENCOURS", "En cours", 0);
+            var partner = Add("yidrissi", "PartenariatSocial", "SOCIAL", "Partenariats", "ENCOURS", "En cours", 0);
+            app.Store.User("yidrissi").HasAcceptedCNDPMobile = true;
+            using var phone = await app.SignInAsync("yidrissi", "Youssef2026!");
+            var screen = phone.Do("tap Demandes");
+            screen = phone.WaitFor("Demande N° : " + access.Id);
+            Assert.True(Row(screen, room) >= 0 && Row(screen, certificate) > Row(screen, room) && Row(screen, access) > Row(screen, certificate), screen);
+            Assert.Contains("REFUS", screen);
+            Assert.Equal(-1, Row(screen, phoneChange));
+            Assert.Equal(-1, Row(screen, partner));
+
+            app.Store.User("yidrissi").Devices.Clear();
+            screen = phone.Do("refresh DemandesListView");
+            Assert.Contains("Cet appareil n'est pas encore validé", screen);
+            Assert.True(Row(screen, access) >= 0 && Row(screen, room) >= 0, screen);
+            Assert.Equal(-1, Row(screen, certificate));
+        }
+
+        [Fact]
+        public async Task EachShortDetailKindOpensItsPopup()
+        {
+            var hotel = Add("salaoui", "DemandeReservationHotel", "SOCIAL", "Centres d'estivage", "ENCOURS", "En cours", 0,
+                new JObject { ["Etablissement"] = "Centre Ifrane Melvolix", ["Ville"] = "Ifrane", ["NombreAdultes"] = 2 });
+            var access = Add("salaoui", "DemandeAcces", "DAY2DAY", "Accès Site", "ENCOURS", "En cours", 0,
+                new JObject { ["DateDebutVisite"] = "20/01/2027", ["NombreVisiteur"] = 3 });
+            var room = Add("salaoui", "ReservationSalleReunion", "DAY2DAY", "Salles de Réunions", "VALIDE", "Validée", 0,
+                new JObject { ["ObjetReunion"] = "Revue trimestrielle", ["NombreParticipant"] = 8 });
+            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
+            phone.Do("tap Demandes");
+            phone.WaitFor("Demande N° : " + room.Id);
+
+            var screen = phone.Do("row Demande N° : " + hotel.Id);
+            Assert.Contains("popup ShortConvetionHoteliereDetailsPopup", screen);
+            Assert.Contains("Centre Ifrane Melvolix", screen);
+            phone.Do("back");
+
+            screen = phone.Do("row Demande N° : " + access.Id);
+            Assert.Contains("popup ShortAccesSiteDetailPopup", screen);
+            Assert.Contains("20/01/2027", screen);
+            Assert.Contains("AccesSiteEditPage", phone.Do("tap "));
+            phone.Do("back");
+
+            screen = phone.Do("row Demande N° : " + room.Id);
+            Assert.Contains("popup ShortSalleReunionDetailPopup", screen);
+            Assert.Contains("Revue trimestrielle", screen);
+            Assert.Contains("SalleReunionEditPage", phone.Do("tap "));
+        }
+
+        [Fact]
+        public async Task TasksListShowsWhatWaitsForTheManager()
+        {
+            var leave = Add("yidrissi", "MELVOLIX_ETAT", "ADMINISTRATIF", "Attestations", "ENCOURS", "En cours", 0, null, "kbennani");
+            using var phone = await app.SignInAsync("kbennani", "Karim2026!");
+            phone.Do("tap Demandes");
+            phone.Do("tap Tâches");
+            phone.WaitFor("Youssef IDRISSI : " + leave.Content);
+            Assert.Contains("Youssef IDRISSI : " + leave.Content, phone.Do("tap btnRefuser"));
+            Assert.Contains("Youssef IDRISSI : " + leave.Content, phone.Do("tap btnConfirmer"));
+            Assert.Equal("ENCOURS", leave.Status);
+        }
+    }
+}

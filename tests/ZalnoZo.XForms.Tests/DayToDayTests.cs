@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using ZalnoZo.Phone;
+using ZalnoZo.Server;
+using static ZalnoZo.Server.Endpoints.DayToDay;
+
+namespace ZalnoZo.XForms.Tests
+{
+    [Collection("app")]
+    public class DayToDayTests
+    {
+        readonly AppFixture app;
+        public DayToDayTests(AppFixture app) => this.app = app;
+
+        static readonly DateTime Demain = DateTime.Today.AddDays(1);
+        static readonly string Jour = Demain.ToString("yyyy-MM-dd");
+
+        /// <summary>The Day to Day tile stays hidden: a user who used the service before finds it in the frequently-used strip.</summary>
+        static string OpenFromStrip(PhoneHost phone, string code, string name)
+        {
+            Helpers.Settings.ClickedAppsList = JsonConvert.SerializeObject(new Dictionary<string, int> { [code] = 1 });
+            phone.Do("tap viewEspaceSocial");
+            phone.WaitFor("E-Paiements");
+            phone.Do("back");
+            phone.WaitFor("button: " + name);
+            return phone.Do("tap " + name);
+        }
+
+        /// <summary>An icon-only button or toolbar item, by its image; the first unnamed one when the screen shows no image names.</summary>
+        static string TapIcon(PhoneHost phone, string icon)
+        {
+            var screen = phone.Do("tap " + icon);
+            return screen.StartsWith("!! nothing named") ? phone.Do("tap ") : screen;
+        }
+
+        static string OpenFromDashboard(PhoneHost phone, Request r, string popup)
+        {
+            phone.Do("tap Demandes");
+            phone.WaitFor("Demande N° : " + r.Id);
+            Assert.Contains("popup " + popup, phone.Do("row Demande N° : " + r.Id));
+            return TapIcon(phone, "iconEyeWhite.png");
+        }
+
+        Request Acces(string status, string entite = "DSI") => AddAcces(app.Store, app.Store.User("salaoui"), JObject.FromObject(new
+        {
+            EntiteHote = entite, SelectedAcces = new[] { 2 }, IdVP = 302, DateHeureDebutVisite = Demain.AddHours(8), DateHeureFinVisite = Demain.AddHours(12),
+            Visiteurs = new[] { new { NomPrenomVisiteur = "Nadia Berrada", NumeroPieceIdentite = "X1", EntrepriseOrganisme = "Audit SA", FonctionVisiteur = "Auditrice" } }
+        }), status);
+
+        Request Salle(string status, string objet = "Point projet") => AddSalle(app.Store, app.Store.User("salaoui"), JObject.FromObject(new
+        {
+            Entite = "DSI", ObjectReunion = objet, IdVP = 301, DateDebutReunion = Demain, DateFinReunion = Demain, HeureDebutReunion = "14:00:00", HeureFinReunion = "15:00:00",
+            MoyenSalleReunionSelectedList = new[] { 2 }, ListePersonnes = new[] { new { NomPrenom = "Omar Tazi", EntrepriseOrganisme = "ZalnoZo" } }
+        }), status);
+
+        [Fact]
+        public async Task RequestSiteAccessForVisitors()
+        {
+            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
+            var screen = OpenFromStrip(phone, "DemandeAcces", "Accès Site");
+            Assert.Contains("NouvelleAccesSitePage", screen);
+            phone.Do("pick pickerTypeResponsable BENNANI");
+            phone.Do("type txtEntite Direction RH");
+            phone.Do($"date dateDebut {Jour}");
+            phone.Do("date dateHeuredebut 09:00");
+            phone.Do("date dateHeureFin 17:00");
+            phone.Do("tap Laboratoire");
+            Assert.Contains("Merci d'ajouter au moins un visiteur.", phone.Do("tap ENVOYER"));
+
+            Assert.Contains("popup NouvelleVisiteurPopup", phone.Do("tap addDarkBlue"));
+            phone.Do("type txtNom Tazi");
+            phone.Do("type txtPrenom Ali");
+            phone.Do("type txtEntrepriseOrganisme Acme");
+            phone.Do("type txtFonction Auditeur");
+            phone.Do("type txtNbrPieceIdentite AB123");
+            Assert.Contains("Tazi Ali", phone.Do("tap AJOUTER"));
+            screen = phone.Do("tap ENVOYER");
+            Assert.Contains("AccesSitePage", screen);
+            Assert.Contains("Votre demande d'accès a été envoyée.", screen);
+
+            var r = app.Store.Of(app.Store.User("salaoui"), "DemandeAcces").Last();
+            Assert.Contains("Demande N° : " + r.Id, screen);
+            Assert.Equal(EnCours, r.Status);
+            Assert.Equal("Tazi Ali", (string)r.Details["Visiteurs"][0]["NomPrenomVisiteur"]);
+            Assert.Equal(new[] { 4L }, r.Details["SelectedAcces"].Select(x => (long)x));
+            Assert.Equal(Demain.AddHours(17), (DateTime)r.Details["DateHeureFinVisite"]);
+        }
+
+        [Fact]
+        public async Task ListAndSearchMySiteAccessRequests()
+        {
+            Request first = Acces(EnCours, "Logistique"), second = Acces(EnCours, "Finance"), draft = Acces(Brouillon);
+            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
+            OpenFromStrip(phone, "DemandeAcces", "Accès Site");
+            var screen = TapIcon(phone, "iconHistory.png");
+            Assert.Contains("Demande N° : " + first.Id, screen);
+            Assert.Contains("Demande N° : " + second.Id, screen);
+            Assert.DoesNotContain("Demande N° : " + draft.Id, screen);
+
+            screen = phone.Do("type txtSearch " + second.Id);
+            Assert.Contains("Finance", screen);
+            Assert.DoesNotContain("Logistique", screen);
+        }
+
+        [Fact]
+        public async Task SeeEditAndSendASiteAccessDraft()
+        {
+            var r = Acces(Brouillon);
+            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
+            var screen = OpenFromDashboard(phone, r, "ShortAccesSiteDetailPopup");
+            Assert.Contains("AccesSiteEditPage", screen);
+            Assert.Contains("Nadia Berrada", screen);
+            Assert.Contains("time dateHeuredebut: 08:00", screen);
+            Assert.Contains("btnSend", screen);
+
+            phone.Do("type txtEntite DSI Casablanca");
+            phone.Do("date dateHeureFin 11:00");
+            Assert.Contains("Votre demande a été enregistrée.", phone.Do("tap btnSave"));
+            Assert.Equal("DSI Casablanca", (string)r.Details["EntiteHote"]);
+            Assert.Equal(Demain.AddHours(11), (DateTime)r.Details["DateHeureFinVisite"]);
+
+            OpenFromDashboard(phone, r, "ShortAccesSiteDetailPopup");
+            Assert.Contains("Votre demande d'accès a été envoyée.", phone.Do("tap btnSend"));
+            Assert.Equal(EnCours, r.Status);
+            screen = OpenFromDashboard(phone, r, "ShortAccesSiteDetailPopup");
+            Assert.Contains("btnCancel", screen);
+            Assert.DoesNotContain("btnSend", screen);
+            Assert.DoesNotContain("btnSave", screen);
+        }
+
+        [Fact]
+        public async Task ACancelledSiteAccessRequestNoLongerOffersItsActions()
+        {
+            var r = Acces(EnCours);
+            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
+            OpenFromDashboard(phone, r, "ShortAccesSiteDetailPopup");
+            Assert.Contains("Votre demande a été annulée.", phone.Do("tap btnCancel"));
+            Assert.Equal(Annulee, r.Status);
+
+            var screen = OpenFromDashboard(phone, r, "ShortAccesSiteDetailPopup");
+            Assert.Contains("AccesSiteEditPage", screen);
+            foreach (var button in new[] { "btnSend", "btnSave", "btnCancel", "btnDelete" })
+                Assert.DoesNotContain(button, screen);
+        }
+
+        [Fact]
+        public async Task BookAMeetingRoom()
+        {
+            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
+            var screen = OpenFromStrip(phone, "ReservationSalleReunion", "Salles de Réunions");
+            Assert.Contains("NouvelleSalleReunionPage", screen);
+            phone.Do("pick pickerTypeResponsable AMRANI");
+            phone.Do("type txtEntite Direction RH");
+            phone.Do("type txtObjectReunion Revue budget");
+            phone.Do("tap Vidéoprojecteur");
+            Assert.Contains("popup NouvelleParticipantPopup", phone.Do("tap addDarkBlue.png"));
+            phone.Do("type txtNom Idrissi");
+            phone.Do("type txtPrenom Youssef");
+            phone.Do("type txtEntretienOrganisme ZalnoZo");
+            Assert.Contains("Idrissi Youssef", phone.Do("tap AJOUTER"));
+            phone.Do("date dateHeuredebut 10:00");
+            phone.Do("date dateHeureFin 09:00");
+            Assert.Contains("La fin de la réunion doit être postérieure à son début.", phone.Do("tap ENVOYER"));
+
+            phone.Do("date dateHeureFin 12:00");
+            screen = phone.Do("tap ENVOYER");
+            Assert.Contains("SalleReunionPage", screen);
+            var r = app.Store.Of(app.Store.User("salaoui"), "ReservationSalleReunion").Last();
+            Assert.Contains("Demande N° : " + r.Id, screen);
+            Assert.Contains("Revue budget", screen);
+            Assert.Equal(EnCours, r.Status);
+            Assert.Equal(new[] { 1L }, r.Details["MoyenSalleReunionSelectedList"].Select(x => (long)x));
+            Assert.Equal("12:00:00", (string)r.Details["HeureFinReunion"]);
+        }
+
+        [Fact]
+        public async Task ListAndSearchMyMeetingRoomBookings()
+        {
+            Request first = Salle(EnCours, "Comité achats"), second = Salle(EnCours, "Atelier sécurité");
+            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
+            OpenFromStrip(phone, "ReservationSalleReunion", "Salles de Réunions");
+            var screen = TapIcon(phone, "iconHistory.png");
+            Assert.Contains("Comité achats", screen);
+            Assert.Contains("Atelier sécurité", screen);
+
+            screen = phone.Do("type txtSearch atelier");
+            Assert.Contains("Demande N° : " + second.Id, screen);
+            Assert.DoesNotContain("Demande N° : " + first.Id, screen);
+        }
+
+        [Fact]
+        public async Task SeeEditAndCancelAMeetingRoomBooking()
+        {
+            var r = Salle(Brouillon);
+            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
+            var screen = OpenFromDashboard(phone, r, "ShortSalleReunionDetailPopup");
+            Assert.Contains("SalleReunionEditPage", screen);
+            Assert.Contains("Omar Tazi", screen);
+            Assert.Contains("time dateHeuredebut: 14:00", screen);
+            Assert.DoesNotContain("btnSend", screen);
+
+            phone.Do("type txtObjectReunion Point projet final");
+            phone.Do("tap btnSave");
+            Assert.Equal("Point projet final", (string)r.Details["ObjectReunion"]);
+            Assert.Equal(Brouillon, r.Status);
+
+            OpenFromDashboard(phone, r, "ShortSalleReunionDetailPopup");
+            phone.Do("tap btnCancel");
+            Assert.Equal(Annulee, r.Status);
+            screen = OpenFromDashboard(phone, r, "ShortSalleReunionDetailPopup");
+            Assert.DoesNotContain("btnSave", screen);
+            Assert.DoesNotContain("btnCancel", screen);
+        }
+    }
+}

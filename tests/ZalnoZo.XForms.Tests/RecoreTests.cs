@@ -1,0 +1,44 @@
+using System.Threading.Tasks;
+using Xunit;
+
+namespace ZalnoZo.XForms.Tests
+{
+    [Collection("app")]
+    public class RecoreTests
+    {
+        readonly AppFixture app;
+        public RecoreTests(AppFixture app) => this.app = app;
+
+        [Fact]
+        public async Task RecoreShowsEachTypeWithItsCorrespondent()
+        {
+            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
+            phone.Do("tap viewEspaceAdministratif");
+            phone.WaitFor("Recore");
+            var screen = phone.Do("row Recore");
+            Assert.Contains("RecorePage", screen);
+            Assert.Contains("labelFullName: Mr DUPONT JEAN", screen);
+            screen = phone.Do("pick pickerTypeRecore Avance");
+            Assert.Contains("labelFullName: Mme Martin Claire", screen);
+            Assert.Contains("Tel : 06 00 00 00 02", screen);
+            Assert.Contains("Le montant minimal à demander est 5000 DH", screen);
+            Assert.DoesNotContain("Formulaire de demande d'affiliation", screen);
+            Assert.Contains("popup RecoreInfoPopup", phone.Do("tap info_blanc.png"));
+        }
+
+        [Fact]
+        public async Task RcarTileOpensRcarWithItsCorrespondents()
+        {
+            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
+            phone.Do("tap viewEspaceAdministratif");
+            phone.WaitFor("RCAR");
+            var screen = phone.Do("row RCAR");
+            Assert.Contains("RCARPage", screen);
+            Assert.Contains("labelFullName: Mr DUPONT JEAN", screen);
+            screen = phone.Do("tap Liquidation");
+            Assert.Contains("labelFullName: Mr MARTIN PAUL", screen);
+            Assert.Contains("labelMail: Paul.MARTIN@company.example", screen);
+            Assert.Contains("popup RCARInfoPopup", phone.Do("tap info_blanc.png"));
+        }
+    }
+}
