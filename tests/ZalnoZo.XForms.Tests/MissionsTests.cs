@@ -117,5 +117,44 @@ namespace ZalnoZo.XForms.Tests
             Assert.Contains("Refusée", employee.Screen());
             Assert.Contains("Budget non prévu", employee.Do("tap 2"));
         }
+
+        [Fact]
+        public async Task ApprovedMissionOrderDownloads()
+        {
+            var r = Mission("salaoui", Purpose("Formation Safi"), 2);
+            using var phone = await Team();
+            phone.Do("row 1");
+            phone.WaitFor("Demande N° " + r.Id);
+            phone.Do("tap Valider");
+            phone.Do("answer Approuver");
+            phone.Do("tap CONFIRMER");
+            phone.WaitFor("MonEquipePage");
+            Assert.Equal("VALIDE", app.Store.Get(r.Id).Status);
+            phone.Do("tap Déplacement");
+            phone.WaitFor("Validée");
+            phone.Do("row 1");
+            phone.WaitFor("Demande N° " + r.Id);
+            phone.Do("tap Informations");
+            Assert.Contains("Télécharger OM", phone.Do("tap Actions"));
+            phone.Do("answer Télécharger OM");
+            Assert.Contains("opened: ", phone.WaitFor($"OM_{r.Id}"));
+        }
+
+        [Fact]
+        public async Task DraftMissionEditedAndSentWithAComment()
+        {
+            var r = Mission("salaoui", Purpose("Visite Safi"), 1);
+            using var phone = await Detail("salaoui", "Samira2026!", r);
+            Assert.Contains("supprimer cet trajet", phone.Do("tap Supprimer"));
+            Assert.DoesNotContain("Casablanca - Siège → Jorf Lasfar", phone.Do("tap SUPPRIMER"));
+            Assert.Contains("Envoyer au manager", phone.Do("tap Valider"));
+            Assert.Contains("popup ConfirmationPopUp", phone.Do("answer Envoyer au manager"));
+            phone.Do("type editorComment Trajet retour en train");
+            phone.Do("tap CONFIRMER");
+            for (int i = 0; i < 50 && app.Store.Get(r.Id).Status != "ENCOURS"; i++) await Task.Delay(100);
+            Assert.Equal("ENCOURS", app.Store.Get(r.Id).Status);
+            Assert.Contains(app.Store.Get(r.Id).History, h => h.Comment == "Trajet retour en train");
+            Assert.Single((JArray)app.Store.Get(r.Id).Details["TRAJETS"]);
+        }
     }
 }
