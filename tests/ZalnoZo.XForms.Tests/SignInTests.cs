@@ -39,6 +39,20 @@ namespace ZalnoZo.XForms.Tests
         }
 
         [Fact]
+        public async Task DeviceValidationRetriesAtMostTwiceWhileTheDeviceIsNotValidated()
+        {
+            using var phone = app.Phone();
+            var first = app.Store.NewToken(app.Store.User("salaoui"), "appareil-" + System.Guid.NewGuid().ToString("N"), true).Value;
+            var result = await ZalnoZo.XForms.Services.ApiCalls.VAllSMS("", first, "ValidationMachine", "https://authapi.example/ADToken");
+            Assert.Equal("ATT_VAL_MACHINE", result.WsErrorMessageCode);
+            var retried = ZalnoZo.XForms.Helpers.Settings.RefreshToken; // kept before the second and last retry
+            Assert.NotEqual(first, retried);
+            Assert.Null(app.Store.Token(first, true));
+            Assert.Null(app.Store.Token(retried, true)); // exchanged by the third call
+            Assert.NotNull(app.Store.Token(result.refresh_token, true)); // no fourth call
+        }
+
+        [Fact]
         public void WrongPasswordIsRefusedByTheGateway()
         {
             using var phone = app.Phone();

@@ -44,7 +44,7 @@ namespace ZalnoZo.XForms.ViewModels
         /// Catalogue of every shortcut, grouped by area through LocalEcpace. Ids are not in area
         /// order (14 belongs to SOCIAL), so nothing should rely on them being contiguous.
         /// </summary>
-        public List<EspacesDto> ServiceList = new List<EspacesDto>()
+        public static List<EspacesDto> ServiceList = new List<EspacesDto>()
             {
                 //localEspaceAdminstratif
                 new EspacesDto() {Id=1, LocalEcpace=AppEcpace.ADMINISTRATIF,LocalName=LocalAppNames.DonnesAdministratives,Image= "iconAdministrative.png", Destination = typeof(DonnesAdministrativesPage) ,Name="Données administratives"},
