@@ -41,7 +41,7 @@ namespace ZalnoZo.Phone
             {
                 case "": case "show": break;
                 case "quit": Phone.Quit = true; break;
-                case "tap": Tap(Find(rest, "button", "toolbar", "tab", "submit", "row", "switch", "check")); break;
+                case "tap": Tap(Find(rest, "button", "toolbar", "tab", "submit", "row", "switch", "check", "link")); break;
                 case "type":
                     var (name, text) = Split(rest);
                     TypeIn(Find(name, typeKinds), text);
@@ -81,6 +81,7 @@ namespace ZalnoZo.Phone
                 case Switch or CheckBox: Toggle(i); break;
                 case Plugin.Segmented.Control.SegmentedControl sc: sc.SelectedSegment = (int)i.Extra; break;
                 case ListView or ItemsView: RowTap(i); break;
+                case Label l when i.Extra is Span sp: sp.GestureRecognizers.OfType<TapGestureRecognizer>().ToList().ForEach(g => g.SendTapped(l)); break;
                 case View v: Raise(v); break;
             }
         }

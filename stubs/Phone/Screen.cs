@@ -99,6 +99,8 @@ namespace ZalnoZo.Phone
                 case Label l:
                     var t = l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(x => x.Text)) : l.Text;
                     if (!string.IsNullOrWhiteSpace(t)) Add(ind, "label", n, t.Trim());
+                    foreach (var sp in l.FormattedText?.Spans.Where(x => x.GestureRecognizers.OfType<TapGestureRecognizer>().Any()) ?? Enumerable.Empty<Span>())
+                        Add(ind + "  ", "link", n, sp.Text?.Trim(), l, sp);
                     return;
                 case Entry x: Add(ind, "entry", n, (x.IsPassword ? new string('*', x.Text?.Length ?? 0) : x.Text) + Ph(x.Placeholder), x); return;
                 case Editor x: Add(ind, "editor", n, x.Text + Ph(x.Placeholder), x); return;

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -71,6 +74,29 @@ namespace ZalnoZo.XForms.Tests
             var screen = phone.WaitFor("field username");
             Assert.Contains("LoginF5Page", screen);
             Assert.DoesNotContain("tab:", screen);
+        }
+
+        [Fact]
+        public void GuestVerifiesAnEDocumentVisitsTheSiteAndGoesBack()
+        {
+            using var phone = app.Phone();
+            phone.WaitFor("field username");
+            ZalnoZo.Phone.Phone.Ui.Invoke(() =>
+            {
+                var login = Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Prepend(Xamarin.Forms.Application.Current.MainPage).OfType<Views.Login.LoginF5Page>().First();
+                typeof(Views.Login.LoginF5Page).GetMethod("GuestClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(login, new object[] { login, EventArgs.Empty });
+                return 0;
+            });
+            phone.WaitFor("modal GuestPage");
+            var screen = phone.Do("tap Vérifier un E-document");
+            Assert.Contains("modal E_DocumentPage", screen);
+            Assert.Contains("is disabled", phone.Do("tap btnVerifer"));
+            Assert.Contains("modal GuestPage", phone.Do("back"));
+            phone.Do("tap About MELVOLIX");
+            Assert.Contains("opened: https://www.ocpgroup.example/", phone.WaitFor("opened:"));
+            phone.Do("tap Retour");
+            screen = phone.WaitFor("field username");
+            Assert.DoesNotContain("GuestPage", screen);
         }
 
         [Fact]

@@ -23,7 +23,11 @@ namespace ZalnoZo.XForms.Tests
             Assert.Contains("Tel : 06 00 00 00 02", screen);
             Assert.Contains("Le montant minimal à demander est 5000 DH", screen);
             Assert.DoesNotContain("Formulaire de demande d'affiliation", screen);
-            Assert.Contains("popup RecoreInfoPopup", phone.Do("tap info_blanc.png"));
+            screen = phone.Do("tap info_blanc.png");
+            Assert.Contains("popup RecoreInfoPopup", screen);
+            Assert.Contains("link: www.cnra.ma", screen);
+            phone.Do("tap www.cnra.ma");
+            phone.WaitFor("opened: https://www.cnra.ma/");
         }
 
         [Fact]
