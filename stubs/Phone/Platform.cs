@@ -1,5 +1,6 @@
 // Stands in for the phone's platform: Xamarin.Forms' Android services, one UI thread, modal navigation and the app's platform interfaces.
 using System;
+using System.Globalization;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,6 +34,7 @@ namespace ZalnoZo.Phone
         void Loop()
         {
             SetSynchronizationContext(this);
+            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("fr-FR"); // the phone's language
             foreach (var (run, busy) in queue.GetConsumingEnumerable())
             {
                 try { run(); AfterEach?.Invoke(); }
