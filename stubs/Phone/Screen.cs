@@ -129,6 +129,8 @@ namespace ZalnoZo.Phone
                 Items.RemoveRange(at + 1, Items.Count - at - 1);
                 if (string.IsNullOrEmpty(Items[at].Text)) Items[at].Text = string.Join(" ", inner);
             }
+            else if (Tappable(e) && string.IsNullOrEmpty(Items[at].Text))
+                Items[at].Text = string.Join(" ", Items.Skip(at + 1).Where(i => i.Kind == "label").Select(i => i.Text));
         }
 
         void Row(string ind, string list, int k, object target, object extra, Action<string> walk)

@@ -64,6 +64,52 @@ namespace ZalnoZo.XForms.Tests
         }
 
         [Fact]
+        public async Task AStayIsBookedWithFamilyAndACompanionThenSentOnceTheHouseRulesAreAccepted()
+        {
+            using var phone = await Hotels();
+            phone.Do("tap btnReserver");
+            phone.WaitFor("250 MAD");
+            phone.Do("tap viewDateDebut");
+            phone.Do("date dateDebut 2027-07-01");
+            phone.Do("date dateFin 2027-07-04");
+            phone.Do("tap Valider");
+            phone.WaitFor("750 MAD");
+            phone.Do("tap btnAddFamille");
+            phone.Do("tap ALAOUI Yasmine");
+            phone.Do("tap ALAOUI Mehdi");
+            phone.Do("tap BtnConfirmer");
+            phone.WaitFor("1500 MAD");
+            phone.Do("tap btnAddAccompagnateur");
+            phone.Do("type txtNom BENNIS");
+            phone.Do("type txtPrenom Fatima");
+            phone.Do("pick pickerLienFamilial Parent");
+            phone.Do("tap AJOUTER");
+            phone.WaitFor("2250 MAD");
+            phone.Do("type txtNumeroTel 0661234567");
+            phone.Do("tap btnEnvoyer");
+            phone.Do("answer Envoyer");
+            Assert.Contains("Veuillez accepter le règlement intérieur", phone.Do("tap Valider"));
+            phone.Do("toggle chkAccepte");
+            phone.Do("tap Valider");
+            var r = app.Store.Of(app.Store.User("salaoui"), "DemandeReservationHotel").OrderByDescending(x => x.Created).First();
+            phone.WaitFor("CH-" + r.Id);
+            Assert.Equal("En cours", r.StatusLabel);
+            Assert.Equal(2250m, (decimal)r.Details["Montant"]);
+            foreach (var _ in Enumerable.Range(0, 4)) phone.Do("back");
+            phone.Do("tap Demandes");
+            Assert.Contains("Centre Cabo Negro Melvolix (Tétouan) du 01/07/2027 au 04/07/2027", phone.WaitFor("Demande N° : " + r.Id));
+        }
+
+        [Fact]
+        public async Task AStayOverlappingAnotherOfMyBookingsIsRefused()
+        {
+            await Book("EnvoyerReservation", 31, "2027-05-10", "2027-05-14");
+            var r = await Post("Reserver", new { detail_offre_id = 21, dateEntree = new DateTime(2027, 5, 12), dateSortie = new DateTime(2027, 5, 15), isCollabParticipant = true });
+            Assert.False((bool)r["success"]);
+            Assert.Contains("déjà une réservation", (string)r["message"]);
+        }
+
+        [Fact]
         public async Task MyBookingsListSentOnesButNotDrafts()
         {
             var sent = await Book("EnvoyerReservation", 31, "2027-03-01", "2027-03-05");

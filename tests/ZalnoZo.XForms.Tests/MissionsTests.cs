@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
@@ -32,7 +33,7 @@ namespace ZalnoZo.XForms.Tests
         }
 
         /// <summary>A mission sent as the app sends it (AjouterMission): step 1 keeps it as a draft, step 2 sends it to the manager.</summary>
-        Request Mission(string login, string purpose, int step)
+        Request Mission(string login, string purpose, int step, string type = "R")
         {
             var day = DateTime.Today.AddDays(7);
             var answer = Post(login, "AjouterMission", new JObject
@@ -40,7 +41,7 @@ namespace ZalnoZo.XForms.Tests
                 ["Profile"] = "EMPLOYE", ["StepId"] = step,
                 ["MissionDetails"] = new JObject
                 {
-                    ["OBJET_MISSION"] = purpose, ["TYPE_MISSION"] = "R", ["COMMENT_MISSION"] = "Revue trimestrielle", ["SITE_AFFECTATION"] = 1,
+                    ["OBJET_MISSION"] = purpose, ["TYPE_MISSION"] = type, ["COMMENT_MISSION"] = "Revue trimestrielle", ["SITE_AFFECTATION"] = 1,
                     ["TRAJETS"] = new JArray(Leg(1, 2, day.AddHours(8), 104, "VS", "SITE", "SITE"), Leg(2, 1, day.AddDays(2).AddHours(17), 104, "VS", "AUCUN", "INDEM"))
                 }
             });
@@ -71,6 +72,69 @@ namespace ZalnoZo.XForms.Tests
             phone.Do("tap Dép Approbateur");
             phone.WaitFor("row MissionListView");
             return phone;
+        }
+
+        /// <summary>The new-mission page opened as the app's own code opens it: a DeplacementViewModel on the current page's
+        /// navigation (the Administratif space, pushed on the app's main navigation) runs NouvelleMissionCommand.</summary>
+        async Task<PhoneHost> NewMission()
+        {
+            var phone = await app.SignInAsync("salaoui", "Samira2026!");
+            phone.Do("tap viewEspaceAdministratif");
+            phone.WaitFor("EspacesPage");
+            ZalnoZo.Phone.Phone.Ui.Invoke(() => { new ZalnoZo.XForms.ViewModels.DeplacementViewModel(ZalnoZo.Phone.Phone.Chain[^1].Navigation, null, null).NouvelleMissionCommand.Execute(null); return 0; });
+            phone.WaitFor("Déplacement professionnel");
+            return phone;
+        }
+
+        [Fact]
+        public async Task NewMissionCreatedOnThePhone()
+        {
+            using var phone = await NewMission();
+            var purpose = Purpose("Audit Safi");
+            phone.Do("tap \uE900"); // Formation
+            phone.Do("type \"Ecrire ici\" " + purpose);
+            phone.Do("tap SUIVANT");
+            Assert.Contains("AjouterTrajetPage", phone.Do("tap \uE908")); // AJOUTER UN TRAJET
+            phone.Do("pick pickerArrive Safi");
+            phone.Do("date dateDepart " + DateTime.Today.AddDays(28).ToString("yyyy-MM-dd"));
+            phone.Do("date timeDepart 08:00");
+            Assert.Contains("Casablanca - Siège → Safi", phone.Do("tap AJOUTER"));
+            var screen = phone.Do("tap SUIVANT");
+            Assert.Contains(purpose, screen);
+            Assert.Contains("Type de Mission : Formation", screen);
+            Assert.Contains("°C", phone.Do("tap \uE90A")); // the full map, with each site's weather
+            phone.Do("back");
+            Assert.Contains("Envoyer au manager", phone.Do("tap Actions"));
+            var list = phone.Do("answer Envoyer au manager");
+            var r = Assert.Single(app.Store.Requests(x => x.Content == purpose));
+            Assert.Equal("ENCOURS", r.Status);
+            Assert.Equal(3, (int)r.Details["TRAJETS"][0]["SITE_DESTINATION"]); // Safi
+            Assert.Contains("MissionsPage", list);
+            Assert.Contains($"[1] {DateTime.Today.AddDays(28):dd/MM/yyyy} | au | {DateTime.Today.AddDays(28):dd/MM/yyyy} | Formation | Casablanca - Siège|Safi | En cours", list);
+        }
+
+        [Fact]
+        public async Task MyMissionsListedSearchedAndFiltered()
+        {
+            var chantier = Mission("salaoui", Purpose("Chantier Khouribga"), 2, "C");
+            Mission("salaoui", Purpose("Revue Jorf"), 1);
+            var days = $"{DateTime.Today.AddDays(7):dd/MM/yyyy} | au | {DateTime.Today.AddDays(9):dd/MM/yyyy}";
+            using var phone = await NewMission();
+            phone.Do("tap iconHistory.png");
+            var screen = phone.WaitFor("MissionsPage");
+            Assert.Contains($"[1] {days} | Réunion | Casablanca - Siège|Jorf Lasfar|Casablanca - Siège | Brouillon", screen);
+            Assert.Contains($"[2] {days} | Chantier | Casablanca - Siège|Jorf Lasfar|Casablanca - Siège | En cours", screen);
+            Assert.Contains("popup FiltresMissionsPopup", phone.Do("tap iconFilter.png"));
+            phone.Do("tap Réunion");
+            screen = phone.Do("tap APPLIQUER LES FILTRES");
+            Assert.Contains($"[1] {days} | Réunion", screen);
+            Assert.DoesNotContain("Chantier |", screen);
+            screen = phone.Do($"type \"\" {chantier.Id}"); // the search field
+            Assert.Contains($"[1] {days} | Chantier", screen);
+            Assert.DoesNotContain("[2] ", screen);
+            phone.Do("row 1");
+            Assert.Contains("Objet : " + chantier.Content, phone.WaitFor("Demande N° " + chantier.Id));
+            Assert.Contains("InformaionsPage", phone.Do("tap Informations"));
         }
 
         [Fact]
@@ -147,6 +211,15 @@ namespace ZalnoZo.XForms.Tests
             using var phone = await Detail("salaoui", "Samira2026!", r);
             Assert.Contains("supprimer cet trajet", phone.Do("tap Supprimer"));
             Assert.DoesNotContain("Casablanca - Siège → Jorf Lasfar", phone.Do("tap SUPPRIMER"));
+            Assert.Contains("AjouterTrajetPage", phone.Do("tap Ajouter un trajet"));
+            phone.Do("pick pickerArrive Safi");
+            Assert.Contains("Casablanca - Siège → Safi", phone.Do("tap AJOUTER"));
+            phone.Do("tap Informations");
+            phone.Do("tap Actions");
+            phone.Do("answer Modifier les informations");
+            phone.Do("type entryObjectMission " + r.Content + " et Safi");
+            Assert.Contains(r.Content + " et Safi", phone.Do("tap ✓"));
+            phone.Do("back");
             Assert.Contains("Envoyer au manager", phone.Do("tap Valider"));
             Assert.Contains("popup ConfirmationPopUp", phone.Do("answer Envoyer au manager"));
             phone.Do("type editorComment Trajet retour en train");
@@ -154,7 +227,8 @@ namespace ZalnoZo.XForms.Tests
             for (int i = 0; i < 50 && app.Store.Get(r.Id).Status != "ENCOURS"; i++) await Task.Delay(100);
             Assert.Equal("ENCOURS", app.Store.Get(r.Id).Status);
             Assert.Contains(app.Store.Get(r.Id).History, h => h.Comment == "Trajet retour en train");
-            Assert.Single((JArray)app.Store.Get(r.Id).Details["TRAJETS"]);
+            Assert.Equal(new[] { 1, 3 }, ((JArray)app.Store.Get(r.Id).Details["TRAJETS"]).Select(l => (int)l["SITE_DESTINATION"]));
+            Assert.EndsWith(" et Safi", app.Store.Get(r.Id).Content);
         }
     }
 }

@@ -1639,8 +1639,7 @@ namespace ZalnoZo.XForms.ViewModels
                     try
                     {
                         CanOpenDetailTraject = false;
-                        // Departure sites come from the edit init data, but the option lists come
-                        // from the creation init data, so both must have been loaded. IsDetailMode
+                        // Sites and option lists come from the edit init data. IsDetailMode
                         // routes the result into TrajectsDetailList without map pins.
                         var trajet = new AjouterTrajetPage(new DtoAddTraject
                         {
@@ -1658,9 +1657,9 @@ namespace ZalnoZo.XForms.ViewModels
                                 .Distinct()
                                 .ToList(),
                             ArrivalTrajectSitesList = new List<ListSites>(),
-                            HebergementTrajectList = DeplacementInitCreateData.ListTypePecHebergement.ToList(),
-                            RestarantTrajectList = DeplacementInitCreateData.ListTypePecRestarant.ToList(),
-                            TransportTrajectList = DeplacementInitCreateData.ListTypePecTransport.ToList(),
+                            HebergementTrajectList = DeplacementInitEditData.ListTypePecHebergement.ToList(),
+                            RestarantTrajectList = DeplacementInitEditData.ListTypePecRestarant.ToList(),
+                            TransportTrajectList = DeplacementInitEditData.ListTypePecTransport.ToList(),
                             IsDetailMode = true
                         });
                         trajet.BindingContext = this;
@@ -1738,7 +1737,7 @@ namespace ZalnoZo.XForms.ViewModels
                         {
                             InstanceId = model.IsNewItem? model.InstanceId.ToString(): model.TRAJET_ID.ToString(),
                             Order = model.ORDRE_TRAJET,
-                            DepartureTrajectSitesList = DeplacementInitCreateData.ListSitesDistances
+                            DepartureTrajectSitesList = DeplacementInitEditData.ListSitesDistances
                                 .GroupBy(g => g.SiteDepartId)
                                 .Select(x => new ListSites
                                 {
@@ -1749,9 +1748,9 @@ namespace ZalnoZo.XForms.ViewModels
                                 .Distinct()
                                 .ToList(),
                             ArrivalTrajectSitesList = new List<ListSites>(),
-                            HebergementTrajectList = DeplacementInitCreateData.ListTypePecHebergement,
-                            RestarantTrajectList = DeplacementInitCreateData.ListTypePecRestarant,
-                            TransportTrajectList = DeplacementInitCreateData.ListTypePecTransport,
+                            HebergementTrajectList = DeplacementInitEditData.ListTypePecHebergement,
+                            RestarantTrajectList = DeplacementInitEditData.ListTypePecRestarant,
+                            TransportTrajectList = DeplacementInitEditData.ListTypePecTransport,
                             SelectedTrajectDepartureSite = new ListSites { SiteId = model.SITE_DEPART, SiteLibelle = model.SITE_DEPART_NAME },
                             SelectedTrajectDepartureDate = datedepart,
                             SelectedTrajectArrivalSite = new ListSites { SiteId = model.SITE_DESTINATION, SiteLibelle = model.SITE_DESTINATION_NAME },

@@ -295,7 +295,7 @@ namespace ZalnoZo.XForms.Views.Demande
                     // model passed carries only the id, as TrId.
                     case "HC_MISSIONS":
 
-                        var mission_vm = new ViewModels.DeplacementViewModel(this.Navigation, null, null);
+                        var mission_vm = new ViewModels.DeplacementViewModel(Application.Current.MainPage.Navigation, null, null);
 
                         Models.DtoApiDeplacementListe mission_model = new Models.DtoApiDeplacementListe() { TrId = request.DemandeId };
 

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using ZalnoZo.XForms.Models;
-using ZalnoZo.XForms.Utils;
-using ZalnoZo.XForms.Utils.Enums;
 using ZalnoZo.XForms.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

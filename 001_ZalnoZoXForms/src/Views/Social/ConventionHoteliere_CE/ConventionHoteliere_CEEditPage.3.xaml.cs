@@ -1,13 +1,8 @@
 using FFImageLoading.Forms;
-using ZalnoZo.XForms.Constants;
 using ZalnoZo.XForms.Controles;
-using ZalnoZo.XForms.Converters;
 using ZalnoZo.XForms.Helpers;
 using ZalnoZo.XForms.Models;
 using ZalnoZo.XForms.Services;
-using ZalnoZo.XForms.Views.Popup;
-using ZalnoZo.XForms.Views.Popup.ListingPopup;
-using ZalnoZo.XForms.Views.Social.Popup;
 using PanCardView.Extensions;
 using System;
 using Xamarin.Essentials;
@@ -21,8 +16,6 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ConventionHoteliere_CEEditPage : BasePage
     {
-        CECalendrierPage CECalendrierPage;
-
         private void aov()
         {
             // Both dates go in as default(DateTime), which is DateTime.MinValue (1 Jan 0001),

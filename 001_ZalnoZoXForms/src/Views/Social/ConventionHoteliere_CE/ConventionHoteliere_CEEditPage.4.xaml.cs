@@ -1,5 +1,3 @@
-using ZalnoZo.Logic.Core.Domain;
-using ZalnoZo.Logic.Core.Presentation.Social.ConventionHoteliere_CE;
 using ZalnoZo.XForms.Controles;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

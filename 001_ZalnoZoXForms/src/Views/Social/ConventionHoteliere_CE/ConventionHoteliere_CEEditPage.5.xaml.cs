@@ -1,5 +1,4 @@
 using ZalnoZo.XForms.Controles;
-using ZalnoZo.XForms.CustomRenderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Span = Xamarin.Forms.Span;

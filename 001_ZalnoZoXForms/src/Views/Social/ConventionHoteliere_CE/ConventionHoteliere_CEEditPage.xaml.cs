@@ -12,7 +12,6 @@ using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Rg.Plugins.Popup.Services;
 namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
 {
-    [Xamarin.Forms.Xaml.XamlFilePathAttribute("Views/Social/ConventionHoteliere_CE/ConventionHoteliere_CEEditPage.xaml")]
     public partial class ConventionHoteliere_CEEditPage : BasePage
     {
         public ConventionHoteliere_CEEditPage(ConventionHoteliere_CEViewModel vm)
@@ -24,6 +23,8 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
             currentDate = DateTime.Now;
             this.EffectDelay = 5;
             this.InitializeComponent();
+            BindableLayout.SetItemTemplate(FamilleListView, new DataTemplate(LoadDataTemplate));
+            BindableLayout.SetItemTemplate(AccompagnateurListView, new DataTemplate(new ej { root = this }.LoadDataTemplate));
             Xamarin.Forms.NavigationPage.SetBackButtonTitle(this, string.Empty);
             Vm = vm;
             Title = Vm.ConventionHoteliere_CE.Offre.Etablissement;
