@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -229,6 +230,48 @@ namespace ZalnoZo.XForms.Tests
             Assert.Contains(app.Store.Get(r.Id).History, h => h.Comment == "Trajet retour en train");
             Assert.Equal(new[] { 1, 3 }, ((JArray)app.Store.Get(r.Id).Details["TRAJETS"]).Select(l => (int)l["SITE_DESTINATION"]));
             Assert.EndsWith(" et Safi", app.Store.Get(r.Id).Content);
+        }
+
+        [Fact]
+        public async Task MissionFileAddedDownloadedAndDeleted()
+        {
+            var r = Mission("salaoui", Purpose("Visite Safi"), 1);
+            var file = Path.Combine(Path.GetTempPath(), $"convocation_{r.Id}.pdf");
+            File.WriteAllText(file, "Convocation " + r.Id);
+            using var phone = await Detail("salaoui", "Samira2026!", r);
+            phone.Do("tap Informations");
+            Assert.Contains("Convocation|Justificatif de frais|Annuler", phone.Do("tap \uE908"));
+            phone.Do("answer Convocation");
+            Assert.Contains($"convocation_{r.Id}.pdf", phone.Do("answer " + file));
+            Assert.Equal("Convocation", (string)Files(r).Single()["TYPE_NAME"]);
+            phone.Do("back"); phone.Do("back");
+            phone.Do("row Demande N° : " + r.Id);
+            phone.WaitFor("Demande N° " + r.Id);
+            phone.Do("tap Informations");
+            phone.Do("tap \ue909"); // download
+            Assert.Equal("Convocation " + r.Id, File.ReadAllText(ZalnoZo.Phone.Phone.Opened.Single()));
+            Assert.Contains("supprimer cet fichier", phone.Do("tap \ue911"));
+            Assert.Contains("Aucun résultat trouvé", phone.Do("tap SUPPRIMER"));
+            Assert.Empty(Files(r));
+        }
+
+        JArray Files(Request r) => (JArray)app.Store.Get(r.Id).Details["attachments"];
+
+        [Fact]
+        public async Task RefusedMissionEditShowsTheServersErrors()
+        {
+            var r = Mission("salaoui", Purpose("Visite Safi"), 1);
+            using var phone = await Detail("salaoui", "Samira2026!", r);
+            phone.Do("tap Informations");
+            phone.Do("tap Actions");
+            phone.Do("answer Modifier les informations");
+            phone.Do("type entryObjectMission");
+            phone.Do("tap ✓");
+            phone.Do("back");
+            Assert.Contains("Enregistrer", phone.Do("tap Valider"));
+            Assert.Contains("Merci de renseigner l'objet de la mission.", phone.Do("answer Enregistrer"));
+            Assert.Equal(r.Content, app.Store.Get(r.Id).Content);
+            Assert.Equal("Brouillon", app.Store.Get(r.Id).Status);
         }
     }
 }

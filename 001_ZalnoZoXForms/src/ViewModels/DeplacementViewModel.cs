@@ -199,10 +199,6 @@ namespace ZalnoZo.XForms.ViewModels
                     DeplacementDetails.DetailsMission.COMMENT_MISSION = detailCommentMission;
             }
         }
-        /// <summary>
-        /// This is raised only when AttachedFilesList is replaced; Add and Remove on the collection
-        /// do not notify it.
-        /// </summary>
         public bool IsHasDetailsFiles => AttachedFilesList?.Any() ?? false;
         ObservableCollection<DtoWsTransactionAttachementDocumentApi> attachedFilesList;
         public ObservableCollection<DtoWsTransactionAttachementDocumentApi> AttachedFilesList
@@ -212,6 +208,7 @@ namespace ZalnoZo.XForms.ViewModels
             {
                 SetProperty(ref attachedFilesList, value, nameof(AttachedFilesList));
                 OnPropertyChanged(nameof(IsHasDetailsFiles));
+                if (value != null) value.CollectionChanged += (s, e) => OnPropertyChanged(nameof(IsHasDetailsFiles));
             }
         }
 
