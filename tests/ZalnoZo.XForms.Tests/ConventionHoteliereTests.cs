@@ -138,6 +138,8 @@ namespace ZalnoZo.XForms.Tests
             screen = phone.WaitFor("Accepter la proposition");
             Assert.Contains("Refuser la proposition", screen);
             Assert.DoesNotContain("Supprimer", screen);
+            Assert.Contains("ALAOUI Yasmine", screen);
+            Assert.Contains("ALAOUI Mehdi", screen);
             phone.Do("tap Accepter la proposition");
             phone.WaitFor("traitée avec succès");
             Assert.Equal("En attente de paiement", r.StatusLabel);

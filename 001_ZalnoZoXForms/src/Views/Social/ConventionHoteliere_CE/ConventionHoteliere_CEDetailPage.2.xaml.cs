@@ -23,7 +23,7 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
             BindableLayout.SetItemsSource(accompagnateurs, reservation.ListeAccompagnateurs);
             var famille = new StackLayout();
             BindableLayout.SetItemTemplate(famille, CreateNomPrenomItemTemplate());
-            BindableLayout.SetItemsSource(famille, new System.Collections.Generic.List<object>(reservation.ListeConjoint ?? new System.Collections.Generic.List<DtoConjoint>()).Concat(reservation.ListeEnfant ?? new System.Collections.Generic.List<DtoEnfant>()));
+            BindableLayout.SetItemsSource(famille, reservation.ListEnfantConjoint);
             var view = new StackLayout
             {
                 Padding = 15,
