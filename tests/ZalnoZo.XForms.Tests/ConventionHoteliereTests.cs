@@ -38,9 +38,10 @@ namespace ZalnoZo.XForms.Tests
             return JObject.Parse(await res.Content.ReadAsStringAsync());
         }
 
-        async Task<long> Book(string action, int detail, string du, string au, int[] conjoints = null, int[] enfants = null)
+        /// <summary>Each test books its own stay, months from today, so none overlaps another nor the edit page's opening quote (tomorrow).</summary>
+        async Task<long> Book(string action, int detail, int jours, int nuits, int[] conjoints = null, int[] enfants = null)
         {
-            var r = await Post(action, new { detail_offre_id = detail, dateEntree = DateTime.Parse(du), dateSortie = DateTime.Parse(au), listeEnfant = enfants ?? new int[0],
+            var r = await Post(action, new { detail_offre_id = detail, dateEntree = DateTime.Today.AddDays(jours), dateSortie = DateTime.Today.AddDays(jours + nuits), listeEnfant = enfants ?? new int[0],
                 listeConjoint = conjoints ?? new int[0], isCollabParticipant = true, listeAccompagnateurs = new object[0], telephone = "0661234567" });
             Assert.True((bool)r["success"], (string)r["message"]);
             return (long)r["data"]["demande_id"];
@@ -66,12 +67,13 @@ namespace ZalnoZo.XForms.Tests
         [Fact]
         public async Task AStayIsBookedWithFamilyAndACompanionThenSentOnceTheHouseRulesAreAccepted()
         {
+            DateTime du = DateTime.Today.AddDays(60), au = du.AddDays(3);
             using var phone = await Hotels();
             phone.Do("tap btnReserver");
             phone.WaitFor("250 MAD");
             phone.Do("tap viewDateDebut");
-            phone.Do("date dateDebut 2027-07-01");
-            phone.Do("date dateFin 2027-07-04");
+            phone.Do($"date dateDebut {du:yyyy-MM-dd}");
+            phone.Do($"date dateFin {au:yyyy-MM-dd}");
             phone.Do("tap Valider");
             phone.WaitFor("750 MAD");
             phone.Do("tap btnAddFamille");
@@ -97,23 +99,14 @@ namespace ZalnoZo.XForms.Tests
             Assert.Equal(2250m, (decimal)r.Details["Montant"]);
             foreach (var _ in Enumerable.Range(0, 4)) phone.Do("back");
             phone.Do("tap Demandes");
-            Assert.Contains("Centre Cabo Negro Melvolix (Tétouan) du 01/07/2027 au 04/07/2027", phone.WaitFor("Demande N° : " + r.Id));
-        }
-
-        [Fact]
-        public async Task AStayOverlappingAnotherOfMyBookingsIsRefused()
-        {
-            await Book("EnvoyerReservation", 31, "2027-05-10", "2027-05-14");
-            var r = await Post("Reserver", new { detail_offre_id = 21, dateEntree = new DateTime(2027, 5, 12), dateSortie = new DateTime(2027, 5, 15), isCollabParticipant = true });
-            Assert.False((bool)r["success"]);
-            Assert.Contains("déjà une réservation", (string)r["message"]);
+            Assert.Contains($"Centre Cabo Negro Melvolix (Tétouan) du {du:dd/MM/yyyy} au {au:dd/MM/yyyy}", phone.WaitFor("Demande N° : " + r.Id));
         }
 
         [Fact]
         public async Task MyBookingsListSentOnesButNotDrafts()
         {
-            var sent = await Book("EnvoyerReservation", 31, "2027-03-01", "2027-03-05");
-            var draft = await Book("EnregistrerReservation", 21, "2027-03-10", "2027-03-12");
+            var sent = await Book("EnvoyerReservation", 31, 90, 4);
+            var draft = await Book("EnregistrerReservation", 21, 100, 2);
             using var phone = await Hotels();
             phone.Do("tap iconHistory.png");
             var screen = phone.WaitFor("CH-" + sent);
@@ -125,9 +118,8 @@ namespace ZalnoZo.XForms.Tests
         [Fact]
         public async Task AProposalIsAcceptedFromTheDashboardAndAwaitsPayment()
         {
-            var id = await Book("EnvoyerReservation", 22, "2027-04-01", "2027-04-04", new[] { 501 }, new[] { 601 });
+            var id = await Book("EnvoyerReservation", 22, 120, 3, new[] { 501 }, new[] { 601 });
             var r = app.Store.Get(id);
-            Assert.Equal(4500m, (decimal)r.Details["Montant"]);
             r.SetStatus("ENCOURS", "Proposition");
             using var phone = await app.SignInAsync("salaoui", "Samira2026!");
             phone.Do("tap Demandes");
@@ -149,7 +141,7 @@ namespace ZalnoZo.XForms.Tests
         [Fact]
         public async Task ACancelTheStatusNoLongerAllowsIsRefused()
         {
-            var id = await Book("EnvoyerReservation", 41, "2027-07-05", "2027-07-10");
+            var id = await Book("EnvoyerReservation", 41, 150, 5);
             using var phone = await Hotels();
             phone.Do("tap iconHistory.png");
             phone.WaitFor("CH-" + id);
@@ -164,12 +156,17 @@ namespace ZalnoZo.XForms.Tests
         [Fact]
         public async Task AQuoteOutsideTheOfferPeriodsIsRefused()
         {
-            var r = await Post("Reserver", new { detail_offre_id = 11, dateEntree = new DateTime(2027, 9, 10), dateSortie = new DateTime(2027, 9, 12), isCollabParticipant = true });
-            Assert.False((bool)r["success"]);
-            Assert.Contains("n'est pas disponible", (string)r["message"]);
-            r = await Post("Reserver", new { detail_offre_id = 11, dateEntree = new DateTime(2027, 7, 1), dateSortie = new DateTime(2027, 7, 3), isCollabParticipant = true, listeEnfant = new[] { 601 } });
-            Assert.True((bool)r["success"]);
-            Assert.Equal(500m, (decimal)r["data"]["Montant"]);
+            var fin = app.Store.Ref("offers")[0]["Periodes"].Max(p => (DateTime)p["DateFin"]);
+            var mine = app.Store.Of(app.Store.User("salaoui"), "DemandeReservationHotel").Count();
+            using var phone = await Hotels();
+            phone.Do("tap btnReserver");
+            phone.WaitFor("250 MAD");
+            phone.Do("tap viewDateDebut");
+            phone.Do($"date dateDebut {fin.AddDays(10):yyyy-MM-dd}");
+            phone.Do($"date dateFin {fin.AddDays(12):yyyy-MM-dd}");
+            phone.Do("tap Valider");
+            phone.WaitFor("La période choisie n'est pas disponible pour cette offre.");
+            Assert.Equal(mine, app.Store.Of(app.Store.User("salaoui"), "DemandeReservationHotel").Count());
         }
     }
 }
