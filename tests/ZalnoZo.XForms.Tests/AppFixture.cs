@@ -78,6 +78,31 @@ namespace ZalnoZo.XForms.Tests
             catch { phone.Dispose(); throw; }
         });
 
+        /// <summary>A new phone signed in, on a service opened from its space (tile or tab), waiting for the service's screen when waitFor is given.</summary>
+        public async Task<PhoneHost> OpenAsync(string login, string password, string space, string row, string waitFor)
+        {
+            var phone = await SignInAsync(login, password);
+            try
+            {
+                phone.Do("tap " + space);
+                phone.WaitFor(row);
+                phone.Do("row " + row);
+                if (waitFor != null) phone.WaitFor(waitFor);
+                return phone;
+            }
+            catch { phone.Dispose(); throw; }
+        }
+
+        /// <summary>A service the user opened before (its code in ClickedAppsList), opened from the frequently-used strip of the Apps tab.</summary>
+        public string OpenFromStrip(PhoneHost phone, string code, string tile, string waitFor)
+        {
+            ZalnoZo.XForms.Helpers.Settings.ClickedAppsList = $"{{\"{code}\":1}}";
+            phone.Do("tap Demandes");
+            phone.Do("tap Apps");
+            phone.Do("tap " + tile);
+            return phone.WaitFor(waitFor);
+        }
+
         /// <summary>The last SMS code the server sent to a user for a purpose (e.g. "ValidationMachine:", "ChangePassword").</summary>
         public string SmsCode(string login, string purpose) =>
             Store.User(login).Codes.Where(c => c.Key.StartsWith(purpose)).Select(c => c.Value).FirstOrDefault();

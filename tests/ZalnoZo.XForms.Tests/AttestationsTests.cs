@@ -12,15 +12,8 @@ namespace ZalnoZo.XForms.Tests
         readonly AppFixture app;
         public AttestationsTests(AppFixture app) => this.app = app;
 
-        async Task<PhoneHost> OpenAttestations(string login, string password)
-        {
-            var phone = await app.SignInAsync(login, password);
-            phone.Do("tap viewEspaceAdministratif");
-            phone.WaitFor("Attestations");
-            phone.Do("row Attestations");
-            phone.WaitFor("Attestation de travail");
-            return phone;
-        }
+        Task<PhoneHost> OpenAttestations(string login, string password) =>
+            app.OpenAsync(login, password, "viewEspaceAdministratif", "Attestations", "Attestation de travail");
 
         Server.Request[] Requests(string login) => app.Store.Of(app.Store.User(login), "MELVOLIX_ETAT").ToArray();
 

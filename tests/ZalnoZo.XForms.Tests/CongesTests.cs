@@ -15,13 +15,8 @@ namespace ZalnoZo.XForms.Tests
         static string Day(int days) => DateTime.Today.AddDays(days).ToString("yyyy-MM-dd");
         static string From(int days) => $"Du {DateTime.Today.AddDays(days):dd/MM/yyyy}";
 
-        /// <summary>Administratif → Congés & absences: the new leave form, its types loaded.</summary>
-        static void OpenForm(PhoneHost phone)
-        {
-            phone.Do("tap Administratif");
-            phone.Do("row Congés & absences");
-            phone.WaitFor("Congé annuel [");
-        }
+        /// <summary>salaoui on Administratif → Congés & absences: the new leave form, its types loaded.</summary>
+        Task<PhoneHost> OpenForm() => app.OpenAsync("salaoui", "Samira2026!", "Administratif", "Congés & absences", "Congé annuel [");
 
         static string Ask(PhoneHost phone, string type, int from, int to)
         {
@@ -34,8 +29,7 @@ namespace ZalnoZo.XForms.Tests
         /// <summary>salaoui asks a leave on a new phone, which then lands on her history.</summary>
         async Task<PhoneHost> Requested(string type, int from, int to)
         {
-            var phone = await app.SignInAsync("salaoui", "Samira2026!");
-            OpenForm(phone);
+            var phone = await OpenForm();
             Ask(phone, type, from, to);
             phone.WaitFor("CongesAbsencesPage");
             return phone;
@@ -54,8 +48,7 @@ namespace ZalnoZo.XForms.Tests
         [Fact]
         public async Task LeaveOverTheBalanceIsRefused()
         {
-            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
-            OpenForm(phone);
+            using var phone = await OpenForm();
             var screen = Ask(phone, "Congé annuel", 100, 160);
             Assert.Contains("Solde insuffisant", screen);
             Assert.Contains("NouvelleCongeAbsencePage", screen);
@@ -96,11 +89,7 @@ namespace ZalnoZo.XForms.Tests
         async Task<PhoneHost> ManagerList()
         {
             var phone = await app.SignInAsync("kbennani", "Karim2026!");
-            ZalnoZo.XForms.Helpers.Settings.ClickedAppsList = "{\"DemandesAbsecenseManager\":1}";
-            phone.Do("tap Demandes");
-            phone.Do("tap Apps");
-            phone.Do("tap Demandes d'absence");
-            phone.WaitFor("EspaceManagerPage");
+            app.OpenFromStrip(phone, "DemandesAbsecenseManager", "Demandes d'absence", "EspaceManagerPage");
             return phone;
         }
 

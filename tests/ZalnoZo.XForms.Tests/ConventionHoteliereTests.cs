@@ -16,18 +16,7 @@ namespace ZalnoZo.XForms.Tests
         readonly AppFixture app;
         public ConventionHoteliereTests(AppFixture app) => this.app = app;
 
-        async Task<PhoneHost> Hotels()
-        {
-            var phone = await app.SignInAsync("salaoui", "Samira2026!");
-            try
-            {
-                phone.Do("tap Social");
-                phone.Do("row Centres d'éstivages");
-                phone.WaitFor("1 / 4");
-                return phone;
-            }
-            catch { phone.Dispose(); throw; }
-        }
+        Task<PhoneHost> Hotels() => app.OpenAsync("salaoui", "Samira2026!", "Social", "Centres d'éstivages", "1 / 4");
 
         /// <summary>A call to the server as the app makes it, with salaoui's token.</summary>
         async Task<JObject> Post(string action, object body)

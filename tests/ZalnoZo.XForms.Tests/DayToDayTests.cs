@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using ZalnoZo.Phone;
@@ -19,17 +17,6 @@ namespace ZalnoZo.XForms.Tests
 
         static readonly DateTime Demain = DateTime.Today.AddDays(1);
         static readonly string Jour = Demain.ToString("yyyy-MM-dd");
-
-        /// <summary>The Day to Day tile stays hidden: a user who used the service before finds it in the frequently-used strip.</summary>
-        static string OpenFromStrip(PhoneHost phone, string code, string name)
-        {
-            Helpers.Settings.ClickedAppsList = JsonConvert.SerializeObject(new Dictionary<string, int> { [code] = 1 });
-            phone.Do("tap viewEspaceSocial");
-            phone.WaitFor("E-Paiements");
-            phone.Do("back");
-            phone.WaitFor("button: " + name);
-            return phone.Do("tap " + name);
-        }
 
         /// <summary>An icon-only button or toolbar item, by its image; the first unnamed one when the screen shows no image names.</summary>
         static string TapIcon(PhoneHost phone, string icon)
@@ -62,7 +49,7 @@ namespace ZalnoZo.XForms.Tests
         public async Task RequestSiteAccessForVisitors()
         {
             using var phone = await app.SignInAsync("salaoui", "Samira2026!");
-            var screen = OpenFromStrip(phone, "DemandeAcces", "Accès Site");
+            var screen = app.OpenFromStrip(phone, "DemandeAcces", "Accès Site", "NouvelleAccesSitePage");
             Assert.Contains("NouvelleAccesSitePage", screen);
             phone.Do("pick pickerTypeResponsable BENNANI");
             phone.Do("type txtEntite Direction RH");
@@ -96,7 +83,7 @@ namespace ZalnoZo.XForms.Tests
         {
             Request first = Acces(EnCours, "Logistique"), second = Acces(EnCours, "Finance"), draft = Acces(Brouillon);
             using var phone = await app.SignInAsync("salaoui", "Samira2026!");
-            OpenFromStrip(phone, "DemandeAcces", "Accès Site");
+            app.OpenFromStrip(phone, "DemandeAcces", "Accès Site", "NouvelleAccesSitePage");
             var screen = TapIcon(phone, "iconHistory.png");
             Assert.Contains("Demande N° : " + first.Id, screen);
             Assert.Contains("Demande N° : " + second.Id, screen);
@@ -152,7 +139,7 @@ namespace ZalnoZo.XForms.Tests
         public async Task BookAMeetingRoom()
         {
             using var phone = await app.SignInAsync("salaoui", "Samira2026!");
-            var screen = OpenFromStrip(phone, "ReservationSalleReunion", "Salles de Réunions");
+            var screen = app.OpenFromStrip(phone, "ReservationSalleReunion", "Salles de Réunions", "NouvelleSalleReunionPage");
             Assert.Contains("NouvelleSalleReunionPage", screen);
             phone.Do("pick pickerTypeResponsable AMRANI");
             phone.Do("type txtEntite Direction RH");
@@ -183,7 +170,7 @@ namespace ZalnoZo.XForms.Tests
         {
             Request first = Salle(EnCours, "Comité achats"), second = Salle(EnCours, "Atelier sécurité");
             using var phone = await app.SignInAsync("salaoui", "Samira2026!");
-            OpenFromStrip(phone, "ReservationSalleReunion", "Salles de Réunions");
+            app.OpenFromStrip(phone, "ReservationSalleReunion", "Salles de Réunions", "NouvelleSalleReunionPage");
             var screen = TapIcon(phone, "iconHistory.png");
             Assert.Contains("Comité achats", screen);
             Assert.Contains("Atelier sécurité", screen);

@@ -24,15 +24,8 @@ namespace ZalnoZo.XForms.Tests
             public new void Toast(string message, TimeSpan? dismissTimer = null) { All.Add(message); base.Toast(message, dismissTimer); }
         }
 
-        async Task<PhoneHost> OpenAsync(string login, string password, string waitFor)
-        {
-            var phone = await app.SignInAsync(login, password);
-            phone.Do("tap viewEspaceAdministratif");
-            phone.WaitFor("Données administratives");
-            phone.Do("row Données administratives");
-            phone.WaitFor(waitFor);
-            return phone;
-        }
+        Task<PhoneHost> OpenAsync(string login, string password, string waitFor) =>
+            app.OpenAsync(login, password, "viewEspaceAdministratif", "Données administratives", waitFor);
 
         /// <summary>hlahlou (4-character matricule) on the page of one change, through the "+" of his data.</summary>
         async Task<PhoneHost> StartAsync(string tile, string waitFor)

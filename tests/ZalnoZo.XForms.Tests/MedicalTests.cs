@@ -10,13 +10,7 @@ namespace ZalnoZo.XForms.Tests
         readonly AppFixture app;
         public MedicalTests(AppFixture app) => this.app = app;
 
-        async Task<PhoneHost> Medical(string service)
-        {
-            var phone = await app.SignInAsync("salaoui", "Samira2026!");
-            phone.Do("tap Médical");
-            phone.Do("row " + service);
-            return phone;
-        }
+        Task<PhoneHost> Medical(string service) => app.OpenAsync("salaoui", "Samira2026!", "Médical", service, null);
 
         [Fact]
         public async Task ClaimsAreListedNewestFirstAndSearched()

@@ -65,11 +65,7 @@ namespace ZalnoZo.XForms.Tests
         async Task<PhoneHost> Team()
         {
             var phone = await app.SignInAsync("kbennani", "Karim2026!");
-            ZalnoZo.XForms.Helpers.Settings.ClickedAppsList = "{\"HC_MISSIONS\":1}";
-            phone.Do("tap Demandes");
-            phone.Do("tap Apps");
-            phone.Do("tap Mon Equipe");
-            phone.WaitFor("MonEquipePage");
+            app.OpenFromStrip(phone, "HC_MISSIONS", "Mon Equipe", "MonEquipePage");
             phone.Do("tap Dép Approbateur");
             phone.WaitFor("row MissionListView");
             return phone;

@@ -12,10 +12,8 @@ namespace ZalnoZo.XForms.Tests
         [Fact]
         public async Task RecoreShowsEachTypeWithItsCorrespondent()
         {
-            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
-            phone.Do("tap viewEspaceAdministratif");
-            phone.WaitFor("Recore");
-            var screen = phone.Do("row Recore");
+            using var phone = await app.OpenAsync("salaoui", "Samira2026!", "viewEspaceAdministratif", "Recore", null);
+            var screen = phone.Screen();
             Assert.Contains("RecorePage", screen);
             Assert.Contains("labelFullName: Mr DUPONT JEAN", screen);
             screen = phone.Do("pick pickerTypeRecore Avance");
@@ -33,10 +31,8 @@ namespace ZalnoZo.XForms.Tests
         [Fact]
         public async Task RcarTileOpensRcarWithItsCorrespondents()
         {
-            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
-            phone.Do("tap viewEspaceAdministratif");
-            phone.WaitFor("RCAR");
-            var screen = phone.Do("row RCAR");
+            using var phone = await app.OpenAsync("salaoui", "Samira2026!", "viewEspaceAdministratif", "RCAR", null);
+            var screen = phone.Screen();
             Assert.Contains("RCARPage", screen);
             Assert.Contains("labelFullName: Mr DUPONT JEAN", screen);
             screen = phone.Do("tap Liquidation");

@@ -12,13 +12,8 @@ namespace ZalnoZo.XForms.Tests
         readonly AppFixture app;
         public SocialTests(AppFixture app) => this.app = app;
 
-        async Task<PhoneHost> Social(string service, string login = "salaoui", string password = "Samira2026!")
-        {
-            var phone = await app.SignInAsync(login, password);
-            phone.Do("tap Social");
-            phone.Do("row " + service);
-            return phone;
-        }
+        Task<PhoneHost> Social(string service, string login = "salaoui", string password = "Samira2026!") =>
+            app.OpenAsync(login, password, "Social", service, null);
 
         JObject Demande(long id) => app.Store.Data["epaiement"]["demandes"].Cast<JObject>().First(d => (long)d["DemandePaiementEnLigneId"] == id);
 
