@@ -1,8 +1,8 @@
 // Stands in for the phone's platform: Xamarin.Forms' Android services, one UI thread, modal navigation and the app's platform interfaces.
 using System;
-using System.Globalization;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
@@ -34,7 +34,7 @@ namespace ZalnoZo.Phone
         void Loop()
         {
             SetSynchronizationContext(this);
-            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("fr-FR"); // the phone's language
+            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
             foreach (var (run, busy) in queue.GetConsumingEnumerable())
             {
                 try { run(); AfterEach?.Invoke(); }

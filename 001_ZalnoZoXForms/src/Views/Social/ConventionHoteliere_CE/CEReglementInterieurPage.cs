@@ -32,7 +32,6 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
                     Children =
                     {
                         new Label { Text = "RÈGLEMENT INTÉRIEUR", FontAttributes = FontAttributes.Bold },
-                        new Label { Text = "Le séjour est réservé au collaborateur et aux personnes déclarées dans la demande. Les arrivées se font à partir de 14h et les départs avant 12h. Le calme est de rigueur de 23h à 7h. Les animaux ne sont pas admis. Toute dégradation est à la charge du collaborateur. Une annulation doit être faite depuis l'application avant la date d'entrée." },
                         new StackLayout { Orientation = StackOrientation.Horizontal, Children = { chkAccepte, new Label { Text = "J'ai lu et j'accepte le règlement intérieur" } } },
                         valider,
                         annuler
