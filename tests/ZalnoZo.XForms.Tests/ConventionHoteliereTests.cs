@@ -18,6 +18,19 @@ namespace ZalnoZo.XForms.Tests
 
         Task<PhoneHost> Hotels() => app.OpenAsync("salaoui", "Samira2026!", "Social", "Centres d'éstivages", "1 / 4");
 
+        /// <summary>The first offer's card booked, its stay's dates picked in the calendar.</summary>
+        async Task<PhoneHost> Stay(DateTime du, DateTime au)
+        {
+            var phone = await Hotels();
+            phone.Do("tap btnReserver");
+            phone.WaitFor("250 MAD");
+            phone.Do("tap viewDateDebut");
+            phone.Do($"date dateDebut {du:yyyy-MM-dd}");
+            phone.Do($"date dateFin {au:yyyy-MM-dd}");
+            phone.Do("tap Valider");
+            return phone;
+        }
+
         /// <summary>A call to the server as the app makes it, with salaoui's token.</summary>
         async Task<JObject> Post(string action, object body)
         {
@@ -57,13 +70,7 @@ namespace ZalnoZo.XForms.Tests
         public async Task AStayIsBookedWithFamilyAndACompanionThenSentOnceTheHouseRulesAreAccepted()
         {
             DateTime du = DateTime.Today.AddDays(60), au = du.AddDays(3);
-            using var phone = await Hotels();
-            phone.Do("tap btnReserver");
-            phone.WaitFor("250 MAD");
-            phone.Do("tap viewDateDebut");
-            phone.Do($"date dateDebut {du:yyyy-MM-dd}");
-            phone.Do($"date dateFin {au:yyyy-MM-dd}");
-            phone.Do("tap Valider");
+            using var phone = await Stay(du, au);
             phone.WaitFor("750 MAD");
             phone.Do("tap btnAddFamille");
             phone.Do("tap ALAOUI Yasmine");
@@ -147,13 +154,7 @@ namespace ZalnoZo.XForms.Tests
         {
             var fin = app.Store.Ref("offers")[0]["Periodes"].Max(p => (DateTime)p["DateFin"]);
             var mine = app.Store.Of(app.Store.User("salaoui"), "DemandeReservationHotel").Count();
-            using var phone = await Hotels();
-            phone.Do("tap btnReserver");
-            phone.WaitFor("250 MAD");
-            phone.Do("tap viewDateDebut");
-            phone.Do($"date dateDebut {fin.AddDays(10):yyyy-MM-dd}");
-            phone.Do($"date dateFin {fin.AddDays(12):yyyy-MM-dd}");
-            phone.Do("tap Valider");
+            using var phone = await Stay(fin.AddDays(10), fin.AddDays(12));
             phone.WaitFor("La période choisie n'est pas disponible pour cette offre.");
             Assert.Equal(mine, app.Store.Of(app.Store.User("salaoui"), "DemandeReservationHotel").Count());
         }
