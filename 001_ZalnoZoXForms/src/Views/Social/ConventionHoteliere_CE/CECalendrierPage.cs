@@ -21,11 +21,6 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
             var valider = new Button { Text = "Valider" };
             valider.Clicked += async (s, e) =>
             {
-                if (dateFin.Date <= dateDebut.Date)
-                {
-                    AppsHelper.Snack("La date de sortie doit être après la date d'entrée.");
-                    return;
-                }
                 DatesSelectedAcquired?.Invoke(this, new DtoDateInterval { DateDebut = dateDebut.Date, DateFin = dateFin.Date, IsSelectedDate = true });
                 await Navigation.PopAsyncSafe();
             };
