@@ -29,7 +29,7 @@ namespace ZalnoZo.XForms.httpREST
                 url += "/" + strParams;
             HttpContent content = null;
             if (postParams != null)
-                content = new StringContent(postParams is string text && contentType != "application/json" ? text : JsonConvert.SerializeObject(postParams), Encoding.UTF8, contentType);
+                content = new StringContent(JsonConvert.SerializeObject(postParams), Encoding.UTF8, contentType);
             var (ok, body, error) = await SendTextAsync(url, verb, headers, content);
             if (body == null)
                 return new RESTServiceResponse<T> { success = false, message = error };
