@@ -49,7 +49,7 @@ namespace ZalnoZo.XForms.Tests
         }
 
         [Fact]
-        public async Task ClinicsAreFilteredByTypeTownAndSpecialityAndCalled()
+        public async Task ClinicsAreFilteredByTypeTownAndSpecialityCalledAndSearchedWithNoResult()
         {
             using var phone = await Medical("Cliniques agréées");
             var screen = phone.WaitFor("1 / 6");
@@ -65,16 +65,9 @@ namespace ZalnoZo.XForms.Tests
             Assert.Contains("Clinique Atlas", screen);
             screen = phone.Do("tap APPELER");
             Assert.Contains("toast", screen);
-        }
-
-        [Fact]
-        public async Task AClinicSearchWithNoResultSaysSo()
-        {
-            using var phone = await Medical("Cliniques agréées");
-            phone.WaitFor("1 / 6");
             phone.Do("tap iconFilter.png");
             phone.Do("type txtCherche Tombouctou");
-            var screen = phone.Do("tap APPLIQUER LES FILTRES");
+            screen = phone.Do("tap APPLIQUER LES FILTRES");
             Assert.Contains("- / -", screen);
             Assert.Contains("Aucun résultat trouvé !", screen);
         }
