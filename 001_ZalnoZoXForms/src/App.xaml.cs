@@ -113,13 +113,13 @@ namespace ZalnoZo.XForms
                 lock (lockerWs)
                 {
                     // Same rule as ServiceParProfil: IsLogout forces a reload from Settings, and
-                    // it returns null when nothing is saved.
+                    // it returns (and keeps) null when nothing is saved.
                     if (_authorizedWsServices != null && !IsLogout)
                         return _authorizedWsServices;
                     else if (!string.IsNullOrEmpty(Settings.AuthorizedWsServices))
                         return _authorizedWsServices = JsonConvert.DeserializeObject<List<DtoApiProfile>>(Settings.AuthorizedWsServices);
                     else
-                        return null;
+                        return _authorizedWsServices = null;
                 }
             }
             set

@@ -52,11 +52,11 @@ namespace ZalnoZo.XForms.Tests
         /// <summary>The server's state (users, their SMS codes, requests).</summary>
         public ZalnoZo.Server.Store Store => Server.Services.GetRequiredService<ZalnoZo.Server.Store>();
 
-        /// <summary>A new phone signed in as a user would, from the gateway form to the tabs: this device validated by the SMS
-        /// code the server sent (read from its Store), the privacy notice accepted when asked.</summary>
-        public Task<PhoneHost> SignInAsync(string login, string password) => Task.Run(() =>
+        /// <summary>A new phone (or the given one, on the gateway form) signed in as a user would, from the gateway form to the tabs:
+        /// this device validated by the SMS code the server sent (read from its Store), the privacy notice accepted when asked.</summary>
+        public Task<PhoneHost> SignInAsync(string login, string password, PhoneHost on = null) => Task.Run(() =>
         {
-            var phone = Phone();
+            var phone = on ?? Phone();
             try
             {
                 phone.WaitFor("field username");
@@ -91,16 +91,6 @@ namespace ZalnoZo.XForms.Tests
                 return phone;
             }
             catch { phone.Dispose(); throw; }
-        }
-
-        /// <summary>A service the user opened before (its code in ClickedAppsList), opened from the frequently-used strip of the Apps tab.</summary>
-        public string OpenFromStrip(PhoneHost phone, string code, string tile, string waitFor)
-        {
-            ZalnoZo.XForms.Helpers.Settings.ClickedAppsList = $"{{\"{code}\":1}}";
-            phone.Do("tap Demandes");
-            phone.Do("tap Apps");
-            phone.Do("tap " + tile);
-            return phone.WaitFor(waitFor);
         }
 
         /// <summary>The last SMS code the server sent to a user for a purpose (e.g. "ValidationMachine:", "ChangePassword").</summary>

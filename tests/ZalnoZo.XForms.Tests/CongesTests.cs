@@ -86,12 +86,7 @@ namespace ZalnoZo.XForms.Tests
         }
 
         /// <summary>kbennani opens "Demandes d'absence" from his frequently-used strip (he opened it before).</summary>
-        async Task<PhoneHost> ManagerList()
-        {
-            var phone = await app.SignInAsync("kbennani", "Karim2026!");
-            app.OpenFromStrip(phone, "DemandesAbsecenseManager", "Demandes d'absence", "EspaceManagerPage");
-            return phone;
-        }
+        Task<PhoneHost> ManagerList() => app.OpenAsync("kbennani", "Karim2026!", "viewEspaceManager", "Demandes d'absence", "EspaceManagerPage");
 
         [Fact]
         public async Task ManagerSeesAndApprovesHisTeamsLeave()

@@ -48,8 +48,8 @@ namespace ZalnoZo.XForms.Tests
         [Fact]
         public async Task RequestSiteAccessForVisitors()
         {
-            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
-            var screen = app.OpenFromStrip(phone, "DemandeAcces", "Accès Site", "NouvelleAccesSitePage");
+            using var phone = await app.OpenAsync("salaoui", "Samira2026!", "viewEspaceDa2Day", "Accès Site", null);
+            var screen = phone.WaitFor("NouvelleAccesSitePage");
             Assert.Contains("NouvelleAccesSitePage", screen);
             phone.Do("pick pickerTypeResponsable BENNANI");
             phone.Do("type txtEntite Direction RH");
@@ -82,8 +82,7 @@ namespace ZalnoZo.XForms.Tests
         public async Task ListAndSearchMySiteAccessRequests()
         {
             Request first = Acces(EnCours, "Logistique"), second = Acces(EnCours, "Finance"), draft = Acces(Brouillon);
-            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
-            app.OpenFromStrip(phone, "DemandeAcces", "Accès Site", "NouvelleAccesSitePage");
+            using var phone = await app.OpenAsync("salaoui", "Samira2026!", "viewEspaceDa2Day", "Accès Site", "NouvelleAccesSitePage");
             var screen = TapIcon(phone, "iconHistory.png");
             Assert.Contains("Demande N° : " + first.Id, screen);
             Assert.Contains("Demande N° : " + second.Id, screen);
@@ -138,8 +137,8 @@ namespace ZalnoZo.XForms.Tests
         [Fact]
         public async Task BookAMeetingRoom()
         {
-            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
-            var screen = app.OpenFromStrip(phone, "ReservationSalleReunion", "Salles de Réunions", "NouvelleSalleReunionPage");
+            using var phone = await app.OpenAsync("salaoui", "Samira2026!", "viewEspaceDa2Day", "Salles de Réunions", null);
+            var screen = phone.WaitFor("NouvelleSalleReunionPage");
             Assert.Contains("NouvelleSalleReunionPage", screen);
             phone.Do("pick pickerTypeResponsable AMRANI");
             phone.Do("type txtEntite Direction RH");
@@ -169,8 +168,7 @@ namespace ZalnoZo.XForms.Tests
         public async Task ListAndSearchMyMeetingRoomBookings()
         {
             Request first = Salle(EnCours, "Comité achats"), second = Salle(EnCours, "Atelier sécurité");
-            using var phone = await app.SignInAsync("salaoui", "Samira2026!");
-            app.OpenFromStrip(phone, "ReservationSalleReunion", "Salles de Réunions", "NouvelleSalleReunionPage");
+            using var phone = await app.OpenAsync("salaoui", "Samira2026!", "viewEspaceDa2Day", "Salles de Réunions", "NouvelleSalleReunionPage");
             var screen = TapIcon(phone, "iconHistory.png");
             Assert.Contains("Comité achats", screen);
             Assert.Contains("Atelier sécurité", screen);

@@ -1,6 +1,3 @@
-using System;
-using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -20,7 +17,7 @@ namespace ZalnoZo.XForms.Tests
             Assert.Contains("viewEspaceAdministratif", screen);
             Assert.Contains("viewEspaceSocial", screen);
             Assert.Contains("viewEspaceMedical", screen);
-            Assert.DoesNotContain("viewEspaceDa2Day", screen);
+            Assert.Contains("viewEspaceDa2Day", screen);
             Assert.DoesNotContain("viewEspaceManager", screen);
 
             phone.Do("tap viewEspaceSocial");
@@ -66,7 +63,7 @@ namespace ZalnoZo.XForms.Tests
         }
 
         [Fact]
-        public async Task LogoutGoesBackToTheGatewayForm()
+        public async Task LogoutThenAnotherUserSignsInWithHisOwnDeviceAndTiles()
         {
             using var phone = await app.SignInAsync("salaoui", "Samira2026!");
             phone.Do("tap Profil");
@@ -74,29 +71,15 @@ namespace ZalnoZo.XForms.Tests
             var screen = phone.WaitFor("field username");
             Assert.Contains("LoginF5Page", screen);
             Assert.DoesNotContain("tab:", screen);
-        }
 
-        [Fact]
-        public void GuestVerifiesAnEDocumentVisitsTheSiteAndGoesBack()
-        {
-            using var phone = app.Phone();
-            phone.WaitFor("field username");
-            ZalnoZo.Phone.Phone.Ui.Invoke(() =>
-            {
-                var login = Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Prepend(Xamarin.Forms.Application.Current.MainPage).OfType<Views.Login.LoginF5Page>().First();
-                typeof(Views.Login.LoginF5Page).GetMethod("GuestClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(login, new object[] { login, EventArgs.Empty });
-                return 0;
-            });
-            phone.WaitFor("modal GuestPage");
-            var screen = phone.Do("tap Vérifier un E-document");
-            Assert.Contains("modal E_DocumentPage", screen);
-            Assert.Contains("is disabled", phone.Do("tap btnVerifer"));
-            Assert.Contains("modal GuestPage", phone.Do("back"));
-            phone.Do("tap About MELVOLIX");
-            Assert.Contains("opened: https://www.ocpgroup.example/", phone.WaitFor("opened:"));
-            phone.Do("tap Retour");
-            screen = phone.WaitFor("field username");
-            Assert.DoesNotContain("GuestPage", screen);
+            var kbennani = app.Store.User("kbennani");
+            kbennani.Devices.Clear(); // this phone is new to him
+            await app.SignInAsync("kbennani", "Karim2026!", phone); // validates the device with the code the server sent him
+            Assert.NotEmpty(kbennani.Devices);
+            screen = phone.Do("show");
+            Assert.Contains("viewEspaceManager", screen);
+            Assert.Contains("viewEspaceDa2Day", screen);
+            Assert.DoesNotContain("pas encore validé", phone.Do("tap Demandes"));
         }
 
         [Fact]

@@ -61,27 +61,17 @@ namespace ZalnoZo.XForms.Tests
             return phone;
         }
 
-        /// <summary>kbennani opens "Mon Equipe" from his frequently-used strip (he opened it before): the missions he approves.</summary>
+        /// <summary>kbennani opens "Mon Equipe" from the Manager tile: the missions he approves.</summary>
         async Task<PhoneHost> Team()
         {
-            var phone = await app.SignInAsync("kbennani", "Karim2026!");
-            app.OpenFromStrip(phone, "HC_MISSIONS", "Mon Equipe", "MonEquipePage");
+            var phone = await app.OpenAsync("kbennani", "Karim2026!", "viewEspaceManager", "Mon Equipe", "MonEquipePage");
             phone.Do("tap Dép Approbateur");
             phone.WaitFor("row MissionListView");
             return phone;
         }
 
-        /// <summary>The new-mission page opened as the app's own code opens it: a DeplacementViewModel on the current page's
-        /// navigation (the Administratif space, pushed on the app's main navigation) runs NouvelleMissionCommand.</summary>
-        async Task<PhoneHost> NewMission()
-        {
-            var phone = await app.SignInAsync("salaoui", "Samira2026!");
-            phone.Do("tap viewEspaceAdministratif");
-            phone.WaitFor("EspacesPage");
-            ZalnoZo.Phone.Phone.Ui.Invoke(() => { new ZalnoZo.XForms.ViewModels.DeplacementViewModel(ZalnoZo.Phone.Phone.Chain[^1].Navigation, null, null).NouvelleMissionCommand.Execute(null); return 0; });
-            phone.WaitFor("Déplacement professionnel");
-            return phone;
-        }
+        /// <summary>The new-mission page opened from the Administratif tile's "Déplacements".</summary>
+        Task<PhoneHost> NewMission() => app.OpenAsync("salaoui", "Samira2026!", "viewEspaceAdministratif", "Déplacements", "Déplacement professionnel");
 
         [Fact]
         public async Task NewMissionCreatedOnThePhone()

@@ -3,6 +3,7 @@ using ZalnoZo.XForms.Models;
 using ZalnoZo.XForms.Services;
 using ZalnoZo.XForms.Views.Administratif.Attestations;
 using ZalnoZo.XForms.Views.Administratif.CongesAbsences;
+using ZalnoZo.XForms.Views.Administratif.Deplacements;
 using ZalnoZo.XForms.Views.Administratif.DonnesAdministratives;
 using ZalnoZo.XForms.Views.Administratif.RCAR;
 using ZalnoZo.XForms.Views.Administratif.Recore;
@@ -52,6 +53,7 @@ namespace ZalnoZo.XForms.ViewModels
                 new EspacesDto() {Id=3, LocalEcpace=AppEcpace.ADMINISTRATIF,LocalName=LocalAppNames.DEM_ABSENCE,Image= "iconCongeAbsence.png", Destination = typeof(NouvelleCongeAbsencePage) ,Name="Congés & absences"},
                 new EspacesDto() {Id=4, LocalEcpace=AppEcpace.ADMINISTRATIF,LocalName=LocalAppNames.DECL_RECORE,Image= "iconRecore.png",Destination = typeof(RecorePage) , Name="Recore"},
                 new EspacesDto() {Id=5, LocalEcpace=AppEcpace.ADMINISTRATIF,LocalName=LocalAppNames.RCAR,Image= "iconRCAR.png",Destination = typeof(Views.Administratif.RCAR.RCARPage), Name="RCAR" },
+                new EspacesDto() {Id=15, LocalEcpace=AppEcpace.ADMINISTRATIF,LocalName=LocalAppNames.HC_MISSIONS,Image= "iconDeplacement.png",Destination = typeof(NouvelleDeplacementPage), Name="Déplacements" },
 
                 //localEcpaceMedical
                 new EspacesDto() {Id=6, LocalEcpace=AppEcpace.MEDICAL, LocalName=LocalAppNames.CouvertureMedicale,Image= "iconConvertureMedical.png",Destination = typeof(ConvertureMedicalPage) ,Name="Couverture médicale"},

@@ -179,8 +179,8 @@ namespace ZalnoZo.XForms.Views.MyApps
         }
         /// <summary>
         /// Sets tile visibility from the profile and the authorized services. The assignments after
-        /// each check decide the final state: Social, Medical and Administratif are shown, and Day
-        /// to Day is hidden.
+        /// each check decide the final state of Social, Medical and Administratif, which are shown;
+        /// Day to Day follows the profile and Manager follows isManager.
         /// </summary>
         void GenerateEspaces()
         {
@@ -203,12 +203,11 @@ namespace ZalnoZo.XForms.Views.MyApps
             {
                 viewEspaceSocial.IsVisible = profil.ListeServices.Where(x => x.CodeUnivers == AppEcpace.SOCIAL.ToString()).ToList().Any();
                 viewEspaceMedical.IsVisible = profil.ListeServices.Where(x => x.CodeUnivers == AppEcpace.MEDICAL.ToString()).ToList().Any();
-                viewEspaceDa2Day.IsVisible = false;
+                viewEspaceDa2Day.IsVisible = profil.ListeServices.Where(x => x.CodeUnivers == AppEcpace.DAY2DAY.ToString()).ToList().Any();
             }
 
             viewEspaceSocial.IsVisible = true;
             viewEspaceMedical.IsVisible = true;
-            viewEspaceDa2Day.IsVisible = false;
 
             if (res != null)
             {
@@ -217,7 +216,7 @@ namespace ZalnoZo.XForms.Views.MyApps
                 viewEspaceAdministratif.IsVisible = res.Where(x => x.profil.Equals(2) && x.ListeServices.Where(y => y.CodeUnivers.Equals("ADMINISTRATIF")).ToList().Any()).ToList().Any();
                 // Any entry with profil 5 makes isManager true, which changes the entry animation.
                 this.isManager = res.Where(x => x.profil.Equals(5)).ToList().Any();
-                viewEspaceManager.IsVisible = false;
+                viewEspaceManager.IsVisible = isManager;
             }
             App.IsLogout = false;
 

@@ -63,6 +63,7 @@ namespace ZalnoZo.XForms.Views.Profil
                 // Settings are cleared before the login page is built, so it starts without stored
                 // values.
                 Settings.ClearSettings();
+                App.IsLogout = true;
                 Application.Current.MainPage = new NavigationPage(new LoginF5Page());
             }
             catch (Exception ex)
