@@ -1,4 +1,4 @@
-// Stands in for Acr.UserDialogs: dialogs through Xamarin.Forms' own alerts/prompts, toast and loading kept as state the phone shows.
+// Stands in for Acr.UserDialogs: dialogs through Xamarin.Forms' own alerts/prompts, toast (for its time) and loading kept as state the phone shows.
 using System;
 using Xamarin.Forms;
 
@@ -54,7 +54,10 @@ namespace Acr.UserDialogs
 
     public class UserDialogsImpl : IUserDialogs
     {
-        public string LastToast { get; private set; }
+        string toast;
+        DateTime toastUntil;
+        /// <summary>The toast on screen, null once its time is over.</summary>
+        public string LastToast => DateTime.UtcNow < toastUntil ? toast : null;
         public string LoadingTitle { get; private set; }
 
         public void Alert(AlertConfig config) => Device.BeginInvokeOnMainThread(async () =>
@@ -72,7 +75,11 @@ namespace Acr.UserDialogs
             config.OnAction?.Invoke(new PromptResult(text != null, text ?? ""));
         });
 
-        public void Toast(string message, TimeSpan? dismissTimer = null) => LastToast = message;
+        public void Toast(string message, TimeSpan? dismissTimer = null)
+        {
+            toast = message;
+            toastUntil = DateTime.UtcNow + (dismissTimer ?? TimeSpan.FromSeconds(2.5)); // the library's default duration
+        }
         public void ShowLoading(string title = null) => LoadingTitle = title ?? "";
         public void HideLoading() => LoadingTitle = null;
     }

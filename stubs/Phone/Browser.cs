@@ -52,7 +52,8 @@ namespace ZalnoZo.Phone
         Browser(WebView view)
         {
             View = view;
-            view.Cookies ??= new CookieContainer();
+            // A CookieWebView starts from the app's session cookie (saved in the settings), as a phone's web view store lasts across starts.
+            view.Cookies ??= view is CookieWebView ? ZalnoZo.XForms.App.MRHSessionCookies : new CookieContainer();
             view.EvaluateJavaScriptRequested += Eval;
             view.PropertyChanged += (s, e) => { if (e.PropertyName == WebView.SourceProperty.PropertyName) Load(); };
             Load();

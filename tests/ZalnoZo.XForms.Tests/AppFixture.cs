@@ -34,10 +34,10 @@ namespace ZalnoZo.XForms.Tests
             Server.StartAsync().GetAwaiter().GetResult();
         }
 
-        /// <summary>A phone with fresh settings (a new install), on the app's first screen.</summary>
-        public PhoneHost Phone()
+        /// <summary>A phone with fresh settings (a new install), or on the last phone's settings (a restart), on the app's first screen.</summary>
+        public PhoneHost Phone(bool restart = false)
         {
-            Environment.SetEnvironmentVariable("PLUGIN_SETTINGS_PATH", Path.Combine(Path.GetTempPath(), $"zalnozo-{Guid.NewGuid():N}.json"));
+            if (!restart) Environment.SetEnvironmentVariable("PLUGIN_SETTINGS_PATH", Path.Combine(Path.GetTempPath(), $"zalnozo-{Guid.NewGuid():N}.json"));
             // A new start of the app's process: App's static caches as a first load leaves them, and a ticker on this phone's UI thread.
             var app = Type.GetType("ZalnoZo.XForms.App, ZalnoZo.XForms", true);
             foreach (var f in app.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))

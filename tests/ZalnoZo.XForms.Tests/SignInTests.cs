@@ -39,6 +39,21 @@ namespace ZalnoZo.XForms.Tests
         }
 
         [Fact]
+        public async Task RestartKeepsTheGatewaySessionUntilLogout()
+        {
+            using (var phone = await app.SignInAsync("salaoui", "Samira2026!"))
+                phone.Do("quit");
+            using (var phone = app.Phone(restart: true))
+            {
+                Assert.DoesNotContain("field username", phone.WaitFor("tab: Apps"));
+                phone.Do("tap Profil");
+                Assert.Contains("field username", phone.Do("tap DÉCONNEXION"));
+            }
+            using (var phone = app.Phone(restart: true))
+                Assert.Contains("field username", phone.WaitFor("my.policy"));
+        }
+
+        [Fact]
         public async Task DeviceValidationRetriesAtMostTwiceWhileTheDeviceIsNotValidated()
         {
             using var phone = app.Phone();
