@@ -61,6 +61,28 @@ namespace ZalnoZo.XForms.Tests
         }
 
         [Fact]
+        public async Task MyCertificatesAreFilteredByType()
+        {
+            var user = app.Store.User("salaoui");
+            var period = app.Store.Add(user, "MELVOLIX_ETAT", "ADMINISTRATIF", "Attestation de salaire par période", "Attestation de salaire par période", "ENCOURS", "En cours");
+            var tax = app.Store.Add(user, "MELVOLIX_ETAT", "ADMINISTRATIF", "Attestation de non déduction d'impôt", "Attestation de non déduction d'impôt", "ENCOURS", "En cours");
+            using var phone = await OpenAttestations("salaoui", "Samira2026!");
+            phone.Do("tap iconHistory.png");
+            phone.WaitFor($"Demande N° : {tax.Id}");
+            phone.Do("tap Filtrer");
+            phone.Do("tap Attestation de non déduction d'impôt");
+            var screen = phone.Do("tap APPLIQUER LES FILTRES");
+            Assert.Contains($"Demande N° : {tax.Id}", screen);
+            Assert.DoesNotContain($"Demande N° : {period.Id}", screen);
+
+            phone.Do("tap Filtrer");
+            phone.Do("tap Attestation de non déduction d'impôt");
+            screen = phone.Do("tap APPLIQUER LES FILTRES");
+            Assert.Contains($"Demande N° : {tax.Id}", screen);
+            Assert.Contains($"Demande N° : {period.Id}", screen);
+        }
+
+        [Fact]
         public async Task SendWithNoTypePickedSendsNothing()
         {
             using var phone = await OpenAttestations("yidrissi", "Youssef2026!");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -12,6 +13,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Attestations
     public partial class AttestationsPage : BasePage
     {
         AttestationsViewModel Vm;
+        Dictionary<string, bool> TypesAttestation = new Dictionary<string, bool>();
 
         public AttestationsPage(AttestationsViewModel vm)
         {
@@ -45,12 +47,25 @@ namespace ZalnoZo.XForms.Views.Administratif.Attestations
             try
             {
                 var attestations = await Vm.GetAttestations();
+                TypesAttestation = Vm.AttestationsData?.Select(a => a.Contenu).Where(a => a != null).Distinct()
+                    .ToDictionary(a => a, a => TypesAttestation.TryGetValue(a, out var selected) && selected) ?? new Dictionary<string, bool>();
                 Content = attestations.Any() ? ShowPageAsync() : ShowReloadAsync();
             }
             catch (Exception ex)
             {
                 AppsHelper.Snack(ex.Message, 5000, ex);
             }
+        }
+
+        async void Filtrer_Clicked(object sender, EventArgs e)
+        {
+            var popup = new FiltresAttestationsPopUp(TypesAttestation.Keys.ToList(), TypesAttestation);
+            popup.ParamsFilteredAcquired += (s, filtres) =>
+            {
+                TypesAttestation = filtres.TypeCongeAbsence;
+                Vm.Filtrer_Command.Execute(filtres.TypeCongeAbsence);
+            };
+            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(popup);
         }
 
         async void AttestationsListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
