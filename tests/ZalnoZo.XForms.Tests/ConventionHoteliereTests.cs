@@ -49,6 +49,9 @@ namespace ZalnoZo.XForms.Tests
             return (long)r["data"]["demande_id"];
         }
 
+        /// <summary>salaoui's booking of data.json on that offer detail (the server adds them before any test books one).</summary>
+        ZalnoZo.Server.Request Mine(int detail) => app.Store.Of(app.Store.User("salaoui"), "DemandeReservationHotel").First(r => (int)r.Details["detail_offre_id"] == detail);
+
         [Fact]
         public async Task CatalogueIsBrowsedAndFilteredBySearchAndDates()
         {
@@ -99,39 +102,52 @@ namespace ZalnoZo.XForms.Tests
         }
 
         [Fact]
-        public async Task MyBookingsListSentOnesButNotDrafts()
+        public async Task MyBookingsListSentOnesButNotDraftsAndABookingsPaymentIsCancelled()
         {
             var sent = await Book("EnvoyerReservation", 31, 90, 4);
             var draft = await Book("EnregistrerReservation", 21, 100, 2);
+            var paiement = Mine(41);
             using var phone = await Hotels();
             phone.Do("tap iconHistory.png");
             var screen = phone.WaitFor("CH-" + sent);
             Assert.Contains("Riad Mogador", screen);
             Assert.Contains("En cours", screen);
             Assert.DoesNotContain("CH-" + draft, screen);
+            phone.Do("row CH-" + paiement.Id);
+            phone.WaitFor("Annuler le paiement");
+            phone.Do("tap Annuler le paiement");
+            phone.WaitFor("CH-" + sent);
+            Assert.Equal(313, (int)app.Store.Data["epaiement"]["demandes"].First(d => (long)d["DemandePaiementEnLigneId"] == 903)["StatutId"]);
+            phone.Do("type Rechercher zzz");
+            screen = phone.Do("back");
+            Assert.Contains("Centre Cabo Negro Melvolix", screen);
+            Assert.DoesNotContain("Aucun résultat trouvé", screen);
         }
 
         [Fact]
-        public async Task AProposalIsAcceptedFromTheDashboardAndAwaitsPayment()
+        public async Task AProposalIsAcceptedAndAnotherRefusedFromTheDashboard()
         {
-            var id = await Book("EnvoyerReservation", 22, 120, 3, new[] { 501 }, new[] { 601 });
-            var r = app.Store.Get(id);
-            r.SetStatus("ENCOURS", "Proposition");
+            var accepted = Mine(22);
+            var refused = Mine(23);
             using var phone = await app.SignInAsync("salaoui", "Samira2026!");
             phone.Do("tap Demandes");
-            var screen = phone.WaitFor("Demande N° : " + id);
-            screen = phone.Do("row Demande N° : " + id);
-            Assert.Contains("popup ShortConvetionHoteliereDetailsPopup", screen);
-            screen = phone.Do("tap ");
-            screen = phone.WaitFor("Accepter la proposition");
+            phone.WaitFor("Demande N° : " + accepted.Id);
+            Assert.Contains("popup ShortConvetionHoteliereDetailsPopup", phone.Do("row Demande N° : " + accepted.Id));
+            phone.Do("tap ");
+            var screen = phone.WaitFor("Accepter la proposition");
             Assert.Contains("Refuser la proposition", screen);
             Assert.DoesNotContain("Supprimer", screen);
             Assert.Contains("ALAOUI Yasmine", screen);
             Assert.Contains("ALAOUI Mehdi", screen);
             phone.Do("tap Accepter la proposition");
             phone.WaitFor("traitée avec succès");
-            Assert.Equal("En attente de paiement", r.StatusLabel);
-            Assert.Contains(app.Store.Data["epaiement"]["lignes"], l => (long?)l["DemandeEstivageId"] == id && (decimal)l["MontantTotal"] == 4500m);
+            Assert.Equal("En attente de paiement", accepted.StatusLabel);
+            Assert.Contains(app.Store.Data["epaiement"]["lignes"], l => (long?)l["DemandeEstivageId"] == accepted.Id && (decimal)l["MontantTotal"] == 4500m);
+            phone.Do("row Demande N° : " + refused.Id);
+            phone.Do("tap ");
+            phone.WaitFor("Refuser la proposition");
+            phone.Do("tap Refuser la proposition");
+            Assert.Equal("Refusée", refused.StatusLabel);
         }
 
         [Fact]
@@ -143,10 +159,10 @@ namespace ZalnoZo.XForms.Tests
             phone.WaitFor("CH-" + id);
             var screen = phone.Do("row CH-" + id);
             screen = phone.WaitFor("Annuler");
-            app.Store.Get(id).SetStatus("REFUS", "Refusée");
+            await Post("Annuler", new { demande_id = id });
             phone.Do("tap Annuler");
             phone.WaitFor("Action impossible");
-            Assert.Equal("Refusée", app.Store.Get(id).StatusLabel);
+            Assert.Equal("Annulée", app.Store.Get(id).StatusLabel);
         }
 
         [Fact]

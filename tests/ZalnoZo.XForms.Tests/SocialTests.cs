@@ -49,25 +49,24 @@ namespace ZalnoZo.XForms.Tests
         }
 
         [Fact]
-        public async Task APendingPaymentRequestIsCancelled()
+        public async Task APendingPaymentRequestIsCancelledThenOpenedCancelled()
         {
-            var line = ZalnoZo.Server.Endpoints.Social.AddLine(app.Store, "salaoui", 300m, 5);
-            var demandes = (JArray)app.Store.Data["epaiement"]["demandes"];
-            var id = demandes.Max(d => (long)d["DemandePaiementEnLigneId"]) + 1;
-            demandes.Add(new JObject { ["DemandePaiementEnLigneId"] = id, ["NumDemande"] = $"EP-{id}", ["Login"] = "salaoui", ["DateDemande"] = System.DateTime.Now,
-                ["StatutId"] = 310, ["StatutActuel"] = "En attente de paiement", ["DateExpiration"] = line["DateExpiration"] });
-            line["DemandePaiementId"] = id;
             using var phone = await Social("E-Paiements");
             phone.WaitFor("Ligne N° : 501");
             phone.Do("tap Historique");
-            phone.WaitFor($"Demande ID : {id}");
-            var screen = phone.Do($"row Demande ID : {id}");
-            Assert.Contains($"Demande ID: EP-{id}", screen);
+            phone.WaitFor("Demande ID : 904");
+            var screen = phone.Do("row Demande ID : 904");
+            Assert.Contains("Demande ID: EP-904", screen);
             Assert.Contains("300", screen);
             phone.Do("tap btnCancel");
-            screen = phone.WaitFor("Annulée");
-            Assert.Equal(313, (int)Demande(id)["StatutId"]);
-            Assert.Null((long?)line["DemandePaiementId"]);
+            phone.WaitFor("Annulée");
+            Assert.Equal(313, (int)Demande(904)["StatutId"]);
+            Assert.Null((long?)app.Store.Data["epaiement"]["lignes"].First(l => (long)l["LignePaiementEnLigneId"] == 507)["DemandePaiementId"]);
+            screen = phone.Do("row Demande ID : 904");
+            Assert.Contains("Demande ID: EP-904", screen);
+            Assert.Contains("Annulée", screen);
+            Assert.DoesNotContain("btnPayement", screen);
+            Assert.DoesNotContain("btnCancel", screen);
         }
 
         [Fact]

@@ -69,6 +69,18 @@ namespace ZalnoZo.Server.Endpoints
             Api.Post(app, store, P + "Annuler", c => Act(c, EnCours + "|" + Proposition, Annulee, null, "demande_id"));
             Api.Get(app, store, P + "Supprimer/{id}", c => Act(c, Brouillon, null, r => r.Owner = null));
 
+            // Bookings of data.json, sent as the app sends them (the stay EntreeDans days from today, for Nuits nights) in the status the company gave them;
+            // one awaiting payment names its payment line (LignePaiement), which then names it back.
+            foreach (JObject b in store.Data["reservations"] ?? new JArray())
+            {
+                var u = store.User((string)b["Login"]);
+                b["dateEntree"] = DateTime.Today.AddDays((double)b["EntreeDans"]); b["dateSortie"] = DateTime.Today.AddDays((double)b["EntreeDans"] + (double)b["Nuits"]);
+                Save(new Call { Store = store, User = u, Body = b }, (string)b["Statut"]);
+                var r = store.Of(u, Code).Last();
+                if (store.Data["epaiement"]["lignes"].FirstOrDefault(l => (long)l["LignePaiementEnLigneId"] == (long?)b["LignePaiement"]) is JObject l)
+                { l["DemandeEstivageId"] = r.Id; l["DateDebutDemandeEstivage"] = r.Details["DateEntree"]; }
+            }
+
             store.ShortDetails[Code] = r =>
             {
                 var d = r.Details;

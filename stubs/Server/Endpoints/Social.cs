@@ -42,9 +42,14 @@ namespace ZalnoZo.Server.Endpoints
 
             Api.Post(app, store, P + "Annuler", c =>
             {
-                if (Demande(c, c.Id("demande_id")) is not JObject d) return Api.Fail("Demande de paiement introuvable.");
+                // The id of a payment request, or of a booking whose payment line (DemandeEstivageId) is in one.
+                var id = c.Id("demande_id");
+                if ((Demande(c, id) ?? Demande(c, (long?)Lines(store).FirstOrDefault(l => Mine(c, l) && (long?)l["DemandeEstivageId"] == id)?["DemandePaiementId"])) is not JObject d)
+                    return Api.Fail("Demande de paiement introuvable.");
                 if ((int)d["StatutId"] != Pending || Expired(d)) return Api.Fail("Cette demande de paiement ne peut plus être annulée.");
                 d["StatutId"] = Cancelled; d["StatutActuel"] = "Annulée"; d["Commentaire"] = c.Arg("commentaire");
+                // The cancelled request keeps its lines (Lignes, its history); they are free again for another payment.
+                d["Lignes"] = new JArray(LinesOf(store, d).Select(l => l["LignePaiementEnLigneId"]));
                 foreach (var l in LinesOf(store, d)) l["DemandePaiementId"] = null;
                 return Api.Ok(new { demande_id = (long)d["DemandePaiementEnLigneId"] }, "Demande de paiement annulée.");
             });
@@ -121,7 +126,8 @@ namespace ZalnoZo.Server.Endpoints
 
         static IEnumerable<JObject> Lines(Store s) => (s.Data["epaiement"]?["lignes"] as JArray ?? new JArray()).Cast<JObject>();
         static IEnumerable<JObject> Demandes(Store s) => (s.Data["epaiement"]?["demandes"] as JArray ?? new JArray()).Cast<JObject>();
-        static IEnumerable<JObject> LinesOf(Store s, JObject d) => Lines(s).Where(l => (long?)l["DemandePaiementId"] == (long?)d?["DemandePaiementEnLigneId"]);
+        static IEnumerable<JObject> LinesOf(Store s, JObject d) => Lines(s).Where(l => (long?)l["DemandePaiementId"] == (long?)d?["DemandePaiementEnLigneId"]
+            || d?["Lignes"]?.Any(x => (long)x == (long)l["LignePaiementEnLigneId"]) == true);
         static bool Mine(Call c, JObject o) => string.Equals((string)o["Login"], c.User.Login, StringComparison.OrdinalIgnoreCase);
         static JObject Line(Call c, long? id) => Lines(c.Store).FirstOrDefault(l => (long)l["LignePaiementEnLigneId"] == id && Mine(c, l));
         static JObject Demande(Call c, long? id) => Demandes(c.Store).FirstOrDefault(d => (long)d["DemandePaiementEnLigneId"] == id && Mine(c, d));

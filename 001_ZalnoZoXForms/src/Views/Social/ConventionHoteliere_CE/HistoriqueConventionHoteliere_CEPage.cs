@@ -8,11 +8,14 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
     public class HistoriqueConventionHoteliere_CEPage : BasePage
     {
         readonly ConventionHoteliere_CEViewModel Vm;
+        // The catalogue's no-result panel shows the shared view model's IsBusy, which the search here sets.
+        readonly bool IsBusyCatalogue;
 
         public HistoriqueConventionHoteliere_CEPage(ConventionHoteliere_CEViewModel vm)
         {
             Title = "Mes réservations";
             Vm = vm;
+            IsBusyCatalogue = vm.IsBusy;
             BindingContext = Vm;
             var txtCherche = new SearchBar { Placeholder = "Rechercher" };
             txtCherche.TextChanged += (s, e) => Vm.Cherche_Command.Execute(e.NewTextValue);
@@ -60,6 +63,12 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
             {
                 AppsHelper.Snack(ex.Message, 5000, ex);
             }
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            Vm.IsBusy = IsBusyCatalogue;
         }
     }
 }
