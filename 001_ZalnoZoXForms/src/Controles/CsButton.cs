@@ -10,10 +10,6 @@ namespace ZalnoZo.XForms.Controles
 
         public ControlStyleCorner StyleCorner { get; set; } = ControlStyleCorner.RoundCorner;
 
-        public string TitleLabel { get => Text; set => Text = value; }
-
-        public ImageSource ImgBtnSource { get => ImageSource; set => ImageSource = value; }
-
         public CsButton() {
 
 

@@ -34,15 +34,6 @@ namespace ZalnoZo.XForms.Controles
         public static readonly BindableProperty BorderWidthProperty =
       BindableProperty.Create(propertyName: "BorderWidth", returnType: typeof(int), typeof(CustomDatePicker), defaultValue: 1, BindingMode.OneWay);
 
-        public static readonly BindableProperty TitleLabelProperty =
-      BindableProperty.Create(propertyName: "TitleLabel", returnType: typeof(string), typeof(CustomDatePicker), defaultValue: string.Empty, BindingMode.OneWay);
-
-        public static readonly BindableProperty HTitleProperty =
-      BindableProperty.Create(propertyName: "HTitle", returnType: typeof(string), typeof(CustomDatePicker), defaultValue: string.Empty, BindingMode.OneWay);
-
-        public static readonly BindableProperty IsIconVisibleProperty =
-      BindableProperty.Create(propertyName: "IsIconVisible", returnType: typeof(bool), typeof(CustomDatePicker), defaultValue: false, BindingMode.OneWay);
-
         public static readonly BindableProperty NextViewProperty =
       BindableProperty.Create(propertyName: "NextView", returnType: typeof(View), typeof(Entry), defaultValue: null, BindingMode.OneWay);
 
@@ -86,24 +77,6 @@ namespace ZalnoZo.XForms.Controles
         {
             get => (int)GetValue(BorderWidthProperty);
             set => SetValue(BorderWidthProperty, value);
-        }
-
-        public string TitleLabel
-        {
-            get => (string)GetValue(TitleLabelProperty);
-            set => SetValue(TitleLabelProperty, value);
-        }
-
-        public string HTitle
-        {
-            get => (string)GetValue(HTitleProperty);
-            set => SetValue(HTitleProperty, value);
-        }
-
-        public bool IsIconVisible
-        {
-            get => (bool)GetValue(IsIconVisibleProperty);
-            set => SetValue(IsIconVisibleProperty, value);
         }
 
         public View NextView

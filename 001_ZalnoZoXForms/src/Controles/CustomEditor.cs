@@ -65,15 +65,6 @@ namespace ZalnoZo.XForms.Controles
         public static readonly BindableProperty PaddingProperty =
       BindableProperty.Create(propertyName: "Padding", returnType: typeof(Thickness), typeof(CustomEditor), defaultValue: new Thickness(5, 5), BindingMode.OneWay);
 
-        public static readonly BindableProperty TitleLabelProperty =
-      BindableProperty.Create(propertyName: "TitleLabel", returnType: typeof(string), typeof(CustomEditor), defaultValue: string.Empty, BindingMode.OneWay);
-
-        public static readonly BindableProperty HTitleProperty =
-      BindableProperty.Create(propertyName: "HTitle", returnType: typeof(string), typeof(CustomEditor), defaultValue: string.Empty, BindingMode.OneWay);
-
-        public static readonly BindableProperty IsIconVisibleProperty =
-      BindableProperty.Create(propertyName: "IsIconVisible", returnType: typeof(bool), typeof(CustomEditor), defaultValue: false, BindingMode.OneWay);
-
         public static readonly BindableProperty NextViewProperty =
       BindableProperty.Create(propertyName: "NextView", returnType: typeof(View), typeof(Entry), defaultValue: null, BindingMode.OneWay);
 
@@ -160,24 +151,6 @@ namespace ZalnoZo.XForms.Controles
             set => SetValue(PaddingProperty, value);
         }
         
-        public string TitleLabel
-        {
-            get => (string)GetValue(TitleLabelProperty);
-            set => SetValue(TitleLabelProperty, value);
-        }
-
-        public string HTitle
-        {
-            get => (string)GetValue(HTitleProperty);
-            set => SetValue(HTitleProperty, value);
-        }
-
-        public bool IsIconVisible
-        {
-            get => (bool)GetValue(IsIconVisibleProperty);
-            set => SetValue(IsIconVisibleProperty, value);
-        }
-
         public View NextView
         {
             get => (View)GetValue(NextViewProperty);

@@ -7,15 +7,6 @@ namespace ZalnoZo.XForms.Controles
         public static readonly BindableProperty NextViewProperty =
             BindableProperty.Create(nameof(NextView), typeof(View), typeof(CustomPicker), null);
 
-        public static readonly BindableProperty TitleLabelProperty =
-            BindableProperty.Create(nameof(TitleLabel), typeof(string), typeof(CustomPicker), string.Empty);
-
-        public static readonly BindableProperty HTitleProperty =
-            BindableProperty.Create(nameof(HTitle), typeof(string), typeof(CustomPicker), string.Empty);
-
-        public static readonly BindableProperty IsIconVisibleProperty =
-            BindableProperty.Create(nameof(IsIconVisible), typeof(bool), typeof(CustomPicker), false);
-
         public static readonly BindableProperty PaddingProperty =
             BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(CustomPicker), new Thickness(5, 5));
 
@@ -26,9 +17,6 @@ namespace ZalnoZo.XForms.Controles
             BindableProperty.Create(nameof(TextAlignement), typeof(TextAlignment), typeof(CustomPicker), TextAlignment.Start);
 
         public View NextView { get => (View)GetValue(NextViewProperty); set => SetValue(NextViewProperty, value); }
-        public string TitleLabel { get => (string)GetValue(TitleLabelProperty); set => SetValue(TitleLabelProperty, value); }
-        public string HTitle { get => (string)GetValue(HTitleProperty); set => SetValue(HTitleProperty, value); }
-        public bool IsIconVisible { get => (bool)GetValue(IsIconVisibleProperty); set => SetValue(IsIconVisibleProperty, value); }
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
         public string RightImage { get => (string)GetValue(RightImageProperty); set => SetValue(RightImageProperty, value); }
         public TextAlignment TextAlignement { get => (TextAlignment)GetValue(TextAlignementProperty); set => SetValue(TextAlignementProperty, value); }

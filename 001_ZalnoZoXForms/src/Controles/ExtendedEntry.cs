@@ -16,9 +16,6 @@ namespace ZalnoZo.XForms.Controles
         public static readonly BindableProperty BorderColorProperty =
             BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(ExtendedEntry), Color.Transparent);
 
-        public static readonly BindableProperty HasBorderProperty =
-            BindableProperty.Create(nameof(HasBorder), typeof(bool), typeof(ExtendedEntry), true);
-
         public static readonly BindableProperty PaddingProperty =
             BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(ExtendedEntry), new Thickness(5, 5));
 
@@ -29,7 +26,6 @@ namespace ZalnoZo.XForms.Controles
         public string ErrorText { get => (string)GetValue(ErrorTextProperty); set => SetValue(ErrorTextProperty, value); }
         public bool IsBorderErrorVisible { get => (bool)GetValue(IsBorderErrorVisibleProperty); set => SetValue(IsBorderErrorVisibleProperty, value); }
         public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
-        public bool HasBorder { get => (bool)GetValue(HasBorderProperty); set => SetValue(HasBorderProperty, value); }
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
         public View NextView { get => (View)GetValue(NextViewProperty); set => SetValue(NextViewProperty, value); }
 
