@@ -13,7 +13,6 @@ namespace Plugin.FilePicker.Abstractions
         public FileData(string filePath) { FilePath = filePath; FileName = Path.GetFileName(filePath); }
         public string FileName { get; }
         public string FilePath { get; }
-        public byte[] DataArray => File.ReadAllBytes(FilePath);
         public Stream GetStream() => File.OpenRead(FilePath);
     }
 

@@ -24,10 +24,6 @@ namespace Plugin.Media.Abstractions
 
     public interface IMedia
     {
-        Task<bool> Initialize();
-        bool IsCameraAvailable { get; }
-        bool IsTakePhotoSupported { get; }
-        bool IsPickPhotoSupported { get; }
         Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options);
         Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null);
     }
@@ -42,11 +38,6 @@ namespace Plugin.Media
 
     public class MediaImplementation : IMedia
     {
-        public Task<bool> Initialize() => Task.FromResult(true);
-        public bool IsCameraAvailable => true;
-        public bool IsTakePhotoSupported => true;
-        public bool IsPickPhotoSupported => true;
-
         static async Task<string> AskPath(string title)
         {
             var path = await Device.InvokeOnMainThreadAsync(() =>

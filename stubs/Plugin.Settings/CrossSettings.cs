@@ -10,22 +10,7 @@ namespace Plugin.Settings.Abstractions
     public interface ISettings
     {
         string GetValueOrDefault(string key, string defaultValue);
-        bool GetValueOrDefault(string key, bool defaultValue);
-        int GetValueOrDefault(string key, int defaultValue);
-        long GetValueOrDefault(string key, long defaultValue);
-        double GetValueOrDefault(string key, double defaultValue);
-        DateTime GetValueOrDefault(string key, DateTime defaultValue);
-        Guid GetValueOrDefault(string key, Guid defaultValue);
         bool AddOrUpdateValue(string key, string value);
-        bool AddOrUpdateValue(string key, bool value);
-        bool AddOrUpdateValue(string key, int value);
-        bool AddOrUpdateValue(string key, long value);
-        bool AddOrUpdateValue(string key, double value);
-        bool AddOrUpdateValue(string key, DateTime value);
-        bool AddOrUpdateValue(string key, Guid value);
-        void Remove(string key);
-        void Clear();
-        bool Contains(string key);
     }
 }
 
@@ -84,21 +69,6 @@ namespace Plugin.Settings
         }
 
         public string GetValueOrDefault(string key, string defaultValue) => Get(key, defaultValue);
-        public bool GetValueOrDefault(string key, bool defaultValue) => Get(key, defaultValue);
-        public int GetValueOrDefault(string key, int defaultValue) => Get(key, defaultValue);
-        public long GetValueOrDefault(string key, long defaultValue) => Get(key, defaultValue);
-        public double GetValueOrDefault(string key, double defaultValue) => Get(key, defaultValue);
-        public DateTime GetValueOrDefault(string key, DateTime defaultValue) => DateTime.FromBinary(Get(key, defaultValue.ToBinary()));
-        public Guid GetValueOrDefault(string key, Guid defaultValue) => Get(key, defaultValue);
         public bool AddOrUpdateValue(string key, string value) => Set(key, value);
-        public bool AddOrUpdateValue(string key, bool value) => Set(key, value);
-        public bool AddOrUpdateValue(string key, int value) => Set(key, value);
-        public bool AddOrUpdateValue(string key, long value) => Set(key, value);
-        public bool AddOrUpdateValue(string key, double value) => Set(key, value);
-        public bool AddOrUpdateValue(string key, DateTime value) => Set(key, value.ToBinary());
-        public bool AddOrUpdateValue(string key, Guid value) => Set(key, value);
-        public void Remove(string key) => Change(values => values.Remove(key));
-        public void Clear() => Change(values => values.RemoveAll());
-        public bool Contains(string key) { lock (gate) return Load(FilePath).ContainsKey(key); }
     }
 }

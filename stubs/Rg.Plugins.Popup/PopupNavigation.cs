@@ -12,19 +12,10 @@ namespace Rg.Plugins.Popup.Contracts
     public interface IPopupNavigation
     {
         IReadOnlyList<PopupPage> PopupStack { get; }
-        event EventHandler<PopupNavigationEventArgs> Pushed;
-        event EventHandler<PopupNavigationEventArgs> Popped;
         Task PushAsync(PopupPage page, bool animate = true);
         Task PopAsync(bool animate = true);
         Task PopAllAsync(bool animate = true);
         Task RemovePageAsync(PopupPage page, bool animate = true);
-    }
-
-    public class PopupNavigationEventArgs : EventArgs
-    {
-        public PopupNavigationEventArgs(PopupPage page, bool isAnimated) { Page = page; IsAnimated = isAnimated; }
-        public PopupPage Page { get; }
-        public bool IsAnimated { get; }
     }
 }
 
@@ -40,8 +31,6 @@ namespace Rg.Plugins.Popup.Services
         readonly List<PopupPage> stack = new List<PopupPage>();
 
         public IReadOnlyList<PopupPage> PopupStack => stack.AsReadOnly();
-        public event EventHandler<PopupNavigationEventArgs> Pushed;
-        public event EventHandler<PopupNavigationEventArgs> Popped;
 
         public Task PushAsync(PopupPage page, bool animate = true)
         {
@@ -49,7 +38,6 @@ namespace Rg.Plugins.Popup.Services
             page.Parent = Application.Current;
             stack.Add(page);
             page.SendAppearing();
-            Pushed?.Invoke(this, new PopupNavigationEventArgs(page, animate));
             return Task.CompletedTask;
         }
 
@@ -69,7 +57,6 @@ namespace Rg.Plugins.Popup.Services
             if (!stack.Remove(page)) throw new InvalidOperationException("The page has not been pushed yet or has been removed already");
             page.SendDisappearing();
             page.Parent = null;
-            Popped?.Invoke(this, new PopupNavigationEventArgs(page, animate));
             return Task.CompletedTask;
         }
     }

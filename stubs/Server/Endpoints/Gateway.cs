@@ -45,7 +45,7 @@ namespace ZalnoZo.Server.Endpoints
                         "<p>Votre session est terminée.</p><a href=\"/Token\">Se reconnecter</a></body></html>", "text/html; charset=utf-8");
                 });
 
-            foreach (var (path, ad) in new[] { ("/Token", (bool?)null), ("/ADToken", true), ("/IAToken", false) })
+            foreach (var (path, ad) in new[] { ("/ADToken", true), ("/IAToken", false) })
                 app.MapPost(path, async Task<IResult> (HttpContext ctx) => Grant(store, await Api.ReadBody(ctx.Request) as JObject ?? new JObject(), ad));
 
             Api.Map(app, store, "GET,POST", "/mobileapi/Users/SendOTPForChangePassword", c =>
@@ -101,27 +101,27 @@ namespace ZalnoZo.Server.Endpoints
 
         /// <summary>OAuth grants: password (username, password; ad: true = AD accounts only, false = non-AD only) and
         /// refresh_token (refresh_token; with refresh_step=ValidationMachine and codeSMS, validates the device).</summary>
-        static IResult Grant(Store s, JObject body, bool? ad)
+        static IResult Grant(Store s, JObject body, bool ad)
         {
-            string F(params string[] names) => names.Select(n => body.GetValue(n, StringComparison.OrdinalIgnoreCase)?.ToString()).FirstOrDefault(v => v != null);
+            string F(string name) => body.GetValue(name, StringComparison.OrdinalIgnoreCase)?.ToString();
             var grant = F("grant_type") ?? (F("refresh_token") != null ? "refresh_token" : "password");
             lock (s)
             {
                 if (grant == "password")
                 {
-                    var login = F("username", "login") ?? "";
+                    var login = F("username") ?? "";
                     var u = s.User(login[(login.LastIndexOf('\\') + 1)..]);
                     if (u == null || u.Password != F("password")) return Error("Nom d'utilisateur ou mot de passe incorrect.");
                     if (!u.Active) return Error("Votre compte n'est pas autorisé à utiliser l'application mobile.");
-                    if (ad != null && ad == u.IsNonADAccount) return Error(u.IsNonADAccount ? "Ce compte n'est pas un compte AD." : "Ce compte est un compte AD.");
-                    return Api.Json(LoginResult(s, u, F("device", "device_id", "input_3") ?? "", true));
+                    if (ad == u.IsNonADAccount) return Error(u.IsNonADAccount ? "Ce compte n'est pas un compte AD." : "Ce compte est un compte AD.");
+                    return Api.Json(LoginResult(s, u, "", true));
                 }
                 if (grant != "refresh_token") return Error("grant_type non pris en charge.");
                 var t = s.Token(F("refresh_token"), true);
                 var user = t == null ? null : s.User(t.Login);
                 if (user == null || !user.Active) return Error("Votre session a expiré, veuillez vous reconnecter.");
                 var machine = F("refresh_step") == "ValidationMachine" && !user.Devices.Contains(t.Device);
-                var code = F("codeSMS", "code_sms", "sms_code", "code", "otp");
+                var code = F("codeSMS");
                 if (machine && !string.IsNullOrEmpty(code))
                 {
                     if (!s.UseCode(user, "ValidationMachine:" + t.Device, code)) return Error("Code de vérification incorrect.");
