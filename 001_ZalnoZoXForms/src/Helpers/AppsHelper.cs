@@ -82,12 +82,9 @@ namespace ZalnoZo.XForms
         #endregion
 
         #region Device
-        /// <summary>
-        /// A network is there when an interface is up; the loopback counts, as this machine's server is reached through it.
-        /// </summary>
         public static bool IsConnected()
         {
-            return NetworkInterface.GetAllNetworkInterfaces().Any(n => n.OperationalStatus == OperationalStatus.Up || n.NetworkInterfaceType == NetworkInterfaceType.Loopback);
+            return NetworkInterface.GetAllNetworkInterfaces().Any(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback);
         }
 
         public static async Task OpenBrsowserAsync(string url) => Device.OpenUri(new Uri(url));
