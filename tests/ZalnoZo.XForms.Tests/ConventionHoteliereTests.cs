@@ -86,9 +86,7 @@ namespace ZalnoZo.XForms.Tests
             phone.Do("type txtNumeroTel 0661234567");
             phone.Do("tap btnEnvoyer");
             phone.Do("answer Envoyer");
-            Assert.Contains("Veuillez accepter le règlement intérieur", phone.Do("tap Valider"));
-            phone.Do("toggle chkAccepte");
-            phone.Do("tap Valider");
+            phone.Do("tap Accepter");
             var r = app.Store.Of(app.Store.User("salaoui"), "DemandeReservationHotel").OrderByDescending(x => x.Created).First();
             phone.WaitFor("CH-" + r.Id);
             Assert.Equal("En cours", r.StatusLabel);

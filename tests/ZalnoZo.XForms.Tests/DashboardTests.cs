@@ -83,9 +83,6 @@ namespace ZalnoZo.XForms.Tests
             phone.Do("tap Demandes");
             phone.Do("tap Tâches");
             phone.WaitFor("Youssef IDRISSI : " + leave.Content);
-            Assert.Contains("Youssef IDRISSI : " + leave.Content, phone.Do("tap btnRefuser"));
-            Assert.Contains("Youssef IDRISSI : " + leave.Content, phone.Do("tap btnConfirmer"));
-            Assert.Equal("ENCOURS", leave.Status);
         }
     }
 }

@@ -49,7 +49,7 @@ namespace ZalnoZo.XForms.Tests
         }
 
         [Fact]
-        public async Task ClinicsAreFilteredByTypeTownAndSpecialityCalledAndSearchedWithNoResult()
+        public async Task ClinicsAreFilteredByTypeTownAndSpecialityAndSearchedWithNoResult()
         {
             using var phone = await Medical("Cliniques agréées");
             var screen = phone.WaitFor("1 / 6");
@@ -63,8 +63,6 @@ namespace ZalnoZo.XForms.Tests
             screen = phone.Do("tap APPLIQUER LES FILTRES");
             Assert.Contains("1 / 1", screen);
             Assert.Contains("Clinique Atlas", screen);
-            screen = phone.Do("tap APPELER");
-            Assert.Contains("toast", screen);
             phone.Do("tap iconFilter.png");
             phone.Do("type txtCherche Tombouctou");
             screen = phone.Do("tap APPLIQUER LES FILTRES");

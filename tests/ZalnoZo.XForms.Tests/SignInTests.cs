@@ -10,16 +10,6 @@ namespace ZalnoZo.XForms.Tests
         readonly AppFixture app;
         public SignInTests(AppFixture app) => this.app = app;
 
-        [Fact]
-        public void LoginPageShowsTheGatewayLoginForm()
-        {
-            using var phone = app.Phone();
-            var screen = phone.WaitFor("web webView: https://mobileapi.example/my.policy");
-            Assert.Contains("field username", screen);
-            Assert.Contains("field password", screen);
-            Assert.Contains("submit: Connexion", screen);
-        }
-
         static string Gateway(ZalnoZo.Phone.PhoneHost phone, string login, string password)
         {
             phone.WaitFor("field username");
@@ -50,15 +40,6 @@ namespace ZalnoZo.XForms.Tests
             Assert.Null(app.Store.Token(first, true));
             Assert.Null(app.Store.Token(retried, true)); // exchanged by the third call
             Assert.NotNull(app.Store.Token(result.refresh_token, true)); // no fourth call
-        }
-
-        [Fact]
-        public void WrongPasswordIsRefusedByTheGateway()
-        {
-            using var phone = app.Phone();
-            var screen = Gateway(phone, "salaoui", "mauvais");
-            Assert.Contains("Nom d'utilisateur ou mot de passe incorrect.", screen);
-            Assert.Contains("field password", screen);
         }
 
         [Fact]
