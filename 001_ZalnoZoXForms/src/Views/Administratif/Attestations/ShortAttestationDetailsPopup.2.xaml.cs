@@ -2,7 +2,6 @@ using System;
 using FormsToolkit;
 using ZalnoZo.XForms.Models;
 using ZalnoZo.XForms.ViewModels;
-using ZalnoZo.XForms.Views.Core;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
