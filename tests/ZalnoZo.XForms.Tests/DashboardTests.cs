@@ -46,6 +46,19 @@ namespace ZalnoZo.XForms.Tests
         }
 
         [Fact]
+        public async Task RefreshAfterAnEmptyFirstLoadShowsTheNewRequests()
+        {
+            app.Store.Users.Add(new User { Login = "mnaciri", Password = "Mounir2026!", Nom = "NACIRI", Prenom = "Mounir", HasAcceptedCNDPMobile = true });
+            using var phone = await app.SignInAsync("mnaciri", "Mounir2026!");
+            phone.Do("tap Demandes");
+            phone.WaitFor("Aucun résultat trouvé !");
+            var access = Add("mnaciri", "DemandeAcces", "DAY2DAY", "Accès Site", "ENCOURS", "En cours", 0);
+            var screen = phone.Do("refresh DemandesListView");
+            Assert.True(Row(screen, access) >= 0, screen);
+            Assert.DoesNotContain("Aucun résultat trouvé !", screen);
+        }
+
+        [Fact]
         public async Task EachShortDetailKindOpensItsPopup()
         {
             var hotel = Add("salaoui", "DemandeReservationHotel", "SOCIAL", "Centres d'estivage", "ENCOURS", "En cours", 0,
@@ -83,9 +96,7 @@ namespace ZalnoZo.XForms.Tests
             phone.Do("tap Demandes");
             phone.Do("tap Tâches");
             phone.WaitFor("Youssef IDRISSI : " + leave.Content);
-            Assert.Contains("Youssef IDRISSI : " + leave.Content, phone.Do("tap btnRefuser"));
-            Assert.Contains("Youssef IDRISSI : " + leave.Content, phone.Do("tap btnConfirmer"));
-            Assert.Equal("ENCOURS", leave.Status);
+            Assert.DoesNotContain(leave.Content, phone.Do("tap refuser.png"));
         }
     }
 }

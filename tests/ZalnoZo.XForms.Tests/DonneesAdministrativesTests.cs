@@ -114,6 +114,7 @@ namespace ZalnoZo.XForms.Tests
         public async Task DeclareAMarriageShowsEachRefusalThenSends()
         {
             using var phone = await StartAsync("btnMariage", "TYPE DE RELATION");
+            Assert.DoesNotContain("Conjoint(e) salarié(e) du groupe", phone.Screen());
             var toasts = new Toasts();
             var dialogs = UserDialogs.Instance;
             UserDialogs.Instance = toasts;

@@ -184,7 +184,9 @@ namespace ZalnoZo.XForms.Views.Demande
         {
             var model = (sender as View)?.BindingContext as Models.DtoApiDashboardDemande;
 
-            Vm.DeleteDemande.Execute(model.DemandeId);
+            Vm.DeleteDemande.Execute((int)model.DemandeId);
+            DemandesListView.ItemsSource = Vm.ListDemandes.Where(x => !x.IsTache);
+            TachesListView.ItemsSource = Vm.ListDemandes.Where(x => x.IsTache);
         }
 
         private void BtnConfirmer_Clicked(object sender, EventArgs e)
@@ -388,7 +390,7 @@ namespace ZalnoZo.XForms.Views.Demande
         /// <summary>
         /// Shared by pull-to-refresh on both lists. After the fetch, both ItemsSources are assigned
         /// again from the new ListDemandes. A null result clears both lists. Opacity and the
-        /// empty-result overlay are left as they are.
+        /// empty-result overlay then follow the first load's rule, as GestureSwitchOne applies it.
         /// </summary>
         public async Task DemandesTachesRefreshListView()
         {
@@ -399,6 +401,7 @@ namespace ZalnoZo.XForms.Views.Demande
 
                 DemandesListView.ItemsSource = Vm.ListDemandes?.Where(x => !x.IsTache);
                 TachesListView.ItemsSource = Vm.ListDemandes?.Where(x => x.IsTache);
+                GestureSwitchOne(this, EventArgs.Empty);
 
             }
             catch (Exception ee)

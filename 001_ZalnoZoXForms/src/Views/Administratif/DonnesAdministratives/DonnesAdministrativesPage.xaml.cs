@@ -19,6 +19,8 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives
         public DonnesAdministrativesPage()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(conjointLayout, new DataTemplate(new ConjointItemTemplate { root = this }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(enfantLayout, new DataTemplate(new EnfantItemTemplate { root = this }.LoadDataTemplate));
             NavigationPage.SetBackButtonTitle(this, string.Empty);
             viewContenuAsync = Content;
             Vm = new AdministratifViewModel();

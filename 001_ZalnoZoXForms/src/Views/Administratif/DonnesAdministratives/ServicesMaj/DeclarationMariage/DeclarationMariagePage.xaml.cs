@@ -46,6 +46,9 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.D
 
                     if (InitDonneePersonnelle != null)
                     {
+                        // The "M_MELVOLIX" entry is removed before binding, so the picker never
+                        // offers it and the loop below indexes into the list the picker shows.
+                        InitDonneePersonnelle.LOVDemandeMariage.TYPE_RELATION.LIST_OF_VALUES = InitDonneePersonnelle.LOVDemandeMariage.TYPE_RELATION.LIST_OF_VALUES.Where(x => x.Code != "M_MELVOLIX").ToList();
                         BindingContext = InitDonneePersonnelle;
 
                         if (InitDonneePersonnelle.ListDocumentAttacheType != null && InitDonneePersonnelle.ListDocumentAttacheType.Count > 0)
@@ -53,9 +56,6 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.D
                             pickerTypeDocument.SelectedIndex = 1;
                         }
 
-                        // The loop below indexes into the filtered list, so the "M_MELVOLIX" entry
-                        // has to be removed before the default relation is looked up.
-                        InitDonneePersonnelle.LOVDemandeMariage.TYPE_RELATION.LIST_OF_VALUES = InitDonneePersonnelle.LOVDemandeMariage.TYPE_RELATION.LIST_OF_VALUES.Where(x => x.Code != "M_MELVOLIX").ToList();
                         for (int i = 0; i < InitDonneePersonnelle.LOVDemandeMariage.TYPE_RELATION.LIST_OF_VALUES.Where(x => x.Code != "M_MELVOLIX").Count(); i++)
                         {
                             // If DEFAULT_VALUE matches no code, no relation is preselected; if it
