@@ -80,6 +80,7 @@ namespace ZalnoZo.XForms.Tests
             screen = phone.Do("tap APPLIQUER LES FILTRES");
             Assert.Contains($"Demande N° : {tax.Id}", screen);
             Assert.Contains($"Demande N° : {period.Id}", screen);
+            Assert.DoesNotContain("Aucun résultat trouvé", screen);
         }
 
         [Fact]

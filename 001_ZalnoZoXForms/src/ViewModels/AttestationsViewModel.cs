@@ -180,8 +180,7 @@ namespace ZalnoZo.XForms.ViewModels
 
         /// <summary>
         /// Keys are Contenu values. Only items whose key is present and true are kept; e.g. {"A":
-        /// true, "B": false} keeps only "A". If nothing is kept, the full list is shown again while
-        /// IsBusy stays true.
+        /// true, "B": false} keeps only "A". If nothing is kept, the full list is shown again.
         /// </summary>
         public Command<Dictionary<string, bool>> Filtrer_Command => new Command<Dictionary<string, bool>>((typeAttestations) =>
         {
@@ -195,8 +194,8 @@ namespace ZalnoZo.XForms.ViewModels
                 }
             }
 
-            IsBusy = !results.Any();
             AttestationsList = results.Count > 0 ? new List<DtoApiAttestationsListe>(results) : new List<DtoApiAttestationsListe>(AttestationsData);
+            IsBusy = !AttestationsList.Any();
         });
 
         public Command<string> Cherche_Command => new Command<string>((key) =>
