@@ -143,6 +143,7 @@ namespace ZalnoZo.XForms.Tests
             var r = Mission("salaoui", Purpose("Chantier Safi"), 2);
             using var phone = await Team();
             Assert.Contains("ALAOUI Samira", phone.Screen());
+            phone.Do("refresh MissionListView"); // keeps "Dép Approbateur"
             phone.Do("row 1");
             var screen = phone.WaitFor("Demande N° " + r.Id);
             Assert.Contains("Objet : " + r.Content, screen);
@@ -153,19 +154,23 @@ namespace ZalnoZo.XForms.Tests
         public async Task ManagerRefusesAMissionAndTheEmployeeSeesIt()
         {
             var r = Mission("salaoui", Purpose("Salon Marrakech"), 2);
-            using (var phone = await Team())
+            using (var phone = await app.SignInAsync("kbennani", "Karim2026!"))
             {
-                phone.Do("row 1");
+                phone.Do("tap Demandes");
+                phone.Do("tap Tâches");
+                phone.WaitFor(r.Content);
+                phone.Do("row " + r.Content);
                 phone.WaitFor("Demande N° " + r.Id);
                 Assert.Contains("Retourner pour complément", phone.Do("tap Valider"));
                 Assert.Contains("popup ConfirmationPopUp", phone.Do("answer Refuser"));
                 phone.Do("type editorComment Budget non prévu");
                 phone.Do("tap CONFIRMER");
-                phone.WaitFor("MonEquipePage");
+                phone.WaitFor("DemandePage");
             }
             Assert.Equal("REFUS", app.Store.Get(r.Id).Status);
             using var employee = await Detail("salaoui", "Samira2026!", r);
             Assert.Contains("Refusée", employee.Screen());
+            Assert.DoesNotContain("Valider", employee.Screen()); // no step left
             Assert.Contains("Budget non prévu", employee.Do("tap 2"));
         }
 
@@ -205,8 +210,11 @@ namespace ZalnoZo.XForms.Tests
             phone.Do("tap Actions");
             phone.Do("answer Modifier les informations");
             phone.Do("type entryObjectMission " + r.Content + " et Safi");
+            phone.Do("pick Réunion Formation");
             Assert.Contains(r.Content + " et Safi", phone.Do("tap ✓"));
-            phone.Do("back");
+            var screen = phone.Do("back");
+            Assert.Contains("Type : Formation", screen);
+            Assert.Contains("Objet : " + r.Content + " et Safi", screen);
             Assert.Contains("Envoyer au manager", phone.Do("tap Valider"));
             Assert.Contains("popup ConfirmationPopUp", phone.Do("answer Envoyer au manager"));
             phone.Do("type editorComment Trajet retour en train");
@@ -230,10 +238,6 @@ namespace ZalnoZo.XForms.Tests
             phone.Do("answer Convocation");
             Assert.Contains($"convocation_{r.Id}.pdf", phone.Do("answer " + file));
             Assert.Equal("Convocation", (string)Files(r).Single()["TYPE_NAME"]);
-            phone.Do("back"); phone.Do("back");
-            phone.Do("row Demande N° : " + r.Id);
-            phone.WaitFor("Demande N° " + r.Id);
-            phone.Do("tap Informations");
             phone.Do("tap \ue909"); // download
             Assert.Equal("Convocation " + r.Id, File.ReadAllText(ZalnoZo.Phone.Phone.Opened.Single()));
             Assert.Contains("supprimer cet fichier", phone.Do("tap \ue911"));
@@ -256,6 +260,7 @@ namespace ZalnoZo.XForms.Tests
             phone.Do("back");
             Assert.Contains("Enregistrer", phone.Do("tap Valider"));
             Assert.Contains("Merci de renseigner l'objet de la mission.", phone.Do("answer Enregistrer"));
+            Assert.DoesNotContain("Chargement...", phone.Do("answer OK"));
             Assert.Equal(r.Content, app.Store.Get(r.Id).Content);
             Assert.Equal("Brouillon", app.Store.Get(r.Id).Status);
         }

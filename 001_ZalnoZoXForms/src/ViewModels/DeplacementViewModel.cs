@@ -2238,10 +2238,7 @@ namespace ZalnoZo.XForms.ViewModels
                     }
                     finally
                     {
-                        if (CanGoToHistory)
-                        {
-                            AppsHelper.LoadingHide();
-                        }
+                        AppsHelper.LoadingHide();
                         CanEditRequest = true;
 
                     }
@@ -2438,6 +2435,8 @@ namespace ZalnoZo.XForms.ViewModels
                             }
                             AppsHelper.Snack("La piéce jointe envoyé");
                             AttachedFilesList.Add(file);
+                            DeplacementDetailsData = null;
+                            OpenHistoriqueDetailCommand.Execute((SelectedMission, true, false));
 
 
                         }

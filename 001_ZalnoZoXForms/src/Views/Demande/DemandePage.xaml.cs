@@ -297,7 +297,7 @@ namespace ZalnoZo.XForms.Views.Demande
                     // model passed carries only the id, as TrId.
                     case "HC_MISSIONS":
 
-                        var mission_vm = new ViewModels.DeplacementViewModel(Application.Current.MainPage.Navigation, null, null);
+                        var mission_vm = new ViewModels.DeplacementViewModel(Application.Current.MainPage.Navigation, null, null) { IsManagerMode = model.IsTache };
 
                         Models.DtoApiDeplacementListe mission_model = new Models.DtoApiDeplacementListe() { TrId = request.DemandeId };
 

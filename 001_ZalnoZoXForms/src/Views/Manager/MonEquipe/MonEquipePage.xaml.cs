@@ -31,7 +31,7 @@ namespace ZalnoZo.XForms.Views.Manager.MonEquipe
             {
                 ManagerViewModel vm = BindingContext as ManagerViewModel;
                 vm._deplacementViewModel.MissionsListData = null;
-                vm._deplacementViewModel.GetHistoriqueCommand.Execute(false);
+                vm.GetSelectedSegmentViewItems.Execute(null);
             }
             catch (Exception ex)
             {
