@@ -104,7 +104,7 @@ namespace ZalnoZo.XForms.Tests
         public async Task MyMissionsListedSearchedAndFiltered()
         {
             var chantier = Mission("salaoui", Purpose("Chantier Khouribga"), 2, "C");
-            Mission("salaoui", Purpose("Revue Jorf"), 1);
+            var revue = Mission("salaoui", Purpose("Revue Jorf"), 1);
             var days = $"{DateTime.Today.AddDays(7):dd/MM/yyyy} | au | {DateTime.Today.AddDays(9):dd/MM/yyyy}";
             using var phone = await NewMission();
             phone.Do("tap iconHistory.png");
@@ -121,7 +121,13 @@ namespace ZalnoZo.XForms.Tests
             Assert.DoesNotContain("[2] ", screen);
             phone.Do("row 1");
             Assert.Contains("Objet : " + chantier.Content, phone.WaitFor("Demande N° " + chantier.Id));
+            phone.WaitFor("Type : Chantier");
             Assert.Contains("InformaionsPage", phone.Do("tap Informations"));
+            phone.Do("back");
+            phone.Do("back");
+            phone.Do($"type \"\" {revue.Id}");
+            phone.Do("row 1");
+            Assert.Contains("Objet : " + revue.Content, phone.WaitFor("Type : Réunion")); // the second mission opened shows its own type
         }
 
         [Fact]

@@ -1512,6 +1512,9 @@ namespace ZalnoZo.XForms.ViewModels
                             }
                             DetailObjectMission = DeplacementDetails.DetailsMission.OBJET_MISSION;
                             DetailCommentMission = DeplacementDetails.DetailsMission.COMMENT_MISSION;
+                            // The edit data is loaded once; the type of each mission opened later is taken from it here.
+                            if (DeplacementInitEdit?.ListTypeMission != null)
+                                DetailTypeMission = DeplacementInitEdit.ListTypeMission.FirstOrDefault(x => x.Code == DeplacementDetails.DetailsMission.TYPE_MISSION);
 
                             CanLoadMore = false;
 
