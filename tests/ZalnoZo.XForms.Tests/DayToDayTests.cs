@@ -25,6 +25,15 @@ namespace ZalnoZo.XForms.Tests
             return screen.StartsWith("!! nothing named") ? phone.Do("tap ") : screen;
         }
 
+        /// <summary>Adds the visitor Tazi Ali through the add button and the visitor popup.</summary>
+        static string AddVisitor(PhoneHost phone)
+        {
+            Assert.Contains("popup NouvelleVisiteurPopup", phone.Do("tap addDarkBlue"));
+            foreach (var field in new[] { "txtNom Tazi", "txtPrenom Ali", "txtEntrepriseOrganisme Acme", "txtFonction Auditeur", "txtNbrPieceIdentite AB123" })
+                phone.Do("type " + field);
+            return phone.Do("tap AJOUTER");
+        }
+
         static string OpenFromDashboard(PhoneHost phone, Request r, string popup)
         {
             phone.Do("tap Demandes");
@@ -49,23 +58,17 @@ namespace ZalnoZo.XForms.Tests
         public async Task RequestSiteAccessForVisitors()
         {
             using var phone = await app.OpenAsync("salaoui", "Samira2026!", "viewEspaceDa2Day", "Accès Site", null);
-            var screen = phone.WaitFor("NouvelleAccesSitePage");
+            var screen = phone.WaitFor("time dateHeureFin: 17:00"); // the server's defaults
             Assert.Contains("NouvelleAccesSitePage", screen);
-            phone.Do("pick pickerTypeResponsable BENNANI");
-            phone.Do("type txtEntite Direction RH");
-            phone.Do($"date dateDebut {Jour}");
-            phone.Do("date dateHeuredebut 09:00");
-            phone.Do("date dateHeureFin 17:00");
+            Assert.Contains("Casablanca - Siège", screen);
+            Assert.Contains($"date dateDebut: {Jour}", screen);
+            Assert.Contains("time dateHeuredebut: 09:00", screen);
+            phone.Do("date dateHeureFin 16:00");
             phone.Do("tap Laboratoire");
             Assert.Contains("Merci d'ajouter au moins un visiteur.", phone.Do("tap ENVOYER"));
 
-            Assert.Contains("popup NouvelleVisiteurPopup", phone.Do("tap addDarkBlue"));
-            phone.Do("type txtNom Tazi");
-            phone.Do("type txtPrenom Ali");
-            phone.Do("type txtEntrepriseOrganisme Acme");
-            phone.Do("type txtFonction Auditeur");
-            phone.Do("type txtNbrPieceIdentite AB123");
-            Assert.Contains("Tazi Ali", phone.Do("tap AJOUTER"));
+            Assert.Contains("Tazi Ali", AddVisitor(phone)); // no responsable picked yet
+            phone.Do("pick pickerTypeResponsable BENNANI");
             screen = phone.Do("tap ENVOYER");
             Assert.Contains("AccesSitePage", screen);
             Assert.Contains("Votre demande d'accès a été envoyée.", screen);
@@ -75,7 +78,8 @@ namespace ZalnoZo.XForms.Tests
             Assert.Equal(EnCours, r.Status);
             Assert.Equal("Tazi Ali", (string)r.Details["Visiteurs"][0]["NomPrenomVisiteur"]);
             Assert.Equal(new[] { 4L }, r.Details["SelectedAcces"].Select(x => (long)x));
-            Assert.Equal(Demain.AddHours(17), (DateTime)r.Details["DateHeureFinVisite"]);
+            Assert.Equal(Demain.AddHours(16), (DateTime)r.Details["DateHeureFinVisite"]);
+            Assert.Equal("Casablanca - Siège", (string)r.Details["EntiteHote"]);
         }
 
         [Fact]
@@ -106,8 +110,10 @@ namespace ZalnoZo.XForms.Tests
 
             phone.Do("type txtEntite DSI Casablanca");
             phone.Do("date dateHeureFin 11:00");
+            Assert.Contains("Tazi Ali", AddVisitor(phone));
             Assert.Contains("Votre demande a été enregistrée.", phone.Do("tap btnSave"));
             Assert.Equal("DSI Casablanca", (string)r.Details["EntiteHote"]);
+            Assert.Equal(new[] { "Nadia Berrada", "Tazi Ali" }, r.Details["Visiteurs"].Select(v => (string)v["NomPrenomVisiteur"]));
             Assert.Equal(Demain.AddHours(11), (DateTime)r.Details["DateHeureFinVisite"]);
 
             OpenFromDashboard(phone, r, "ShortAccesSiteDetailPopup");
@@ -190,6 +196,11 @@ namespace ZalnoZo.XForms.Tests
             Assert.DoesNotContain("btnSend", screen);
 
             phone.Do("type txtObjectReunion Point projet final");
+            phone.Do("date dateHeureFin 13:00");
+            screen = phone.Do("tap btnSave");
+            Assert.Contains("La fin de la réunion doit être postérieure à son début.", screen);
+            Assert.Contains("SalleReunionEditPage", screen);
+            phone.Do("date dateHeureFin 15:00");
             phone.Do("tap btnSave");
             Assert.Equal("Point projet final", (string)r.Details["ObjectReunion"]);
             Assert.Equal(Brouillon, r.Status);

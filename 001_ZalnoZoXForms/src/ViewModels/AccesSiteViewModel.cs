@@ -141,16 +141,18 @@ namespace ZalnoZo.XForms.ViewModels
             return response != null ? response  : null ;
         }
         /// <summary>
-        /// Reloads the new request form: responsables, zones, and no visitor.
+        /// Reloads the new request form: responsables, zones, and no visitor. Returns the init
+        /// answer, whose start, end and host entity the page shows as its defaults.
         /// </summary>
-        public async Task OnActualiser()
+        public async Task<DtoApiAccesSiteInitierCreateOutput> OnActualiser()
         {
             var response = await InitierCreateAccesSite();
             if (response == null)
-                return;
+                return null;
             ListeVp = response.ListeVp.OrderBy(x => x.Nom).ToList();
             ZoneAccesList = response.ListeZone;
             VisiteursList.Clear();
+            return response;
         }
         public async Task<DtoApiAccesSiteInitierEditOutput> InitierEditAccesSite(DtoApiAccesSiteActionRequest postParam)
         {

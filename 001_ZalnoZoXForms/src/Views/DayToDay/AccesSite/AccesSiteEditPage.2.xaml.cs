@@ -124,6 +124,27 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite {
             visiteursLayout.Children.Add(VisiteursListView);
             mainLayout.Children.Add(visiteursLayout);
 
+            var ajouterLayout = new StackLayout {
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.EndAndExpand,
+                Padding = new Thickness(30, 0)
+            };
+            ajouterLayout.SetBinding(VisualElement.IsEnabledProperty, "IsEnabled");
+            var ajouterVisiteur = new CostumNativeButton {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.Transparent
+            };
+            ajouterVisiteur.SetValue(Button.ImageProperty, (FileImageSource)"addDarkBlue");
+            ajouterVisiteur.Clicked += NouvelleVisiteur_Clicked;
+            ajouterLayout.Children.Add(ajouterVisiteur);
+            ajouterLayout.Children.Add(new Label {
+                Text = "Ajouter un visiteur",
+                Style = (Style)Resource("TitleBoldStyle"),
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalTextAlignment = TextAlignment.Center
+            });
+            mainLayout.Children.Add(ajouterLayout);
+
             borderAction = new BoxView();
             borderAction.SetBinding(VisualElement.IsVisibleProperty, "IsHasAction");
             borderAction.Style = (Style)Resource("SeparatorStyle");

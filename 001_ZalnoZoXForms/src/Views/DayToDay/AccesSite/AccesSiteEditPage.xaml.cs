@@ -102,7 +102,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
                 {
                     EntiteHote = txtEntite.Text,
                     SelectedAcces = InitierEdit.ListeZone.Where(x => x.IsSelected == true).Select(d => d.ZoneId).ToList(),
-                    Visiteurs = new List<DtoVisiteur>(InitierEdit.Visiteurs),
+                    Visiteurs = new List<DtoVisiteur>(InitierEdit.VisiteursListEdit),
                     DateHeureDebutVisite = dateDebut.Date.Add(dateHeuredebut.Time),
                     DateHeureFinVisite = dateFin.Date.Add(dateHeureFin.Time),
                     IdVP = pickerTypeResponsable.SelectedItem != null ? ((pickerTypeResponsable.SelectedItem as DtoVP)?.IdVP).Value : 0,

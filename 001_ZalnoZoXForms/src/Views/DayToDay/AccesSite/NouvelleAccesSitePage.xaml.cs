@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using ZalnoZo.XForms.httpREST;
 using ZalnoZo.XForms.httpREST.enums;
 using ZalnoZo.XForms.Models;
@@ -34,7 +35,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
             ViewModel = new AccesSiteViewModel();
             BindingContext = ViewModel;
             pickerTypeResponsable.SetBinding(Picker.ItemsSourceProperty, "ListeVp");
-            ViewModel.OnActualiser();
+            Actualiser();
         }
         #endregion
 
@@ -237,7 +238,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
         #region Refreshable
         private async void RefreshView_Refreshing(object sender, EventArgs e)
         {
-            await ViewModel.OnActualiser();
+            await Actualiser();
             AfficherVisiteur();
             // Hides the refresh spinner only after the reload finishes.
             refreshView.IsRefreshing = false;
@@ -250,9 +251,9 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
         {
             DtoVP type = (DtoVP)pickerTypeResponsable.SelectedItem;
 
-            // Expects a responsable to be selected, and passes true when its IdVP equals
-            // ConstanteApp.Zero.
-            ViewModel.OuvrirVisiteurAccesSitePage_Command.Execute(type.IdVP == ConstanteApp.Zero);
+            // Passes true when the picked responsable's IdVP equals ConstanteApp.Zero, false when
+            // none is picked yet.
+            ViewModel.OuvrirVisiteurAccesSitePage_Command.Execute(type?.IdVP == ConstanteApp.Zero);
         }
 
         private async void Annuler_Clicked(object sender, EventArgs e)
@@ -280,7 +281,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
                 if (response.success)
                 {
                     ViewModel.CanLoadMore = true;
-                    await ViewModel.OnActualiser();
+                    await Actualiser();
                     ViewModel.Historique_Command.Execute(null);
                 }
             }
@@ -321,6 +322,20 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
         #endregion
 
         #region Methodes
+        private async Task Actualiser()
+        {
+            DtoApiAccesSiteInitierCreateOutput init = await ViewModel.OnActualiser();
+            if (init == null)
+                return;
+            // As on the meeting-room page, each default DateTime is split between the pickers: the
+            // date part goes to the date picker and TimeOfDay to the time picker.
+            txtEntite.Text = init.EntiteHote;
+            dateDebut.Date = init.DateHeureDebutVisite.Date;
+            dateHeuredebut.Time = init.DateHeureDebutVisite.TimeOfDay;
+            dateFin.Date = init.DateHeureFinVisite.Date;
+            dateHeureFin.Time = init.DateHeureFinVisite.TimeOfDay;
+        }
+
         private void AndroidControlSize()
         {
             // Android draws pickers and entries shorter than their styles expect.

@@ -134,7 +134,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
 
             var result = await RESTHelper.GetRequest<DtoApiAccesSiteEditOutput>("https://mobile-backend.example/mobileapi/DemandeSalleReunion/Edit", HttpVerbs.POST, null, request);
 
-            if (!result.success && string.IsNullOrEmpty(result.message))
+            if (!result.success)
                 AppsHelper.Snack(result.message, 5000);
             else
             {
