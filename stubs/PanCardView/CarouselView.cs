@@ -39,9 +39,8 @@ namespace PanCardView
             if (item == SelectedItem && ItemTemplate == shownTemplate && (item != null || Content == null)) return;
             SelectedItem = item;
             shownTemplate = ItemTemplate;
-            var template = ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, this) : ItemTemplate;
-            if (item == null || template == null) { Content = item as View; return; }
-            var content = (View)template.CreateContent();
+            if (item == null || ItemTemplate == null) { Content = item as View; return; }
+            var content = (View)ItemTemplate.CreateContent();
             content.BindingContext = item;
             Content = content;
         }

@@ -40,7 +40,6 @@ namespace ZalnoZo.Phone
     {
         static readonly HttpClient http = new(new HttpClientHandler { AllowAutoRedirect = false, UseCookies = false });
         static readonly ConditionalWeakTable<WebView, Browser> all = new();
-        public static int Loading;
         public readonly WebView View;
         public string Url, Body, Text;
         public List<WebField> Fields = new();
@@ -70,7 +69,6 @@ namespace ZalnoZo.Phone
             cts?.Cancel();
             var c = cts = new CancellationTokenSource();
             string body, type = "text/html";
-            Interlocked.Increment(ref Loading);
             try
             {
                 for (int hop = 0; ; hop++)
@@ -96,7 +94,6 @@ namespace ZalnoZo.Phone
             }
             catch (OperationCanceledException) when (c.IsCancellationRequested) { return; }
             catch (Exception) { body = "<html><body><h2>Page Web non disponible</h2><p>net::ERR_CONNECTION_REFUSED</p></body></html>"; }
-            finally { Interlocked.Decrement(ref Loading); }
             if (c != cts) return;
             Show(url, body, type);
             Navigated();

@@ -91,11 +91,6 @@ namespace ZalnoZo.Phone
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             var taps = v.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
             if (taps.Count > 0) { taps.ForEach(g => g.SendTapped(v)); return; }
-            for (var t = v.GetType(); t != typeof(View); t = t.BaseType)
-            {
-                var m = t.GetMethods(all | BindingFlags.DeclaredOnly).FirstOrDefault(m => m.Name is "SendClicked" or "OnClicked" or "RaiseClicked" && m.GetParameters().Length is 0 or 2);
-                if (m != null) { m.Invoke(v, m.GetParameters().Length == 0 ? null : new object[] { v, EventArgs.Empty }); return; }
-            }
             var inner = Descendants(v).OfType<Button>().FirstOrDefault();
             if (inner != null) { inner.SendClicked(); return; }
             var tap = Descendants(v).OfType<View>().FirstOrDefault(x => x.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
@@ -158,15 +153,10 @@ namespace ZalnoZo.Phone
             switch (i.Target)
             {
                 case ListView lv:
-                    var (cell, g, k) = ((Cell, int, int))i.Extra;
-                    if (g < 0) lv.NotifyRowTapped(k, cell); else lv.NotifyRowTapped(g, k, cell);
+                    var (cell, k) = ((Cell, int))i.Extra;
+                    lv.NotifyRowTapped(k, cell);
                     break;
-                case ItemsView iv:
-                    var (item, view) = ((object, View))i.Extra;
-                    if (iv is SelectableItemsView s && s.SelectionMode == SelectionMode.Single) s.SelectedItem = item;
-                    else if (iv is SelectableItemsView m && m.SelectionMode == SelectionMode.Multiple) m.SelectedItems.Add(item);
-                    else Raise(view);
-                    break;
+                case ItemsView: Raise((View)i.Extra); break;
             }
         }
 

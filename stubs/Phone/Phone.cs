@@ -68,7 +68,7 @@ namespace ZalnoZo.Phone
 
         public static Page PopupTop() => PopupNavigation.Instance.PopupStack.LastOrDefault();
 
-        static Page Child(Page p) => p switch { NavigationPage n => n.CurrentPage, TabbedPage t => t.CurrentPage, CarouselPage c => c.CurrentPage, FlyoutPage f => f.Detail, _ => null };
+        static Page Child(Page p) => p switch { NavigationPage n => n.CurrentPage, TabbedPage t => t.CurrentPage, _ => null };
 
         public static void Sync()
         {

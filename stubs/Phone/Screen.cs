@@ -1,6 +1,5 @@
 // Stands in for the phone's screen: renders the visible page as text lines, with the tappable/typable items they hold.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -146,13 +145,7 @@ namespace ZalnoZo.Phone
 
         void Cell(Cell c, string ind)
         {
-            switch (c)
-            {
-                case ViewCell v when v.View != null: Walk(v.View, ind); break;
-                case TextCell t: Add(ind, "label", null, t.Text); if (!string.IsNullOrEmpty(t.Detail)) Add(ind, "label", null, t.Detail); break;
-                case SwitchCell s: Add(ind, "label", null, s.Text); break;
-                case EntryCell en: Add(ind, "label", null, en.Label + " " + en.Text); break;
-            }
+            if (c is ViewCell v && v.View != null) Walk(v.View, ind);
         }
 
         void ListRows(ListView lv, string n, string ind)
@@ -160,39 +153,26 @@ namespace ZalnoZo.Phone
             Add(ind, "list", n, lv.IsRefreshing ? "(refreshing)" : "", lv);
             if (lv.IsPullToRefreshEnabled) Add(ind, "refresh", n, "", lv).Hidden = true;
             var til = ((ITemplatedItemsView<Cell>)lv).TemplatedItems;
-            int k = 0;
-            if (!lv.IsGroupingEnabled)
-                for (int i = 0; i < til.Count && k < 60; i++) { var c = til[i]; Row(ind, n, ++k, lv, (c, -1, i), x => Cell(c, x)); }
-            else
-                for (int g = 0; g < til.Count; g++)
-                {
-                    var grp = til.GetGroup(g);
-                    if (grp.HeaderContent is Cell h) Cell(h, ind + "  ");
-                    for (int i = 0; i < grp.Count && k < 60; i++) { var c = grp[i]; Row(ind, n, ++k, lv, (c, g, i), x => Cell(c, x)); }
-                }
+            for (int i = 0; i < til.Count && i < 60; i++) { var c = til[i]; Row(ind, n, i + 1, lv, (c, i), x => Cell(c, x)); }
         }
 
         void ItemRows(ItemsView iv, string n, string ind)
         {
             Add(ind, "list", n, "", iv);
             var items = (iv.ItemsSource ?? Array.Empty<object>()).Cast<object>();
-            if (iv is GroupableItemsView g && g.IsGrouped) items = items.SelectMany(x => ((IEnumerable)x).Cast<object>());
             var cache = rowViews.GetOrCreateValue(iv);
             int k = 0;
             foreach (var item in items.Take(60).ToList())
             {
                 if (!cache.TryGetValue(item, out var view))
                 {
-                    var tpl = iv.ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, iv) : iv.ItemTemplate;
-                    view = tpl?.CreateContent() as View ?? new Label { Text = item?.ToString() };
+                    view = iv.ItemTemplate?.CreateContent() as View ?? new Label { Text = item?.ToString() };
                     view.BindingContext = item;
                     view.Parent = iv;
                     cache[item] = view;
                 }
-                Row(ind, n, ++k, iv, (item, view), x => Walk(view, x));
+                Row(ind, n, ++k, iv, view, x => Walk(view, x));
             }
-            if (k == 0 && iv.EmptyView is string empty) Add(ind + "  ", "label", null, empty);
-            else if (k == 0 && iv.EmptyView is View ev) Walk(ev, ind + "  ");
         }
 
         void Web(WebView w, string n, string ind)

@@ -13,8 +13,6 @@ namespace Plugin.Media.Abstractions
         public string Name { get; set; }
     }
 
-    public class PickMediaOptions { }
-
     public class MediaFile
     {
         public MediaFile(string path) { Path = path; }
@@ -25,7 +23,7 @@ namespace Plugin.Media.Abstractions
     public interface IMedia
     {
         Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options);
-        Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null);
+        Task<MediaFile> PickPhotoAsync();
     }
 }
 
@@ -60,7 +58,7 @@ namespace Plugin.Media
             return new MediaFile(target);
         }
 
-        public async Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null)
+        public async Task<MediaFile> PickPhotoAsync()
         {
             var path = await AskPath("Choisir une photo");
             return path == null ? null : new MediaFile(path);

@@ -1,7 +1,6 @@
 // Stands in for Rg.Plugins.Popup's pages, animations and enums: a popup page is a ContentPage shown above the current page.
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Enums;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 
 namespace Rg.Plugins.Popup.Enums
@@ -36,11 +35,6 @@ namespace Rg.Plugins.Popup.Pages
 
         // The back button closes the popup unless OnBackButtonPressed returns true.
         protected override bool OnBackButtonPressed() => false;
-
-        public void SendBackgroundClick()
-        {
-            if (OnBackgroundClicked()) PopupNavigation.Instance.RemovePageAsync(this);
-        }
     }
 }
 

@@ -14,7 +14,6 @@ namespace ZalnoZo.Server
         /// <summary>The body: a JSON value, a form as an object, a bare text as a string, or null.</summary>
         public JToken Body;
 
-        public T As<T>() => Body == null || Body.Type == JTokenType.Null ? default : Body.ToObject<T>();
         /// <summary>A field of the body object (any case), else a route value, else a query value.</summary>
         public string Arg(string name) =>
             (Body as JObject)?.GetValue(name, StringComparison.OrdinalIgnoreCase) is JToken t && t.Type != JTokenType.Null ? t.ToString()

@@ -13,8 +13,6 @@ namespace ZalnoZo.Server
         public bool IsNonADAccount, IsNonADAccountFirstConnexion, HasAcceptedCNDPMobile, Active = true;
         public HashSet<string> Devices = new();
         [JsonIgnore] public ConcurrentDictionary<string, string> Codes = new();
-        /// <summary>Any other field of the user in data.json (for the areas).</summary>
-        [JsonExtensionData] public IDictionary<string, JToken> Extra = new Dictionary<string, JToken>();
         public bool IsManager => Profile == "MANAGER";
         /// <summary>DtoApiUserInfo as the app reads it.</summary>
         public object Info() => new { Nom, Prenom, Email, Societe, Site, Matricule, IsNonADAccount, IsNonADAccountFirstConnexion, HasAcceptedCNDPMobile };
@@ -69,8 +67,7 @@ namespace ZalnoZo.Server
         }
 
         public User User(string login) => Users.FirstOrDefault(u => string.Equals(u.Login, login, StringComparison.OrdinalIgnoreCase));
-        public IEnumerable<User> Team(User manager) => Users.Where(u => string.Equals(u.Manager, manager.Login, StringComparison.OrdinalIgnoreCase));
-        /// <summary>A reference list of data.json "reference" (certificateTypes, leaveTypes, sites, offers, clinics, partners...).</summary>
+        /// <summary>A reference list of data.json "reference" (certificateTypes, leaveTypes, offers, clinics, partners...).</summary>
         public JArray Ref(string name) => Data["reference"]?[name] as JArray ?? new JArray();
         /// <summary>The profile of data.json "profiles" for a user: profil, ListeServices (portal) and ws (authorized WS services).</summary>
         public JObject ProfileOf(User u) => (JObject)Data["profiles"][u.Profile];

@@ -19,7 +19,6 @@ namespace Xamarin.Forms.GoogleMaps
         public override int GetHashCode() => (Latitude, Longitude).GetHashCode();
         public static bool operator ==(Position a, Position b) => a.Equals(b);
         public static bool operator !=(Position a, Position b) => !a.Equals(b);
-        public override string ToString() => $"{Latitude}, {Longitude}";
     }
 
     public class CameraUpdate

@@ -48,7 +48,7 @@ namespace ZalnoZo.Server.Endpoints
             foreach (var (path, ad) in new[] { ("/ADToken", true), ("/IAToken", false) })
                 app.MapPost(path, async Task<IResult> (HttpContext ctx) => Grant(store, await Api.ReadBody(ctx.Request) as JObject ?? new JObject(), ad));
 
-            Api.Map(app, store, "GET,POST", "/mobileapi/Users/SendOTPForChangePassword", c =>
+            Api.Post(app, store, "/mobileapi/Users/SendOTPForChangePassword", c =>
             {
                 if (!c.User.IsNonADAccount) return Api.Fail("Le mot de passe d'un compte AD se change dans l'annuaire de l'entreprise.");
                 c.Store.SendSms(c.User, "ChangePassword", "Votre code de changement de mot de passe est");

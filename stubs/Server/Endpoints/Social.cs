@@ -47,7 +47,7 @@ namespace ZalnoZo.Server.Endpoints
                 if ((Demande(c, id) ?? Demande(c, (long?)Lines(store).FirstOrDefault(l => Mine(c, l) && (long?)l["DemandeEstivageId"] == id)?["DemandePaiementId"])) is not JObject d)
                     return Api.Fail("Demande de paiement introuvable.");
                 if ((int)d["StatutId"] != Pending || Expired(d)) return Api.Fail("Cette demande de paiement ne peut plus être annulée.");
-                d["StatutId"] = Cancelled; d["StatutActuel"] = "Annulée"; d["Commentaire"] = c.Arg("commentaire");
+                d["StatutId"] = Cancelled; d["StatutActuel"] = "Annulée";
                 // The cancelled request keeps its lines (Lignes, its history); they are free again for another payment.
                 d["Lignes"] = new JArray(LinesOf(store, d).Select(l => l["LignePaiementEnLigneId"]));
                 foreach (var l in LinesOf(store, d)) l["DemandePaiementId"] = null;
