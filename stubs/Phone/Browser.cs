@@ -20,7 +20,7 @@ namespace ZalnoZo.Phone
         public static string Text(string html)
         {
             if (string.IsNullOrEmpty(html)) return html;
-            var s = Regex.Replace(html, @"<(script|style|head|title)\b.*?</\1\s*>|<!--.*?-->|<select\b.*?</select>|<textarea\b.*?</textarea>", "", O);
+            var s = Regex.Replace(html, @"<(script|style|head|title)\b.*?</\1\s*>|<!--.*?-->", "", O);
             s = Regex.Replace(s, @"<br\s*/?>|</?(p|div|h\d|li|tr|form|table|ul|ol|section|header|footer|pre)\b[^>]*>", "\n", O);
             s = WebUtility.HtmlDecode(Regex.Replace(s, "<[^>]*>", " ", O));
             return string.Join("\n", s.Split('\n').Select(l => Regex.Replace(l, @"[ \t\r\u00a0]+", " ").Trim()).Where(l => l != ""));
@@ -32,7 +32,7 @@ namespace ZalnoZo.Phone
 
     public class WebField
     {
-        public string Kind, Name, Id, Value, Label; public bool Checked; public List<string> Options = new();
+        public string Kind, Name, Id, Value, Label;
         public string Key => Name ?? Id;
     }
 
@@ -131,21 +131,11 @@ namespace ZalnoZo.Phone
             var form = Regex.Match(Body, @"<form\b([^>]*)>(.*?)</form>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             var fa = Html.Attrs(form.Groups[1].Value);
             action = fa.GetValueOrDefault("action"); method = fa.GetValueOrDefault("method") ?? "get";
-            foreach (Match m in Regex.Matches(form.Groups[2].Value, @"<(input|select|textarea|button)\b([^>]*)>(?:(.*?)</\1>)?", RegexOptions.IgnoreCase | RegexOptions.Singleline))
+            foreach (Match m in Regex.Matches(form.Groups[2].Value, @"<input\b([^>]*)>", RegexOptions.IgnoreCase))
             {
-                var tag = m.Groups[1].Value.ToLowerInvariant(); var a = Html.Attrs(m.Groups[2].Value); var inner = m.Groups[3].Value;
-                var f = new WebField { Kind = tag == "input" ? a.GetValueOrDefault("type", "text").ToLowerInvariant() : tag == "button" ? a.GetValueOrDefault("type", "submit").ToLowerInvariant() : tag,
-                    Name = a.GetValueOrDefault("name"), Id = a.GetValueOrDefault("id"), Value = a.GetValueOrDefault("value"), Checked = a.ContainsKey("checked"), Label = a.GetValueOrDefault("placeholder") };
-                if (tag == "textarea") f.Value = WebUtility.HtmlDecode(inner);
-                if (tag == "button") f.Label = Html.Text(inner);
-                if (tag == "select")
-                    foreach (Match o in Regex.Matches(inner, @"<option\b([^>]*)>(.*?)(?=<option|$)", RegexOptions.IgnoreCase | RegexOptions.Singleline))
-                    {
-                        var oa = Html.Attrs(o.Groups[1].Value); var text = Html.Text(o.Groups[2].Value);
-                        f.Options.Add(text);
-                        if (f.Value == null || oa.ContainsKey("selected")) f.Value = oa.GetValueOrDefault("value", text);
-                    }
-                Fields.Add(f);
+                var a = Html.Attrs(m.Groups[1].Value);
+                Fields.Add(new WebField { Kind = a.GetValueOrDefault("type", "text").ToLowerInvariant(), Name = a.GetValueOrDefault("name"), Id = a.GetValueOrDefault("id"),
+                    Value = a.GetValueOrDefault("value"), Label = a.GetValueOrDefault("placeholder") });
             }
         }
 
@@ -153,7 +143,7 @@ namespace ZalnoZo.Phone
 
         public Task Submit(WebField button)
         {
-            var pairs = Fields.Where(f => f.Key != null && f.Name != null && f.Kind is not ("submit" or "button" or "reset" or "image") && (f.Kind is not ("checkbox" or "radio") || f.Checked))
+            var pairs = Fields.Where(f => f.Name != null && f.Kind != "submit")
                 .Select(f => new KeyValuePair<string, string>(f.Name, f.Value ?? "")).ToList();
             if (button?.Name != null) pairs.Add(new(button.Name, button.Value ?? ""));
             var target = new Uri(new Uri(Url), string.IsNullOrEmpty(action) ? Url : action).ToString();
@@ -164,12 +154,9 @@ namespace ZalnoZo.Phone
         Task<string> Eval(string script)
         {
             var set = Regex.Match(script, @"getElementById\(\s*['""]([^'""]+)['""]\s*\)\.value\s*=\s*(['""])(.*)\2\s*;?\s*$", RegexOptions.Singleline);
-            var get = Regex.Match(script, @"getElementById\(\s*['""]([^'""]+)['""]\s*\)\.value\s*;?\s*$");
             string r = null;
             if (set.Success) { var f = Field(set.Groups[1].Value); if (f != null) r = f.Value = set.Groups[3].Value; }
-            else if (get.Success) r = Field(get.Groups[1].Value)?.Value;
             else if (Regex.IsMatch(script, @"\.submit\(\)")) { _ = Submit(null); r = ""; }
-            else if (Regex.IsMatch(script, "innerHTML|outerHTML")) r = Body;
             else if (Regex.IsMatch(script, "innerText|textContent")) r = Text;
             return Task.FromResult(r == null ? "null" : JsonConvert.SerializeObject(r));
         }

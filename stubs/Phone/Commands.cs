@@ -48,7 +48,7 @@ namespace ZalnoZo.Phone
                     break;
                 case "pick":
                     var (pn, choice) = Split(rest);
-                    Pick(Find(pn, "picker", "field"), choice);
+                    Pick(Find(pn, "picker"), choice);
                     break;
                 case "date":
                     var (dn, value) = Split(rest);
@@ -56,7 +56,7 @@ namespace ZalnoZo.Phone
                     if (d.Target is DatePicker dp) dp.Date = DateTime.ParseExact(value, "yyyy-MM-dd", CultureInfo.InvariantCulture);
                     else ((TimePicker)d.Target).Time = TimeSpan.Parse(value, CultureInfo.InvariantCulture);
                     break;
-                case "toggle": Toggle(Find(rest, "switch", "check", "field")); break;
+                case "toggle": Toggle(Find(rest, "switch", "check")); break;
                 case "row": Row(rest); break;
                 case "refresh":
                     var r = Find(rest, "refresh").Target;
@@ -123,9 +123,8 @@ namespace ZalnoZo.Phone
 
         static void Pick(Item i, string choice)
         {
-            if (i.Target is Picker p) { p.SelectedIndex = Choose(p.Items, choice); return; }
-            var f = (WebField)i.Extra;
-            f.Value = f.Options[Choose(f.Options, choice)];
+            var p = (Picker)i.Target;
+            p.SelectedIndex = Choose(p.Items, choice);
         }
 
         static void Toggle(Item i)
@@ -134,7 +133,6 @@ namespace ZalnoZo.Phone
             {
                 case Switch s: s.IsToggled = !s.IsToggled; break;
                 case CheckBox c: c.IsChecked = !c.IsChecked; break;
-                case Browser: var f = (WebField)i.Extra; f.Checked = !f.Checked; break;
             }
         }
 

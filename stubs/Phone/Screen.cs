@@ -181,9 +181,8 @@ namespace ZalnoZo.Phone
             Add(ind, "web", n, b.Url ?? "(loading)", w);
             foreach (var line in (b.Text ?? "").Split('\n').Where(l => l != "").Take(40)) Add(ind + "  ", "|", null, line.Length > 300 ? line[..300] + "..." : line);
             foreach (var f in b.Fields.Where(f => f.Kind != "hidden"))
-                if (f.Kind is "submit" or "button" or "image") Add(ind + "  ", "submit", f.Key, f.Label ?? f.Value ?? "Submit", b, f);
-                else Add(ind + "  ", "field", f.Key, (f.Kind == "password" ? new string('*', f.Value?.Length ?? 0) : f.Value)
-                    + (f.Kind is "checkbox" or "radio" ? (f.Checked ? " [x]" : " [ ]") : "") + (f.Options.Count > 0 ? $" [{string.Join(" | ", f.Options)}]" : "") + $" ({f.Label ?? f.Kind})", b, f);
+                if (f.Kind == "submit") Add(ind + "  ", "submit", f.Key, f.Label ?? f.Value ?? "Submit", b, f);
+                else Add(ind + "  ", "field", f.Key, (f.Kind == "password" ? new string('*', f.Value?.Length ?? 0) : f.Value) + $" ({f.Label ?? f.Kind})", b, f);
         }
     }
 }
