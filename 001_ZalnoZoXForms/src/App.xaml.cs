@@ -112,8 +112,8 @@ namespace ZalnoZo.XForms
             {
                 lock (lockerWs)
                 {
-                    // Same rule as ServiceParProfil: IsLogout forces a reload from Settings, and
-                    // it returns (and keeps) null when nothing is saved.
+                    // As for ServiceParProfil, IsLogout forces a reload from Settings. When nothing
+                    // is saved, it returns null and clears this cache too.
                     if (_authorizedWsServices != null && !IsLogout)
                         return _authorizedWsServices;
                     else if (!string.IsNullOrEmpty(Settings.AuthorizedWsServices))

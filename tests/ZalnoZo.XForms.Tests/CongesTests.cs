@@ -85,7 +85,7 @@ namespace ZalnoZo.XForms.Tests
             Assert.Contains("Annulée", phone.WaitFor("Congé de mariage"));
         }
 
-        /// <summary>kbennani opens "Demandes d'absence" from his frequently-used strip (he opened it before).</summary>
+        /// <summary>kbennani opens "Demandes d'absence" from his Manager tile.</summary>
         Task<PhoneHost> ManagerList() => app.OpenAsync("kbennani", "Karim2026!", "viewEspaceManager", "Demandes d'absence", "EspaceManagerPage");
 
         [Fact]

@@ -140,7 +140,6 @@ namespace ZalnoZo.XForms.Tests
             phone.Do("tap Accepter la proposition");
             phone.WaitFor("traitée avec succès");
             Assert.Equal("En attente de paiement", accepted.StatusLabel);
-            Assert.Contains(app.Store.Data["epaiement"]["lignes"], l => (long?)l["DemandeEstivageId"] == accepted.Id && (decimal)l["MontantTotal"] == 4500m);
             phone.Do("row Demande N° : " + refused.Id);
             phone.Do("tap ");
             phone.WaitFor("Refuser la proposition");

@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
 using Xunit;
 using ZalnoZo.Server;
 
@@ -92,10 +94,16 @@ namespace ZalnoZo.XForms.Tests
         public async Task TasksListShowsWhatWaitsForTheManager()
         {
             var leave = Add("yidrissi", "MELVOLIX_ETAT", "ADMINISTRATIF", "Attestations", "ENCOURS", "En cours", 0, null, "kbennani");
+            var own = Add("kbennani", "MELVOLIX_ETAT", "ADMINISTRATIF", "Attestations", "ENCOURS", "En cours", 0);
             using var phone = await app.SignInAsync("kbennani", "Karim2026!");
             phone.Do("tap Demandes");
+            phone.WaitFor("Demande N° : " + own.Id);
             phone.Do("tap Tâches");
+            phone.Do("refresh TachesListView");
             phone.WaitFor("Youssef IDRISSI : " + leave.Content);
+            // The phone's screen prints both lists; the one shown is the one drawn opaque.
+            var shown = ZalnoZo.Phone.Phone.Ui.Invoke(() => ZalnoZo.Phone.Phone.Chain.OfType<Views.Demande.DemandePage>().Single().FindByName<ListView>("TachesListView").Opacity);
+            Assert.Equal(1, shown);
             Assert.DoesNotContain(leave.Content, phone.Do("tap refuser.png"));
         }
     }

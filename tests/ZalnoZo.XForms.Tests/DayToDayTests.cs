@@ -109,6 +109,10 @@ namespace ZalnoZo.XForms.Tests
             Assert.Contains("btnSend", screen);
 
             phone.Do("type txtEntite DSI Casablanca");
+            phone.Do("date dateHeureFin 07:00");
+            screen = phone.Do("tap btnSave");
+            Assert.Contains("La fin de la visite doit être postérieure à son début.", screen);
+            Assert.Contains("AccesSiteEditPage", screen);
             phone.Do("date dateHeureFin 11:00");
             Assert.Contains("Tazi Ali", AddVisitor(phone));
             Assert.Contains("Votre demande a été enregistrée.", phone.Do("tap btnSave"));

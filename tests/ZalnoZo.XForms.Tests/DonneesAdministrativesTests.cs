@@ -114,7 +114,7 @@ namespace ZalnoZo.XForms.Tests
         public async Task DeclareAMarriageShowsEachRefusalThenSends()
         {
             using var phone = await StartAsync("btnMariage", "TYPE DE RELATION");
-            Assert.DoesNotContain("Conjoint(e) salarié(e) du groupe", phone.Screen());
+            Assert.Contains("picker pickerTypeRelations: Conjoint(e) [Conjoint(e)]", phone.WaitFor("picker pickerTypeRelations: Conjoint(e) ["));
             var toasts = new Toasts();
             var dialogs = UserDialogs.Instance;
             UserDialogs.Instance = toasts;

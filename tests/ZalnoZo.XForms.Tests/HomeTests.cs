@@ -53,6 +53,21 @@ namespace ZalnoZo.XForms.Tests
         }
 
         [Fact]
+        public async Task MissionsAndTheTeamPageAreCountedEachUnderItsOwnName()
+        {
+            using (var phone = await app.OpenAsync("salaoui", "Samira2026!", "viewEspaceAdministratif", "Déplacements", "Déplacement professionnel"))
+            {
+                phone.Do("back");
+                phone.Do("back");
+                Assert.DoesNotContain("button: Mon Equipe", phone.WaitFor("button: Déplacements"));
+            }
+            using var manager = await app.OpenAsync("kbennani", "Karim2026!", "viewEspaceManager", "Mon Equipe", "MonEquipePage");
+            manager.Do("back");
+            manager.Do("back");
+            Assert.DoesNotContain("button: Déplacements", manager.WaitFor("button: Mon Equipe"));
+        }
+
+        [Fact]
         public async Task ProfileShowsTheSignedInUser()
         {
             using var phone = await app.SignInAsync("kbennani", "Karim2026!");

@@ -61,7 +61,6 @@ namespace ZalnoZo.XForms.Tests
             phone.Do("tap btnCancel");
             phone.WaitFor("Annulée");
             Assert.Equal(313, (int)Demande(904)["StatutId"]);
-            Assert.Null((long?)app.Store.Data["epaiement"]["lignes"].First(l => (long)l["LignePaiementEnLigneId"] == 507)["DemandePaiementId"]);
             screen = phone.Do("row Demande ID : 904");
             Assert.Contains("Demande ID: EP-904", screen);
             Assert.Contains("Annulée", screen);

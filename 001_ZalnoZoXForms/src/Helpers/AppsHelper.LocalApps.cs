@@ -21,7 +21,7 @@ namespace ZalnoZo.XForms
         {
             // The spaces' catalogue, with the Manager space's "Mon Equipe" that EspacesViewModel.FillList adds.
             localApps = EspacesViewModel.ServiceList
-                .Append(new EspacesDto { Id = 13, LocalEcpace = AppEcpace.MANAGER, LocalName = LocalAppNames.HC_MISSIONS, Image = "iconDemandesAbsecenseManager.png", Destination = typeof(MonEquipePage), Name = "Mon Equipe" })
+                .Append(new EspacesDto { Id = 13, LocalEcpace = AppEcpace.MANAGER, LocalName = LocalAppNames.MON_EQUIPE, Image = "iconDemandesAbsecenseManager.png", Destination = typeof(MonEquipePage), Name = "Mon Equipe" })
                 .Select(s => new LocalApp { Id = s.Id, Name = s.Name, Image = s.Image.Replace(".png", "Gray.png"), Destination = s.Destination, localName = s.LocalName, localEcpace = (LocalAppEcpace)s.LocalEcpace })
                 .ToList();
         }

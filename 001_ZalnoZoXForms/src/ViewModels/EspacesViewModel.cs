@@ -131,12 +131,12 @@ namespace ZalnoZo.XForms.ViewModels
                 {
                     if (!list.Any(x => x.LocalName.Equals(LocalAppNames.MON_EQUIPE)))
                     {
-                        list.Add(new EspacesDto() { Id = 5, LocalEcpace = AppEcpace.MANAGER, LocalName = LocalAppNames.HC_MISSIONS, Image = "iconDemandesAbsecenseManager.png", Destination = typeof(MonEquipePage), Name = "Mon Equipe" });
+                        list.Add(new EspacesDto() { Id = 5, LocalEcpace = AppEcpace.MANAGER, LocalName = LocalAppNames.MON_EQUIPE, Image = "iconDemandesAbsecenseManager.png", Destination = typeof(MonEquipePage), Name = "Mon Equipe" });
                     }
                 }
                 // Iterates over a snapshot copy of the list. Each tile is added and then followed
-                // by a 150 ms pause. For the five ADMINISTRATIF tiles, the last one appears about
-                // 600 ms after the first.
+                // by a 150 ms pause. For the six ADMINISTRATIF tiles, the last one appears about
+                // 750 ms after the first.
                 foreach (var item in list.ToList())
                 {
                     var espacesDtoItem = new EspacesDto()

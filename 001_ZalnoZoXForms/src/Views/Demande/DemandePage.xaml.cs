@@ -390,7 +390,8 @@ namespace ZalnoZo.XForms.Views.Demande
         /// <summary>
         /// Shared by pull-to-refresh on both lists. After the fetch, both ItemsSources are assigned
         /// again from the new ListDemandes. A null result clears both lists. Opacity and the
-        /// empty-result overlay then follow the first load's rule, as GestureSwitchOne applies it.
+        /// empty-result overlay then follow the rule of the list shown: GestureSwitchTwo's when
+        /// Tâches is the current list (TabIndex 1, set only by a tap on Tâches), else GestureSwitchOne's.
         /// </summary>
         public async Task DemandesTachesRefreshListView()
         {
@@ -401,7 +402,8 @@ namespace ZalnoZo.XForms.Views.Demande
 
                 DemandesListView.ItemsSource = Vm.ListDemandes?.Where(x => !x.IsTache);
                 TachesListView.ItemsSource = Vm.ListDemandes?.Where(x => x.IsTache);
-                GestureSwitchOne(this, EventArgs.Empty);
+                if (TachesListView.TabIndex == 1) GestureSwitchTwo(this, EventArgs.Empty);
+                else GestureSwitchOne(this, EventArgs.Empty);
 
             }
             catch (Exception ee)

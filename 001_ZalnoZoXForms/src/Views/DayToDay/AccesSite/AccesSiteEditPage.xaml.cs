@@ -109,7 +109,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
                     demande_id = (int)InitierEdit.demande_id
                 };
                 RESTServiceResponse<DtoApiAccesSiteEditOutput> response = await RESTHelper.GetRequest<DtoApiAccesSiteEditOutput>("https://api.example/mobileapi/DemandeAcces/Edit", HttpVerbs.POST, null, param, "application/json", "");
-                if (!response.success && string.IsNullOrEmpty(response.message))
+                if (!response.success)
                 {
                     AppsHelper.Snack(response.message, 5000, null);
                 }
