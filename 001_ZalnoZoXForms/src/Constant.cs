@@ -41,7 +41,7 @@ namespace ZalnoZo.XForms
         public const string DemandeAcces = "DemandeAcces";
         public const string ReservationSalleReunion = "ReservationSalleReunion";
         public const string Restauration = "Restauration";
-        public const string Bibliotheque = "Bibliotheque|";
+        public const string Bibliotheque = "Bibliotheque";
         public const string DemandeReservationHotel = "DemandeReservationHotel";
 
         public const string OCPETAT = "MELVOLIX_ETAT";
