@@ -26,7 +26,7 @@ namespace ZalnoZo.XForms.Popups
             InitializeComponent();
 
             if (string.IsNullOrEmpty(color))
-                AppsHelper.LookupColor("Primary");
+                color = AppsHelper.LookupColor("Primary");
 
             if (string.IsNullOrEmpty(icon))
                 icon = "\uF129";
