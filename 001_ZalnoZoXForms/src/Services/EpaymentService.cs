@@ -147,7 +147,10 @@ namespace ZalnoZo.XForms.Services
                    "https://portal-api.example/mobileapi/Epaiement/AjouterPaiement", HttpVerbs.POST,
                     null, postParam);
                 if (result.success && result.data != null)
+                {
+                    AppsHelper.LoadingHide();
                     return result.data;
+                }
                 AppsHelper.Snack(result.message, 5000);
                 // The indicator is hidden by hand here because this method has no finally block.
                 AppsHelper.LoadingHide();
