@@ -105,7 +105,7 @@ namespace ZalnoZo.XForms.ViewModels
 
                         // Requests whose status has no colour entry keep their existing
                         // EtatBackground.
-                        if (CodeStatutsColor.TryGetValue(item?.StatutActuel, out var colorHex))
+                        if (item?.StatutActuel != null && CodeStatutsColor.TryGetValue(item.StatutActuel, out var colorHex))
                         {
                             item.EtatBackground = colorHex;
                         }
@@ -163,10 +163,10 @@ namespace ZalnoZo.XForms.ViewModels
             {
                 // Sorting must come before the index search below, so that SelectedIndexVP points
                 // into the sorted list.
-                response.ListeVp = response.ListeVp.OrderBy(x => x.Nom).ToList();
+                response.ListeVp = response.ListeVp?.OrderBy(x => x.Nom).ToList();
                 // These are new collections, so adding or removing items in the edit copies leaves
                 // ListeZone and Visiteurs as loaded.
-                response.ZoneAccesListEdit = new List<DtoZone>(response.ListeZone);
+                response.ZoneAccesListEdit = new List<DtoZone>(response.ListeZone ?? Enumerable.Empty<DtoZone>());
                 response.VisiteursListEdit = new ObservableCollection<DtoVisiteur>(response.Visiteurs);
                 // Only a request still in "Brouillon" status is enabled for editing.
                 response.IsEnabled = response.StatutActuel == "Brouillon";
