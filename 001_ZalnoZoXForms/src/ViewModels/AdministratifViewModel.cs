@@ -86,7 +86,7 @@ namespace ZalnoZo.XForms.ViewModels
                 {
                     // Only a known status code with a non-empty colour replaces EtatBackground;
                     // otherwise the item keeps its value.
-                    if (CodeStatutsColor.TryGetValue(item?.CodeCategorieStatut, out var colorHex) && !string.IsNullOrEmpty(colorHex))
+                    if (item?.CodeCategorieStatut != null && CodeStatutsColor.TryGetValue(item.CodeCategorieStatut, out var colorHex) && !string.IsNullOrEmpty(colorHex))
                     {
                         item.EtatBackground = colorHex;
                     }
