@@ -184,6 +184,8 @@ namespace ZalnoZo.XForms.ViewModels
         /// </summary>
         public Command<Dictionary<string, bool>> Filtrer_Command => new Command<Dictionary<string, bool>>((typeAttestations) =>
         {
+            if (AttestationsData == null)
+                return;
             List<DtoApiAttestationsListe> results = new List<DtoApiAttestationsListe>();
             foreach (var attestation in AttestationsData)
             {
@@ -200,6 +202,8 @@ namespace ZalnoZo.XForms.ViewModels
 
         public Command<string> Cherche_Command => new Command<string>((key) =>
         {
+            if (AttestationsData == null)
+                return;
             // TrId, status label and name match without regard to case. The date is its midnight
             // value in current-culture text, so the key must follow that format.
             key = key.ToLower();
