@@ -508,10 +508,9 @@ namespace ZalnoZo.XForms.ViewModels
 				// is not applied here.
 				if (_isCentreEstivage || _isVueMer || _isFlorie || _isEtoiles)
 				{
-					// When any category is selected, offers are kept by start date alone. They
-					// must start on or before the chosen start date, and their end date is not
-					// checked here.
-					foreach (var catalogueItem in ConventionHoteliereData.Catalogue.Where(x => x.DateDebut.Date <= dateDebut).ToList())
+					// When any category is selected, offers must also cover the whole chosen
+					// range, as in the path with no category below.
+					foreach (var catalogueItem in ConventionHoteliereData.Catalogue.Where(x => x.DateDebut.Date <= dateDebut && x.DateFin.Date >= dateFin).ToList())
 					{
 						// TryGetValue gives false when the offer's option is not a key, so an
 						// unknown type, formula or star count never matches.
@@ -519,14 +518,16 @@ namespace ZalnoZo.XForms.ViewModels
 						filterCEAgrees.TypeFormule.TryGetValue(catalogueItem.formule, out _isFlorieValue);
 						filterCEAgrees.NbrEtoiles.TryGetValue(catalogueItem.NbrEtoile, out _isEtoilesValue);
 
+						_valueVueMer = false;
 						foreach (var item in catalogueItem.ListeDetailOffre)
 						{
 							if (item.Code != null)
 							{
-								// Only detail lines with a Code are read, and the last one read
-								// decides whether this offer matches the selected view.
-								filterCEAgrees.TypeVue.TryGetValue(item.Code, out _valueVueMer);
-								vueType[item.Code] = _valueVueMer;
+								// Only detail lines with a Code are read, and the offer matches
+								// the selected view when any one of them matches.
+								filterCEAgrees.TypeVue.TryGetValue(item.Code, out var codeVue);
+								vueType[item.Code] = codeVue;
+								_valueVueMer |= codeVue;
 							}
 						}
 
@@ -593,6 +594,21 @@ namespace ZalnoZo.XForms.ViewModels
 							if (_isCentreEstivageValue && _valueVueMer && _isFlorieValue && _isEtoilesValue)
 								listCatalogue.Add(catalogueItem);
 						}
+						else if (_isCentreEstivage && !_isVueMer && _isFlorie && !_isEtoiles)
+						{
+							if (_isCentreEstivageValue && _isFlorieValue)
+								listCatalogue.Add(catalogueItem);
+						}
+						else if (_isCentreEstivage && _isVueMer && !_isFlorie && _isEtoiles)
+						{
+							if (_isCentreEstivageValue && _valueVueMer && _isEtoilesValue)
+								listCatalogue.Add(catalogueItem);
+						}
+						else if (_isCentreEstivage && !_isVueMer && _isFlorie && _isEtoiles)
+						{
+							if (_isCentreEstivageValue && _isFlorieValue && _isEtoilesValue)
+								listCatalogue.Add(catalogueItem);
+						}
 					}
 				}
 				else
@@ -642,7 +658,7 @@ namespace ZalnoZo.XForms.ViewModels
 				// Searches the full loaded history rather than the current result, so each new key
 				// starts from all bookings. An empty key matches everything, since Contains("") is
 				// true.
-				var listreservation = HistoriqueReservationData
+				var listreservation = (HistoriqueReservationData ?? new List<DtoMobileHistoriqueReservation>())
 					.Where(his =>
 					(his.Etablissement ?? "").ToLower().Contains(key) ||
 					(his.Ville ?? "").ToLower().Contains(key) ||
