@@ -67,7 +67,7 @@ namespace ZalnoZo.XForms.ViewModels
                     // current background.
                     foreach (var e in ConvertureMedicalData.listeDossiers)
                     {
-                        if (ViewModelBase.CodeStatutsColor.TryGetValue(e?.SORT, out string colors) && !string.IsNullOrEmpty(colors))
+                        if (e?.SORT != null && ViewModelBase.CodeStatutsColor.TryGetValue(e.SORT, out string colors) && !string.IsNullOrEmpty(colors))
                         {
                             e.EtatBackground = colors;
                         }
