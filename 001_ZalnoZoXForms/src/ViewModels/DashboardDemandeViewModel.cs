@@ -44,11 +44,11 @@ namespace ZalnoZo.XForms.ViewModels
                     // the request keeps its current values.
                     foreach (var listeDemande in datas)
                     {
-                        if (ViewModelBase.CodeStatutsColor.TryGetValue(listeDemande?.CodeCategorieStatut, out string colors) && !string.IsNullOrEmpty(colors))
+                        if (listeDemande?.CodeCategorieStatut != null && ViewModelBase.CodeStatutsColor.TryGetValue(listeDemande.CodeCategorieStatut, out string colors) && !string.IsNullOrEmpty(colors))
                         {
                             listeDemande.EtatBackground = colors;
                         }
-                        if (IconService.TryGetValue(listeDemande?.CodeService, out string icon) && !string.IsNullOrEmpty(icon))
+                        if (listeDemande?.CodeService != null && IconService.TryGetValue(listeDemande.CodeService, out string icon) && !string.IsNullOrEmpty(icon))
                         {
                             listeDemande.Image = IconService[listeDemande.CodeService];
                         }
