@@ -220,8 +220,8 @@ namespace ZalnoZo.XForms.ViewModels
                         // A type missing from the dictionary leaves isTypeSelected false, so that
                         // facility is excluded while a type filter is active.
                         filterCliniqueAgrees.TypeEtabSante.TryGetValue(m.TypeEtabSante, out isTypeSelected);
-                        isVille = m.ville.Equals(filterCliniqueAgrees.Ville);
-                        isSpecialite = m.SpecialiteEtabSante.Equals(filterCliniqueAgrees.SpecialiteEtabSante);
+                        isVille = string.Equals(m.ville, filterCliniqueAgrees.Ville);
+                        isSpecialite = string.Equals(m.SpecialiteEtabSante, filterCliniqueAgrees.SpecialiteEtabSante);
 
                         if (value && !isVilleSelected && !isSpecialiteSelected)
                         {
