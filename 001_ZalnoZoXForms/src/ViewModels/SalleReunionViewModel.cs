@@ -90,7 +90,7 @@ namespace ZalnoZo.XForms.ViewModels
                     {
                         // Statuses with no entry in the colour map keep whatever EtatBackground
                         // they already had.
-                        if (ViewModelBase.CodeStatutsColor.TryGetValue(item?.StatutActuel, out string background))
+                        if (item?.StatutActuel != null && ViewModelBase.CodeStatutsColor.TryGetValue(item.StatutActuel, out string background))
                         {
                             item.EtatBackground = background;
                         } ;
@@ -145,9 +145,9 @@ namespace ZalnoZo.XForms.ViewModels
             DtoApiSalleReunionInitierEdit SalleReunionInitierEdit = await SalleReunionService.InitierEditSalleReunion(postParam);
             if (SalleReunionInitierEdit != null)
             {
-                SalleReunionInitierEdit.ListeVp = SalleReunionInitierEdit.ListeVp.OrderBy(x => x.Nom).ToList();
-                SalleReunionInitierEdit.MoyenSalleReunionListEdit = new List<DtoApiMoyenSalleReunion>(SalleReunionInitierEdit.MoyenSalleReunionList);
-                SalleReunionInitierEdit.ListePersonnesEdit = new ObservableCollection<DtoApiParticipantUtilities>(SalleReunionInitierEdit.ListePersonnes);
+                SalleReunionInitierEdit.ListeVp = SalleReunionInitierEdit.ListeVp?.OrderBy(x => x.Nom).ToList();
+                SalleReunionInitierEdit.MoyenSalleReunionListEdit = new List<DtoApiMoyenSalleReunion>(SalleReunionInitierEdit.MoyenSalleReunionList ?? Enumerable.Empty<DtoApiMoyenSalleReunion>());
+                SalleReunionInitierEdit.ListePersonnesEdit = new ObservableCollection<DtoApiParticipantUtilities>(SalleReunionInitierEdit.ListePersonnes ?? Enumerable.Empty<DtoApiParticipantUtilities>());
 
 
 				// Only a request whose status is "Brouillon" can be edited.
