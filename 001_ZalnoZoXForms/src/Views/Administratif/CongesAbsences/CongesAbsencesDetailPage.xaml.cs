@@ -38,14 +38,14 @@ namespace ZalnoZo.XForms.Views.Administratif.CongesAbsences
             // With one step or none, the buttons use one column and two rows of height each; with
             // more, two columns and one row each. For 3 steps: 2 columns, height 3 × 1 × 40 = 120;
             // for 1 step: 1 column, height 1 × 2 × 40 = 80.
-            int span = AbssenceDetails.ListSteps.Count() <= 1 ? 1 : 2;
-            int width = AbssenceDetails.ListSteps.Count() <= 1 ? 2 : 1;
+            int span = (AbssenceDetails.ListSteps?.Count() ?? 0) <= 1 ? 1 : 2;
+            int width = (AbssenceDetails.ListSteps?.Count() ?? 0) <= 1 ? 2 : 1;
 
             ActionList.ItemsLayout = new GridItemsLayout(span, ItemsLayoutOrientation.Vertical) { VerticalItemSpacing = 10, HorizontalItemSpacing = 10 };
             ActionList.ItemsSource = AbssenceDetails.ListSteps;
-            ActionList.HeightRequest = (AbssenceDetails.ListSteps.Count() * width) * 40;
+            ActionList.HeightRequest = ((AbssenceDetails.ListSteps?.Count() ?? 0) * width) * 40;
             // With no steps the height is 0 and the list stays hidden.
-            ActionList.IsVisible = AbssenceDetails.ListSteps.Any();
+            ActionList.IsVisible = AbssenceDetails.ListSteps?.Any() ?? false;
         }
         public override void OnPageParamsLoadAcquired(object sender, EventArgs e)
         {
