@@ -46,6 +46,17 @@ namespace ZalnoZo.XForms.Tests
         }
 
         [Fact]
+        public async Task BirthLeaveSendsTheBirthDatePicked()
+        {
+            using var phone = await OpenForm();
+            phone.Do("pick pickerTypeAbsence Congé de naissance");
+            phone.Do($"date dateNaissance {Day(-5)}");
+            Ask(phone, "Congé de naissance", 80, 82);
+            phone.WaitFor("CongesAbsencesPage");
+            Assert.Equal(Day(-5), (string)app.Store.Requests().Last(r => r.Owner == "salaoui" && r.CodeService == "DEM_ABSENCE").Details["DATE_NAISSANCE"]);
+        }
+
+        [Fact]
         public async Task LeaveOverTheBalanceIsRefused()
         {
             using var phone = await OpenForm();

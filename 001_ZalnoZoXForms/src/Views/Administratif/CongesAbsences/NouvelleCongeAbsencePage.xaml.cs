@@ -154,7 +154,7 @@ namespace ZalnoZo.XForms.Views.Administratif.CongesAbsences
                 if (selectedCongeAbsence == "272")
                 {
                     viewDateNaissance.IsVisible = true;
-                    // The birth date is read once, when the type is chosen. The "Z" is literal
+                    // The birth date is read again when the request is sent. The "Z" is literal
                     // text: the value is local midnight with no conversion.
                     DATE_NAISSANCE = dateNaissance.Date.ToString("yyyy-MM-ddTHH:mm:ssZ");
                 }
@@ -175,6 +175,8 @@ namespace ZalnoZo.XForms.Views.Administratif.CongesAbsences
                     // option).
                     DEPART_AM_PM = string.IsNullOrEmpty(DEPART_AM_PM) ? "M" : DEPART_AM_PM;
                     END_AM_PM = string.IsNullOrEmpty(END_AM_PM) ? "M" : END_AM_PM;
+                    parentSwitchDebutView.SwitchOne();
+                    parentSwitchFinView.SwitchOne();
                 }
                 else
                 {
@@ -188,6 +190,7 @@ namespace ZalnoZo.XForms.Views.Administratif.CongesAbsences
                 {
                     viewIndemniteForfaitaire.IsVisible = true;
                     IFC = string.IsNullOrEmpty(IFC) ? "Y" : IFC;
+                    parentSwitchIndemniteForfaitaireView.SwitchOne();
                 }
                 else
                 {
@@ -343,7 +346,7 @@ namespace ZalnoZo.XForms.Views.Administratif.CongesAbsences
                             DEPART_AM_PM = DEPART_AM_PM,
                             END_AM_PM = END_AM_PM,
                             IFC = IFC,
-                            DATE_NAISSANCE = DATE_NAISSANCE
+                            DATE_NAISSANCE = string.IsNullOrEmpty(DATE_NAISSANCE) ? DATE_NAISSANCE : dateNaissance.Date.ToString("yyyy-MM-ddTHH:mm:ssZ")
                         },
                         StepId = int.Parse(InitCongeAbsence.ListSteps.FirstOrDefault().Code)
                     };
