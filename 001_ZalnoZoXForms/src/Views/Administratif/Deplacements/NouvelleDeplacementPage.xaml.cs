@@ -47,6 +47,10 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
 
                 refreshView.IsRefreshing = false;
             }
+            else
+            {
+                refreshView.IsRefreshing = false;
+            }
         }
 
         private void SendRequest_Clicked(object sender, EventArgs e)
