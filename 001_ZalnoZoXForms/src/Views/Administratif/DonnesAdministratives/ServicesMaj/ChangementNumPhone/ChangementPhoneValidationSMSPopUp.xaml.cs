@@ -90,11 +90,15 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.C
                     }
 
                     // Returning here keeps the popup open after a rejected code.
+                    txtSMS.IsEnabled = true;
+                    BtnConfirmer.IsEnabled = true;
                     return;
                 }
                 else
                 {
                     AppsHelper.Snack("Demande envoyé");
+                    CodeEntered = true;
+                    OnParamsAddedAcquired();
                     
 
                 }         
@@ -107,6 +111,9 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.C
             }
             catch (Exception ex)
             {
+                AppsHelper.LoadingHide();
+                txtSMS.IsEnabled = true;
+                BtnConfirmer.IsEnabled = true;
                 AppsHelper.Snack(ex.Message,5000,ex);
             }
 
