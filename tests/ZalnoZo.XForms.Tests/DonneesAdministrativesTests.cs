@@ -150,7 +150,7 @@ namespace ZalnoZo.XForms.Tests
         {
             var first = "2304500000123456789012";
             var rib = first + (97 - (int)(BigInteger.Parse(first) * 100 % 97)).ToString("00");
-            var attestation = TempFile(".pdf", "Attestation de RIB " + rib);
+            var attestation = TempFile(" RIB.pdf", "Attestation de RIB " + rib);
             using var phone = await StartAsync("btnRIB", "txtRib");
             phone.Do("type txtRib " + rib);
             Attach(phone, attestation);
@@ -164,7 +164,7 @@ namespace ZalnoZo.XForms.Tests
             Assert.Contains(rib, screen);
             phone.Do("tap");
             var opened = phone.WaitFor("opened:").Split('\n').First(l => l.StartsWith("opened:"))["opened:".Length..].Trim();
-            Assert.Equal(File.ReadAllText(attestation), File.ReadAllText(Uri.UnescapeDataString(opened)));
+            Assert.Equal(File.ReadAllText(attestation), File.ReadAllText(opened));
         }
 
         [Fact]

@@ -66,7 +66,7 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.C
                 // Opening the file is marshalled back to the UI thread.
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    DependencyService.Get<IOpenLocalPath>().OpenPath(path.AbsolutePath);
+                    DependencyService.Get<IOpenLocalPath>().OpenPath(path.LocalPath);
                 });
             }
             catch (System.Exception ex)
