@@ -21,7 +21,7 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.D
             // An empty list is replaced by null because the attachments section's visibility binds
             // through IsNotNullConverter, so an empty list would still show the header. This
             // changes the caller's object.
-            if (DeclarationNaissanceDetails.TXN_FICHIERS_ATTACHES.Count <= 0)
+            if (DeclarationNaissanceDetails.TXN_FICHIERS_ATTACHES != null && DeclarationNaissanceDetails.TXN_FICHIERS_ATTACHES.Count <= 0)
             {
                 DeclarationNaissanceDetails.TXN_FICHIERS_ATTACHES = null;
             }
