@@ -80,7 +80,7 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.D
                             pickerTypeDocument.SelectedIndex = 1;
                         }
 
-                        if (InitDonneePersonnelle.ListDocumentAttacheType.Any())
+                        if (InitDonneePersonnelle.ListDocumentAttacheType?.Any() == true)
                         {
                             pickerTypeDocument.SelectedIndex = 1;
                         }
