@@ -74,6 +74,8 @@ namespace ZalnoZo.XForms.Views.Demande
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
+                        try
+                        {
                         // The Lottie loader is shown only on Android.
                         if (Device.RuntimePlatform == "Android")
                         {
@@ -94,12 +96,6 @@ namespace ZalnoZo.XForms.Views.Demande
                             DemandesListView.ItemsSource = Vm.ListDemandes.Where(x => !x.IsTache);
                             TachesListView.ItemsSource = Vm.ListDemandes.Where(x => x.IsTache);
 
-                            if (Device.RuntimePlatform == "Android")
-                            {
-                                animLoading.StopAnimation();
-                                viewIndicator.IsVisible = false;
-                            }
-
                             // Opens on the Demandes list when there is at least one request.
                             // Otherwise it shows the Tâches list with the empty-result overlay on
                             // top.
@@ -114,6 +110,19 @@ namespace ZalnoZo.XForms.Views.Demande
                                 viewAucunResultat.IsVisible = true;
                                 DemandesListView.Opacity = 0;
                                 TachesListView.Opacity = 1;
+                            }
+                        }
+                        }
+                        catch (Exception ex)
+                        {
+                            AppsHelper.Snack(ex.Message, 5000, ex);
+                        }
+                        finally
+                        {
+                            if (Device.RuntimePlatform == "Android")
+                            {
+                                animLoading.StopAnimation();
+                                viewIndicator.IsVisible = false;
                             }
                         }
                     });
