@@ -98,9 +98,9 @@ namespace ZalnoZo.XForms.Views.Espaces
 
                     if (resp != null)
                     {
-                        // Parsing follows the current culture, so the point in the list's day
-                        // count is swapped for a comma first: "1.5" becomes "1,5".
-                        resp.data.ListeAbences.FirstOrDefault().DUREE = double.Parse(item.NbrJours.Replace(".", ","));
+                        // Parsing uses the invariant culture, so any comma in the list's day
+                        // count is swapped for a point first: "1,5" becomes "1.5".
+                        resp.data.ListeAbences.FirstOrDefault().DUREE = double.Parse(item.NbrJours.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                         // The first entry of the fetched details is overwritten with the name,
                         // type and dates from the selected list row.
                         resp.data.ListeAbences.FirstOrDefault().NOM = item.Nom;
