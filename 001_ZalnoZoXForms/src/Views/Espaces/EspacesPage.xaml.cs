@@ -127,7 +127,9 @@ namespace ZalnoZo.XForms.Views.Espaces
                 if (Device.RuntimePlatform == "iOS")
                 {
                     var viewCell = (ViewCell)sender;
-                    await viewCell.View.TranslateTo(100, 100, 100, Easing.CubicOut);
+                    viewCell.View.TranslationX = 100;
+                    viewCell.View.TranslationY = 100;
+                    await viewCell.View.TranslateTo(0, 0, 100, Easing.CubicOut);
                     viewCell.View.CancelAnimations();
                 }
             }
