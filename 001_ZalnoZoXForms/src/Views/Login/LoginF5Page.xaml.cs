@@ -78,14 +78,17 @@ namespace ZalnoZo.XForms.Views.Login
         /// </summary>
         private void OnTimedEvent(Object source, System.Timers.ElapsedEventArgs e)
         {
-            AppsHelper.LoadingHide();
-            webView.IsVisible = false;
-            txtMessage.Text = "Une erreur s'est produite";
-            viewFooter.IsVisible = false;
-            isConnected = false;
-            viewNetwork.IsVisible = true;
-            refreshView.IsRefreshing = false;
-            timer.Stop();
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                AppsHelper.LoadingHide();
+                webView.IsVisible = false;
+                txtMessage.Text = "Une erreur s'est produite";
+                viewFooter.IsVisible = false;
+                isConnected = false;
+                viewNetwork.IsVisible = true;
+                refreshView.IsRefreshing = false;
+                timer.Stop();
+            });
         }
         async void KeyboardService_KeyboardIsHidden(object sender, EventArgs e)
         {
@@ -239,7 +242,7 @@ namespace ZalnoZo.XForms.Views.Login
                     if (webContent.Contains("access_token") || webContent.Contains("error_description"))
                     {
                         webView.IsVisible = false;
-                        Task.WaitAll(OnLogin());
+                        await OnLogin();
                         return;
                     }
                     
@@ -273,7 +276,7 @@ namespace ZalnoZo.XForms.Views.Login
                             Settings.MRHSession = cookie.Value;
                         }
                     }
-                    Task.WaitAll(OnLogin());
+                    await OnLogin();
                 }
             }
             catch (Exception ex)
