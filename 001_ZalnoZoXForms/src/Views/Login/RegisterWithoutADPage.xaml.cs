@@ -160,6 +160,7 @@ namespace ZalnoZo.XForms.Views.Login
             {
                 var message = exception.Message;
                 AppsHelper.Snack(message);
+                return;
             }
             finally
             {
