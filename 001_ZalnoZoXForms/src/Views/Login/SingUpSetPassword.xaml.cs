@@ -25,11 +25,13 @@ namespace ZalnoZo.XForms.Views.Login
 
                 if (res == null)
                 {
+                    AppsHelper.LoadingHide();
                     AppsHelper.Snack("Erreur.", 5000);
                     return;
                 }
                 else if (!res.success)
                 {
+                    AppsHelper.LoadingHide();
                     if (res.message?.Length > 0) AppsHelper.Snack(res.message, 5000);
                     else AppsHelper.Snack("Erreur.", 5000);
                     return;
@@ -43,6 +45,7 @@ namespace ZalnoZo.XForms.Views.Login
             }
             catch (Exception ex)
             {
+                AppsHelper.LoadingHide();
                 AppsHelper.Snack($"{ex.Message}", 5000, ex);
             }
         }
