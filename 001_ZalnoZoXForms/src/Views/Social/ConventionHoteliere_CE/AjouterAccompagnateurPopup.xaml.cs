@@ -73,7 +73,7 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
                 if (!string.IsNullOrEmpty(txtNom.Text) && !string.IsNullOrEmpty(txtPrenom.Text))
                 {
 
-                    if ((pickerLienFamilial.SelectedItem != null) || !string.IsNullOrEmpty(txtAutreLienFamilial.Text))
+                    if ((pickerLienFamilial.SelectedItem != null && !isAutreLienFamilial) || !string.IsNullOrEmpty(txtAutreLienFamilial.Text))
                     {
                         // A new instance on each click, so a subscriber keeping an earlier
                         // companion does not see it changed. The typed label replaces the picker
