@@ -51,6 +51,7 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
             }
             catch (Exception ex)
             {
+                AppsHelper.LoadingHide();
                 AppsHelper.Snack(ex.Message, 5000, ex);
             }
         }
