@@ -222,7 +222,7 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
                     listeEnfant = new List<int>(),
                     listeConjoint = new List<int>(),
                     isCollabParticipant = true,
-                    listeAccompagnateurs = AccompagnateursList
+                    listeAccompagnateurs = Vm.AccompagnateurList.ToList()
                 };
                 var result = await RESTHelper.GetRequest<DtoMobileReserverOutput>("https://mobile-api.example/mobileapi/ConventionHoteliere/Reserver", HttpVerbs.POST, null, data);
                 AppsHelper.LoadingHide();
@@ -500,6 +500,7 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
             }
             catch (Exception ex)
             {
+                AppsHelper.LoadingHide();
                 AppsHelper.Snack(ex.Message, exception: ex);
             }
         }
