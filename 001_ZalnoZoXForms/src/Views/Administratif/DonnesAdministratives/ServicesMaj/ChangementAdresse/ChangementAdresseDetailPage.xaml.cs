@@ -65,7 +65,7 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.C
                     // resumed on.
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        DependencyService.Get<IOpenLocalPath>().OpenPath(uri.AbsolutePath);
+                        DependencyService.Get<IOpenLocalPath>().OpenPath(uri.LocalPath);
                     });
                 }
             }

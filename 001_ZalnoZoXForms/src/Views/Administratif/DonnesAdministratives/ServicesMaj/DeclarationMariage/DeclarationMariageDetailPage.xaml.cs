@@ -75,7 +75,7 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.D
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    DependencyService.Get<IOpenLocalPath>().OpenPath(path.AbsolutePath);
+                    DependencyService.Get<IOpenLocalPath>().OpenPath(path.LocalPath);
                 });
             }
             catch (Exception ex)
