@@ -18,9 +18,8 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.C
             viewContenuAsync = this.Content;
             ChangementRIBDetails = _changementRIBDetails;
             // The attachments section's visibility is bound through IsNotNullConverter, so an
-            // empty list is turned into null to hide it. Any() needs a non-null list on entry, and
-            // the change is made on the DTO passed in.
-            if (!ChangementRIBDetails.TXN_FICHIERS_ATTACHES.Any())
+            // empty list is turned into null to hide it. The change is made on the DTO passed in.
+            if (ChangementRIBDetails.TXN_FICHIERS_ATTACHES?.Any() == false)
             {
                 ChangementRIBDetails.TXN_FICHIERS_ATTACHES = null;
             }

@@ -22,9 +22,9 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.D
             InitializeComponent();
             viewContenuAsync = this.Content; ;
             DeclarationMariageDetails = declarationMariageDetails;
-            // An empty list becomes null so IsNotNullConverter hides the attachments section. A
-            // null list would throw here, and the caller's object is modified.
-            if (DeclarationMariageDetails.TXN_FICHIERS_ATTACHES.Count <= 0)
+            // An empty list becomes null so IsNotNullConverter hides the attachments section. The
+            // caller's object is modified.
+            if (DeclarationMariageDetails.TXN_FICHIERS_ATTACHES != null && DeclarationMariageDetails.TXN_FICHIERS_ATTACHES.Count <= 0)
                 DeclarationMariageDetails.TXN_FICHIERS_ATTACHES = null;
             BindingContext    = DeclarationMariageDetails; 
         }
