@@ -73,7 +73,7 @@ namespace ZalnoZo.XForms.ViewModels
                     string color;
                     // When the status category has no colour, or an empty one, the background is
                     // left as it was.
-                    if (ViewModelBase.CodeStatutsColor.TryGetValue(attestation?.CodeCategorieStatut, out color) && !string.IsNullOrEmpty(color))
+                    if (attestation?.CodeCategorieStatut != null && ViewModelBase.CodeStatutsColor.TryGetValue(attestation.CodeCategorieStatut, out color) && !string.IsNullOrEmpty(color))
                     {
                         attestation.EtatBackground = color;
                     }

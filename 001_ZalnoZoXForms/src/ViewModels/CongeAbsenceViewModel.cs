@@ -61,7 +61,7 @@ namespace ZalnoZo.XForms.ViewModels
                     string statutColor;
                     // Items whose status code has no entry, or maps to an empty colour, keep the
                     // EtatBackground they arrived with.
-                    if (CodeStatutsColor.TryGetValue(item?.CodeCategorieStatut, out statutColor))
+                    if (item?.CodeCategorieStatut != null && CodeStatutsColor.TryGetValue(item.CodeCategorieStatut, out statutColor))
                     {
                         if (!string.IsNullOrEmpty(statutColor))
                         {
@@ -96,7 +96,7 @@ namespace ZalnoZo.XForms.ViewModels
                 foreach (var item in CongesAbsencesData)
                 {
                     string statutColor;
-                    if (CodeStatutsColor.TryGetValue(item?.CodeCategorieStatut, out statutColor))
+                    if (item?.CodeCategorieStatut != null && CodeStatutsColor.TryGetValue(item.CodeCategorieStatut, out statutColor))
                     {
                         if (!string.IsNullOrEmpty(statutColor))
                         {
@@ -143,7 +143,7 @@ namespace ZalnoZo.XForms.ViewModels
                         string statutColor;
                         // Steps are looked up by their Libelle, not by a status code as in the
                         // lists.
-                        if (CodeStatutsColor.TryGetValue(item?.Libelle, out statutColor))
+                        if (item?.Libelle != null && CodeStatutsColor.TryGetValue(item.Libelle, out statutColor))
                         {
                             if (!string.IsNullOrEmpty(statutColor))
                             {

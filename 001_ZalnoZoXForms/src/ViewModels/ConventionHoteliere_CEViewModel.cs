@@ -246,7 +246,7 @@ namespace ZalnoZo.XForms.ViewModels
 						string outVal;
 						// A status with no colour, or with an empty one, leaves EtatBackground as
 						// the service sent it.
-						if (CodeStatutsColor.TryGetValue(reservation?.StatutActuel, out outVal) && !string.IsNullOrEmpty(outVal))
+						if (reservation?.StatutActuel != null && CodeStatutsColor.TryGetValue(reservation.StatutActuel, out outVal) && !string.IsNullOrEmpty(outVal))
 						{
 							reservation.EtatBackground = outVal;
 						}

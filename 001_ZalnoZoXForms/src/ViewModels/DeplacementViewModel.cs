@@ -1221,7 +1221,7 @@ namespace ZalnoZo.XForms.ViewModels
                                 MissionsListData = response.data.OrderByDescending(x => x.TrId).ToList();
                                 foreach (DtoApiDeplacementListe x in MissionsListData)
                                 {
-                                    if (CodeStatutsColor.TryGetValue(x?.LibelleStatut, out string color))
+                                    if (x?.LibelleStatut != null && CodeStatutsColor.TryGetValue(x.LibelleStatut, out string color))
                                     {
                                         x.EtatBackground = color;
                                     }
