@@ -84,12 +84,16 @@ namespace ZalnoZo.XForms.Views.Administratif.Attestations
         }
         private async void RefreshView_Refreshing(object sender, EventArgs e)
         {
-            // Refresh is skipped when offline.
+            // Refresh is skipped when offline, and its spinner stopped.
             if (AppsHelper.IsConnected())
             {
                 refreshView.IsRefreshing = true;
                 InitAttestation = null;
                 await GetInitAttestation();
+                refreshView.IsRefreshing = false;
+            }
+            else
+            {
                 refreshView.IsRefreshing = false;
             }
         }
