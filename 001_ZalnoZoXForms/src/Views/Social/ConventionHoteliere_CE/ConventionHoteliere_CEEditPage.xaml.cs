@@ -240,6 +240,7 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
             }
             catch (Exception ex)
             {
+                AppsHelper.LoadingHide();
                 AppsHelper.Snack(ex.Message, exception: ex);
             }
         }
@@ -436,7 +437,7 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
                     isCollabParticipant = true,
                     telephone = txtNumeroTel.Text,
                     listeChambre = ReserverHotelData.ConfigurationChambres,
-                    listeAccompagnateurs = AccompagnateursList
+                    listeAccompagnateurs = Vm.AccompagnateurList.ToList()
                 };
                 // Needs a quote, because ReserverHotelData.ConfigurationChambres is read above.
                 // Without one, the null access is caught.
@@ -455,6 +456,7 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
             }
             catch (Exception ex)
             {
+                AppsHelper.LoadingHide();
                 AppsHelper.Snack(ex.Message, exception: ex);
             }
         }
