@@ -73,7 +73,7 @@ namespace ZalnoZo.XForms.ViewModels
                     string color;
                     // When the status category has no colour, or an empty one, the background is
                     // left as it was.
-                    if (ViewModelBase.CodeStatutsColor.TryGetValue(attestation?.CodeCategorieStatut, out color) && !string.IsNullOrEmpty(color))
+                    if (attestation?.CodeCategorieStatut != null && ViewModelBase.CodeStatutsColor.TryGetValue(attestation.CodeCategorieStatut, out color) && !string.IsNullOrEmpty(color))
                     {
                         attestation.EtatBackground = color;
                     }
@@ -184,6 +184,8 @@ namespace ZalnoZo.XForms.ViewModels
         /// </summary>
         public Command<Dictionary<string, bool>> Filtrer_Command => new Command<Dictionary<string, bool>>((typeAttestations) =>
         {
+            if (AttestationsData == null)
+                return;
             List<DtoApiAttestationsListe> results = new List<DtoApiAttestationsListe>();
             foreach (var attestation in AttestationsData)
             {
@@ -200,6 +202,8 @@ namespace ZalnoZo.XForms.ViewModels
 
         public Command<string> Cherche_Command => new Command<string>((key) =>
         {
+            if (AttestationsData == null)
+                return;
             // TrId, status label and name match without regard to case. The date is its midnight
             // value in current-culture text, so the key must follow that format.
             key = key.ToLower();
