@@ -7,7 +7,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
 {
     public partial class InformaionsPage : BasePage
     {
-        private sealed partial class ow
+        private sealed partial class AttachedFileTemplate
         {
             internal object LoadDataTemplate()
             {

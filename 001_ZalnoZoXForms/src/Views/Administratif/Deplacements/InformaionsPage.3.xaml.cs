@@ -10,7 +10,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
         private CustomPicker pickerTypeMission;
         private ViewAucunResultat viewAucunResultat;
 
-        private sealed partial class ow
+        private sealed partial class AttachedFileTemplate
         {
             internal object[] parentValues;
             internal InformaionsPage root;

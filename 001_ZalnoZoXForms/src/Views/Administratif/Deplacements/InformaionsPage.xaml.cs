@@ -161,7 +161,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
             var attachedFilesLayout = new StackLayout { Spacing = 10 };
             attachedFilesLayout.SetBinding(VisualElement.IsVisibleProperty, "IsHasDetailsFiles");
             attachedFilesLayout.SetBinding(BindableLayout.ItemsSourceProperty, "AttachedFilesList");
-            var attachedFileTemplateLoader = new ow();
+            var attachedFileTemplateLoader = new AttachedFileTemplate();
             var attachedFileTemplate = new DataTemplate(attachedFileTemplateLoader.LoadDataTemplate);
             attachedFileTemplateLoader.parentValues = new object[]
             {

@@ -146,7 +146,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
             visiteurs.Children.Add(visiteursEntete);
             VisiteursListView = new StackLayout();
             VisiteursListView.SetBinding(BindableLayout.ItemsSourceProperty, "VisiteursList");
-            kx visiteurTemplate = new kx { root = this };
+            VisiteurTemplate visiteurTemplate = new VisiteurTemplate { root = this };
             BindableLayout.SetItemTemplate(VisiteursListView, new DataTemplate(visiteurTemplate.LoadDataTemplate));
             visiteurs.Children.Add(VisiteursListView);
             contenu.Children.Add(visiteurs);
@@ -356,7 +356,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
 
         #endregion
 
-        private sealed partial class kx
+        private sealed partial class VisiteurTemplate
         {
             internal NouvelleAccesSitePage root;
         }

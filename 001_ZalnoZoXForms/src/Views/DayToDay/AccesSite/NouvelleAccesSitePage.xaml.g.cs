@@ -4,7 +4,7 @@ using ZalnoZo.XForms.Controles;
 namespace ZalnoZo.XForms.Views.DayToDay.AccesSite {
 
     public partial class NouvelleAccesSitePage : BasePage {
-        private sealed partial class kx
+        private sealed partial class VisiteurTemplate
         {
             internal object LoadDataTemplate()
             {

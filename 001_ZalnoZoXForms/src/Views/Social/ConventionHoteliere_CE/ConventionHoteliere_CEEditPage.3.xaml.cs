@@ -16,7 +16,7 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ConventionHoteliere_CEEditPage : BasePage
     {
-        private void aov()
+        private void ResetCalendrierPage()
         {
             // Both dates go in as default(DateTime), which is DateTime.MinValue (1 Jan 0001),
             // rather than an actual stay range.

@@ -7,7 +7,7 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
 {
     public partial class ConventionHoteliere_CEEditPage : BasePage
     {
-        private sealed partial class ej
+        private sealed partial class AccompagnateurTemplate
         {
             /// <summary>
             /// Runs once per accompanying person and returns a new card each time, so no control is

@@ -15,7 +15,7 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
 
         static Label Modele(TemplatedView view, string name) => ((Element)((IElementController)view).LogicalChildren[0]).FindByName<Label>(name);
 
-        private sealed partial class ej
+        private sealed partial class AccompagnateurTemplate
         {
             internal ConventionHoteliere_CEEditPage root;
         }

@@ -24,7 +24,7 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
             this.EffectDelay = 5;
             this.InitializeComponent();
             BindableLayout.SetItemTemplate(FamilleListView, new DataTemplate(LoadDataTemplate));
-            BindableLayout.SetItemTemplate(AccompagnateurListView, new DataTemplate(new ej { root = this }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(AccompagnateurListView, new DataTemplate(new AccompagnateurTemplate { root = this }.LoadDataTemplate));
             Xamarin.Forms.NavigationPage.SetBackButtonTitle(this, string.Empty);
             Vm = vm;
             Title = Vm.ConventionHoteliere_CE.Offre.Etablissement;
