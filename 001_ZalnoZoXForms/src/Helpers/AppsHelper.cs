@@ -74,9 +74,9 @@ namespace ZalnoZo.XForms
         /// <summary>
         /// True when every input is filled in (callers read false as "a field is missing").
         /// </summary>
-        public static bool AreInputsNullOrEmpty(params string[] inputs) => inputs.All(i => !string.IsNullOrEmpty(i));
+        public static bool AreInputsFilled(params string[] inputs) => inputs.All(i => !string.IsNullOrEmpty(i));
 
-        public static bool AreInputsNullOrEmpty(string[] inputs, object _) => AreInputsNullOrEmpty(inputs);
+        public static bool AreInputsFilled(string[] inputs, object _) => AreInputsFilled(inputs);
 
         public static bool AreEntriesNullOrEmpty(params Entry[] entries) => entries.Any(e => string.IsNullOrEmpty(e.Text));
         #endregion

@@ -318,7 +318,7 @@ namespace ZalnoZo.XForms.Views.Login
                     await AppsHelper.Alert(loginResultModel.error_description, "", "OK");
                     return;
                 }
-                if (!AppsHelper.AreInputsNullOrEmpty(new string[] { loginResultModel.access_token }, null))
+                if (!AppsHelper.AreInputsFilled(new string[] { loginResultModel.access_token }, null))
                 {
                     string strMessage = "Token est vide";
 

@@ -131,9 +131,9 @@ namespace ZalnoZo.XForms.Views.Login
             string username = EntryUsername.Text;
             string password = EntryPassword.Text;
 
-            bool anyNullOrEmptyInputs = AppsHelper.AreInputsNullOrEmpty(new string[] { username, password });
+            bool inputsFilled = AppsHelper.AreInputsFilled(new string[] { username, password });
 
-            if (!anyNullOrEmptyInputs)
+            if (!inputsFilled)
             {
                 AppsHelper.Snack("Nom d'utilisateur ou mot de passe vide");
                 IsShakeActionRunning = false;

@@ -62,8 +62,8 @@ namespace ZalnoZo.XForms.Views.Login
 
             // The rest of this method continues only when the helper returns true; false is
             // handled as a missing field.
-            var AreInputsEmpty = AppsHelper.AreInputsNullOrEmpty(new string[] { confirmpassword, newpassword, oldpassword });
-            if (!AreInputsEmpty) { AppsHelper.Snack("Veuillez saisir toutes les informations", 5000); return; }
+            var areInputsFilled = AppsHelper.AreInputsFilled(new string[] { confirmpassword, newpassword, oldpassword });
+            if (!areInputsFilled) { AppsHelper.Snack("Veuillez saisir toutes les informations", 5000); return; }
 
             // Safe only after the emptiness check, because Length on a null Text would throw.
             var IsPasswordValid = newpassword.Length >= 8;

@@ -91,7 +91,7 @@ namespace ZalnoZo.XForms.Views.Login
         private async Task ValidationMachine(string codeSMS)
         {
             //Vérifier si le code SMS n'est pas vide
-            if (!AppsHelper.AreInputsNullOrEmpty(new string[] { codeSMS }))
+            if (!AppsHelper.AreInputsFilled(new string[] { codeSMS }))
             {
                 AppsHelper.Snack("Code SMS vide");
                 return;
@@ -135,7 +135,7 @@ namespace ZalnoZo.XForms.Views.Login
                     return;
                 }
                 
-                if (!AppsHelper.AreInputsNullOrEmpty(new string[] { _result.access_token }))
+                if (!AppsHelper.AreInputsFilled(new string[] { _result.access_token }))
                 {
                     AppsHelper.Snack("Token est vide");
                     return;

@@ -50,7 +50,7 @@ namespace ZalnoZo.XForms.Views.Login
         {
             // The negated helper result is paired with the "empty" message; the token check below
             // uses the same sense.
-            if (!AppsHelper.AreInputsNullOrEmpty(new string[] { codeSMS }, null))
+            if (!AppsHelper.AreInputsFilled(new string[] { codeSMS }, null))
             {
                 AppsHelper.Snack("Code SMS vide");
                 return;
@@ -96,7 +96,7 @@ namespace ZalnoZo.XForms.Views.Login
                     AppsHelper.Snack(resToken.error_description);
                     return;
                 }
-                else if (!AppsHelper.AreInputsNullOrEmpty(new string[] { resToken.access_token }, null))
+                else if (!AppsHelper.AreInputsFilled(new string[] { resToken.access_token }, null))
                 {
                     AppsHelper.Snack("Token est vide");
                     return;

@@ -68,7 +68,7 @@ namespace ZalnoZo.XForms.Views.Login
 
         private async System.Threading.Tasks.Task ValidationOTP(string codeSMS, string newPassword, string oldPassword)
         {
-            if (!AppsHelper.AreInputsNullOrEmpty(codeSMS))
+            if (!AppsHelper.AreInputsFilled(codeSMS))
             {
                 AppsHelper.Snack("Code SMS vide" , 5000);
                 return;

@@ -53,7 +53,7 @@ namespace ZalnoZo.XForms.Views.Login
 
         async Task ValidationOTP(string codeSMS)
         {
-            if (!AppsHelper.AreInputsNullOrEmpty(new string[] { codeSMS }))
+            if (!AppsHelper.AreInputsFilled(new string[] { codeSMS }))
             {
                 AppsHelper.Snack("Code SMS vide", 5000);
                 return;
@@ -99,7 +99,7 @@ namespace ZalnoZo.XForms.Views.Login
                     return;
                 }
 
-                if (!AppsHelper.AreInputsNullOrEmpty(new string[] { newLoginResultModel.access_token }))
+                if (!AppsHelper.AreInputsFilled(new string[] { newLoginResultModel.access_token }))
                 {
                     AppsHelper.Snack("Token est vide", 5000);
                     return;

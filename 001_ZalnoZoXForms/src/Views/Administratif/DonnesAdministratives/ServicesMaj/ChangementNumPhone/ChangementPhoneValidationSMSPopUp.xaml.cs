@@ -50,7 +50,7 @@ namespace ZalnoZo.XForms.Views.Administratif.DonnesAdministratives.ServicesMaj.C
 
         private async void Confirmer_Clicked(object sender, EventArgs e)
         {
-            if (!AppsHelper.AreInputsNullOrEmpty(new string[] { txtSMS.Text }, null))
+            if (!AppsHelper.AreInputsFilled(new string[] { txtSMS.Text }, null))
             {
                 AppsHelper.Snack("Code SMS vide");
                 return;
