@@ -48,7 +48,7 @@ namespace ZalnoZo.XForms.Controles
 
 		public object SelectedItem
 		{
-			get => (object)GetValue(SelectedItemProperty);
+			get => GetValue(SelectedItemProperty);
 			set => SetValue(SelectedItemProperty, value);
 		}
 

@@ -25,8 +25,7 @@ namespace ZalnoZo.XForms.Services
 
                 const string httpRequest = "https://services.portal.example/CouvertureMedicale/getData";
                 var dataMedical = await RESTHelper.GetRequestJson(httpRequest, HttpVerbs.GET);
-                var Medical = JsonConvert.DeserializeObject<DtoMobileMedical>(dataMedical);
-                    return Medical;
+                return JsonConvert.DeserializeObject<DtoMobileMedical>(dataMedical);
 
             }
             catch (Exception e)

@@ -702,8 +702,7 @@ namespace ZalnoZo.XForms.ViewModels
 					// handler below is subscribed only once, so one apply runs the filter once.
 					if (null == FiltresConventionHoteliere_CEPage)
 					{
-						var ListeStatutReservations = new List<string>();
-						ListeStatutReservations = ConventionHoteliereList.SelectMany(a => a.GetFusion()).Distinct().ToList();
+						var ListeStatutReservations = ConventionHoteliereList.SelectMany(a => a.GetFusion()).Distinct().ToList();
 						FiltresConventionHoteliere_CEPage = new FiltresConventionHoteliere_CEPage(ListeStatutReservations);
 						FiltresConventionHoteliere_CEPage.ParamsFilteredAcquired += (sender, e) =>
 						{

@@ -545,8 +545,7 @@ namespace ZalnoZo.XForms.ViewModels
                             StepId = int.Parse(DeplacementInitCreate?.ListSteps?.SingleOrDefault(x => x.Libelle == actionSheet)?.Code),
                             MissionDetails = addDto,
                         };
-                        RESTServiceResponse<DtoApiWsTransactionResponse> response = null;
-                        response = await _service.PostCreateMission(requestDto);
+                        var response = await _service.PostCreateMission(requestDto);
                         // Server errors are shown one alert at a time, each awaited before the
                         // next.
                         if (!response.success && response.data != null)
@@ -2270,8 +2269,7 @@ namespace ZalnoZo.XForms.ViewModels
                             {
                                 coordonneeGps = gps
                             };
-                            RESTServiceResponse<DtoApiMeteoResult> result = null;
-                            result = await _service.GetWeatherByCoordinates(request);
+                            var result = await _service.GetWeatherByCoordinates(request);
 
                             if (!result.success && result.data != null)
                             {

@@ -562,8 +562,7 @@ namespace ZalnoZo.XForms.ViewModels
         public async Task<string> InitierEPayment(string postParam)
         {
             var epaymentService = new EpaymentService();
-            var notifications = await epaymentService.InitierEPayment(postParam);
-            return notifications;
+            return await epaymentService.InitierEPayment(postParam);
         }
         public ICommand ChangeCollapsed_Command
         {

@@ -39,12 +39,12 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
 
                 // Create toolbar items
                 toolbarActions = new ToolbarItem { Text = "Actions", Order = ToolbarItemOrder.Primary };
-                ((MenuItem)toolbarActions).Clicked += (sender, e) => {
+                toolbarActions.Clicked += (sender, e) => {
                     vm.OpenInformationsActionsCommand.Execute(null);
                 };
 
                 toolbarSave = new ToolbarItem { Text = "✓", Order = ToolbarItemOrder.Primary };
-                ((MenuItem)toolbarSave).Clicked += (sender, e) => {
+                toolbarSave.Clicked += (sender, e) => {
                     try
                     {
                         // The typed values are stored before edit mode is turned off, so they are

@@ -35,7 +35,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
             {
                 refreshView.IsRefreshing = true;
                 
-                DeplacementViewModel vm = (this.BindingContext as DeplacementViewModel);
+                DeplacementViewModel vm = BindingContext as DeplacementViewModel;
 
                 // Clears init data, mission details and routes before re-running the init command,
                 // so a refresh restarts the form empty.
@@ -43,7 +43,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Deplacements
                 vm.AddMissionDetails = new MissionDetails();
                 vm.TrajectsList.Clear();
 
-                (BindingContext as DeplacementViewModel).GetInitCreationCommand.Execute(false);
+                vm.GetInitCreationCommand.Execute(false);
 
                 refreshView.IsRefreshing = false;
             }

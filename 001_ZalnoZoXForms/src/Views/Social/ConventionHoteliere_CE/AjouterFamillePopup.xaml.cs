@@ -49,7 +49,7 @@ namespace ZalnoZo.XForms.Views.Social.ConventionHoteliere_CE
                     CustomRadioButton RCF = childRCF.Children.OfType<CustomRadioButton>().LastOrDefault();
                     if (RCF != null)
                     {
-                        int index = Vm.FamilleList.IndexOf((item as VisualElement).BindingContext as DtoFamille);
+                        int index = Vm.FamilleList.IndexOf(item.BindingContext as DtoFamille);
                         // Shows each row's stored IsSelected, so a tick left on screen by an
                         // earlier cancelled opening is undone.
                         RCF.CRChecked = Vm.FamilleList[index].IsSelected;
