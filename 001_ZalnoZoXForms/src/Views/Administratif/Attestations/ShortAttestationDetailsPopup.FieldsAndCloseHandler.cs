@@ -8,7 +8,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Attestations
     public partial class ShortAttestationDetailsPopup
     {
         private Grid viewStatut;
-        private DtoApiDemandeReservationSalleShortDetails ShortConvetionHoteliereDetails;
+        private DtoApiDemandeReservationSalleShortDetails ShortDetails;
 
         async void GoMore_Clicked(object sender, EventArgs e)
         {

@@ -19,7 +19,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Attestations
             try
             {
                 ConventionHoteliere_CEViewModel cvVm = new ConventionHoteliere_CEViewModel();
-                DtoMobileConsulterDemandeOutput reservationDetails = await cvVm.GetReservationDetails(ShortConvetionHoteliereDetails.DemandeId);
+                DtoMobileConsulterDemandeOutput reservationDetails = await cvVm.GetReservationDetails(ShortDetails.DemandeId);
 
                 if (reservationDetails != null)
                 {

@@ -21,22 +21,22 @@ namespace ZalnoZo.XForms.Views.Administratif.Attestations
         /// Summary shown by this popup; its ObjeReunion and IdDemandeReservation drive the detail
         /// request.
         /// </summary>
-        DtoApiDemandeReservationSalleShortDetails ShortConvetionHoteliereDetails;
+        DtoApiDemandeReservationSalleShortDetails ShortDetails;
 
         public ShortAttestationDetailsPopup(
-            DtoApiDemandeReservationSalleShortDetails _shortConvetionHoteliereDetails
+            DtoApiDemandeReservationSalleShortDetails _shortDetails
         )
         {
             InitializeComponent();
 
-            ShortConvetionHoteliereDetails = _shortConvetionHoteliereDetails;
-            this.BindingContext = ShortConvetionHoteliereDetails;
+            ShortDetails = _shortDetails;
+            this.BindingContext = ShortDetails;
         }
 
         async void GoMore_Clicked(object sender, EventArgs e)
         {
             // Without ObjeReunion the click does nothing: no request, no busy state.
-            if (ShortConvetionHoteliereDetails.ObjeReunion != null)
+            if (ShortDetails.ObjeReunion != null)
             {
                 IsBusy = true;
                 // The view stays greyed out and disabled until a successful response re-enables
@@ -46,7 +46,7 @@ namespace ZalnoZo.XForms.Views.Administratif.Attestations
                 // Path order is Statut/user id/language/request id; a missing setting becomes an
                 // empty path segment.
                 var reponse = await ServiceRepository.Get<DtoApiResult>(
-                    $"{ApiUrl.GET_MOBILE_ONE_DEMANDE_RESERVATION_SALLE}/Statut/{CrossSettings.Current.GetValueOrDefault(KeysSettings.USER_ID, "")}/{CrossSettings.Current.GetValueOrDefault(KeysSettings.CURRENT_LANG_KEY, "")}/{ShortConvetionHoteliereDetails.IdDemandeReservation}");
+                    $"{ApiUrl.GET_MOBILE_ONE_DEMANDE_RESERVATION_SALLE}/Statut/{CrossSettings.Current.GetValueOrDefault(KeysSettings.USER_ID, "")}/{CrossSettings.Current.GetValueOrDefault(KeysSettings.CURRENT_LANG_KEY, "")}/{ShortDetails.IdDemandeReservation}");
                 // Any other outcome leaves the popup open and does not navigate.
                 if (reponse != null && reponse.status == StatusCodes.Code200OK && reponse.body != null && reponse.body.Data != null)
                 {

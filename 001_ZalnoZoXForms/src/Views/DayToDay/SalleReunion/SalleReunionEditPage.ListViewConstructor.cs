@@ -30,7 +30,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
 
                 // Clipping makes the content follow the 8-unit rounded corners, and the 1-unit
                 // padding keeps it off the outline.
-                var df = new Frame
+                var cardFrame = new Frame
                 {
                     OutlineColor = (Color)Application.Current.Resources["LightBackgroundColor"],
                     IsClippedToBounds = true,
@@ -62,8 +62,8 @@ namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
                     stackLayout.Children.Add(label);
                 }
 
-                df.Content = new StackLayout() { Padding = 10, Orientation = StackOrientation.Vertical, Children = { stackLayout } };
-                grid.Children.Add(df);
+                cardFrame.Content = new StackLayout() { Padding = 10, Orientation = StackOrientation.Vertical, Children = { stackLayout } };
+                grid.Children.Add(cardFrame);
 
                 return grid;
             });
