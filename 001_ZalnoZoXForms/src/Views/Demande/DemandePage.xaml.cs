@@ -76,42 +76,42 @@ namespace ZalnoZo.XForms.Views.Demande
                     {
                         try
                         {
-                        // The Lottie loader is shown only on Android.
-                        if (Device.RuntimePlatform == "Android")
-                        {
-                            animLoading.PlayAnimation();
-                            viewIndicator.IsVisible = true;
-                        }
-
-                        // The argument is false on Android and true on every other platform.
-                        await Task.WhenAll(
-                            Vm.GetDemandesList(Device.RuntimePlatform == "Android" ? false : true)
-                            );
-
-                        // Both lists come from the one ListDemandes result, split on IsTache.
-                        // Where is deferred, so each ItemsSource holds the collection that exists
-                        // now. A later fetch must assign both ItemsSources again.
-                        if (Vm.ListDemandes != null)
-                        {
-                            DemandesListView.ItemsSource = Vm.ListDemandes.Where(x => !x.IsTache);
-                            TachesListView.ItemsSource = Vm.ListDemandes.Where(x => x.IsTache);
-
-                            // Opens on the Demandes list when there is at least one request.
-                            // Otherwise it shows the Tâches list with the empty-result overlay on
-                            // top.
-                            if (Vm.ListDemandes.Any(x => !x.IsTache))
+                            // The Lottie loader is shown only on Android.
+                            if (Device.RuntimePlatform == "Android")
                             {
-                                viewAucunResultat.IsVisible = false;
-                                TachesListView.Opacity = 0;
-                                DemandesListView.Opacity = 1;
+                                animLoading.PlayAnimation();
+                                viewIndicator.IsVisible = true;
                             }
-                            else
+
+                            // The argument is false on Android and true on every other platform.
+                            await Task.WhenAll(
+                                Vm.GetDemandesList(Device.RuntimePlatform == "Android" ? false : true)
+                                );
+
+                            // Both lists come from the one ListDemandes result, split on IsTache.
+                            // Where is deferred, so each ItemsSource holds the collection that exists
+                            // now. A later fetch must assign both ItemsSources again.
+                            if (Vm.ListDemandes != null)
                             {
-                                viewAucunResultat.IsVisible = true;
-                                DemandesListView.Opacity = 0;
-                                TachesListView.Opacity = 1;
+                                DemandesListView.ItemsSource = Vm.ListDemandes.Where(x => !x.IsTache);
+                                TachesListView.ItemsSource = Vm.ListDemandes.Where(x => x.IsTache);
+
+                                // Opens on the Demandes list when there is at least one request.
+                                // Otherwise it shows the Tâches list with the empty-result overlay on
+                                // top.
+                                if (Vm.ListDemandes.Any(x => !x.IsTache))
+                                {
+                                    viewAucunResultat.IsVisible = false;
+                                    TachesListView.Opacity = 0;
+                                    DemandesListView.Opacity = 1;
+                                }
+                                else
+                                {
+                                    viewAucunResultat.IsVisible = true;
+                                    DemandesListView.Opacity = 0;
+                                    TachesListView.Opacity = 1;
+                                }
                             }
-                        }
                         }
                         catch (Exception ex)
                         {
