@@ -51,7 +51,7 @@ namespace ZalnoZo.XForms.Tests
         Request Salle(string status, string objet = "Point projet") => AddSalle(app.Store, app.Store.User("salaoui"), JObject.FromObject(new
         {
             Entite = "DSI", ObjectReunion = objet, IdVP = 301, DateDebutReunion = Demain, DateFinReunion = Demain, HeureDebutReunion = "14:00:00", HeureFinReunion = "15:00:00",
-            MoyenSalleReunionSelectedList = new[] { 2 }, ListePersonnes = new[] { new { NomPrenom = "Omar Tazi", EntrepriseOrganisme = "ZalnoZo" } }
+            MoyenSalleReunionSelectedList = new[] { 2 }, NombrePersonne = 3, ListePersonnes = new[] { new { NomPrenom = "Omar Tazi", EntrepriseOrganisme = "ZalnoZo" } }
         }), status);
 
         [Fact]
@@ -68,6 +68,8 @@ namespace ZalnoZo.XForms.Tests
             Assert.Contains("Merci d'ajouter au moins un visiteur.", phone.Do("tap ENVOYER"));
 
             Assert.Contains("Tazi Ali", AddVisitor(phone)); // no responsable picked yet
+            phone.Do("tap iconHistory.png");
+            Assert.Contains("Tazi Ali", phone.Do("back")); // still listed when the page shows again
             phone.Do("pick pickerTypeResponsable BENNANI");
             screen = phone.Do("tap ENVOYER");
             Assert.Contains("AccesSitePage", screen);
@@ -154,6 +156,7 @@ namespace ZalnoZo.XForms.Tests
             phone.Do("type txtEntite Direction RH");
             phone.Do("type txtObjectReunion Revue budget");
             phone.Do("tap Vidéoprojecteur");
+            phone.Do("tap +");
             Assert.Contains("popup NouvelleParticipantPopup", phone.Do("tap addDarkBlue.png"));
             phone.Do("type txtNom Idrissi");
             phone.Do("type txtPrenom Youssef");
@@ -172,6 +175,7 @@ namespace ZalnoZo.XForms.Tests
             Assert.Equal(EnCours, r.Status);
             Assert.Equal(new[] { 1L }, r.Details["MoyenSalleReunionSelectedList"].Select(x => (long)x));
             Assert.Equal("12:00:00", (string)r.Details["HeureFinReunion"]);
+            Assert.Equal(2, (int)r.Details["NombrePersonne"]);
         }
 
         [Fact]
@@ -205,8 +209,10 @@ namespace ZalnoZo.XForms.Tests
             Assert.Contains("La fin de la réunion doit être postérieure à son début.", screen);
             Assert.Contains("SalleReunionEditPage", screen);
             phone.Do("date dateHeureFin 15:00");
+            Assert.Contains("txtNbrParticipants: 4", phone.Do("tap +")); // from the 3 saved
             phone.Do("tap btnSave");
             Assert.Equal("Point projet final", (string)r.Details["ObjectReunion"]);
+            Assert.Equal(4, (int)r.Details["NombrePersonne"]);
             Assert.Equal(Brouillon, r.Status);
 
             OpenFromDashboard(phone, r, "ShortSalleReunionDetailPopup");

@@ -100,6 +100,37 @@ namespace ZalnoZo.XForms.Tests
             Assert.Contains($"[1] {DateTime.Today.AddDays(28):dd/MM/yyyy} | au | {DateTime.Today.AddDays(28):dd/MM/yyyy} | Formation | Casablanca - Siège|Safi | En cours", list);
         }
 
+        /// <summary>The new mission's pins, by site: on the form's map, then on the full map.</summary>
+        static string Pins() => ZalnoZo.Phone.Phone.Ui.Invoke(() =>
+        {
+            var vm = (ViewModels.DeplacementViewModel)ZalnoZo.Phone.Phone.Chain.Last().BindingContext;
+            return string.Join(", ", vm.MapView.Pins.Select(p => p.Label)) + " / " + string.Join(", ", vm.FullMapView.Pins.Select(p => p.Label));
+        });
+
+        [Fact]
+        public async Task NewMissionLegsDeletedLeaveTheMaps()
+        {
+            using var phone = await NewMission();
+            phone.Do("tap \uE900"); // Formation
+            phone.Do("type \"Ecrire ici\" " + Purpose("Audit Safi"));
+            phone.Do("tap SUIVANT");
+            phone.Do("tap \uE908");
+            phone.Do("pick pickerArrive Safi");
+            phone.Do("tap AJOUTER");
+            phone.Do("tap \uE908");
+            phone.Do("pick pickerArrive Casablanca");
+            phone.Do("tap AJOUTER");
+            phone.Do("tap Supprimer"); // the first leg
+            phone.Do("tap SUPPRIMER");
+            Assert.Equal("Safi, Casablanca - Siège / Safi, Casablanca - Siège", Pins());
+            Assert.Contains("Modifier un trajet", phone.Do("tap Modifier")); // the second leg keeps its order through an edit
+            phone.Do("type editorComment Retour");
+            phone.Do("tap MODIFIER");
+            phone.Do("tap Supprimer");
+            phone.Do("tap SUPPRIMER");
+            Assert.Equal(" / ", Pins());
+        }
+
         [Fact]
         public async Task MyMissionsListedSearchedAndFiltered()
         {
@@ -116,6 +147,7 @@ namespace ZalnoZo.XForms.Tests
             screen = phone.Do("tap APPLIQUER LES FILTRES");
             Assert.Contains($"[1] {days} | Réunion", screen);
             Assert.DoesNotContain("Chantier |", screen);
+            Assert.Contains($"[1] {days} | Chantier", phone.Do($"type \"\" {chantier.Content}")); // capitals as written
             screen = phone.Do($"type \"\" {chantier.Id}"); // the search field
             Assert.Contains($"[1] {days} | Chantier", screen);
             Assert.DoesNotContain("[2] ", screen);

@@ -822,6 +822,7 @@ namespace ZalnoZo.XForms.ViewModels
                         var trajet = new AjouterTrajetPage(new DtoAddTraject
                         {
                             InstanceId = model.InstanceId.ToString(),
+                            Order = model.ORDRE_TRAJET,
                             DepartureTrajectSitesList = DeplacementInitCreateData.ListSitesDistances
                                 .GroupBy(g => g.SiteDepartId)
                                 .Select(x => new ListSites
@@ -1007,13 +1008,17 @@ namespace ZalnoZo.XForms.ViewModels
                                     {
                                         TrajectsList.RemoveAt(index);
                                         var positionDepart = new Position(traject.SiteDepartGps.Latitude, traject.SiteDepartGps.Longitude);
-                                        var positionArrive = new Position(traject.SiteDepartGps.Latitude, traject.SiteDepartGps.Longitude);
-                                        var pinDepart = MapView.Pins.FirstOrDefault(x => x.Position == positionDepart && (int)x.Tag == traject.ORDRE_TRAJET);
-                                        var pinArrive = MapView.Pins.FirstOrDefault(x => x.Position == positionDepart && (int)x.Tag == traject.ORDRE_TRAJET);
+                                        var positionArrive = new Position(traject.SiteArriveGps.Latitude, traject.SiteArriveGps.Longitude);
+                                        var pinDepart = MapView.Pins.FirstOrDefault(x => x.Position == positionDepart && (int)x.Tag == traject.ORDRE_TRAJET * 2 + 1);
+                                        var pinArrive = MapView.Pins.FirstOrDefault(x => x.Position == positionArrive && (int)x.Tag == traject.ORDRE_TRAJET * 2 + 2);
                                         if (pinDepart != null)
+                                        {
+                                            FullMapView.Pins.RemoveAt(MapView.Pins.IndexOf(pinDepart));
                                             MapView.Pins.Remove(pinDepart);
+                                        }
                                         if (pinArrive != null)
                                         {
+                                            FullMapView.Pins.RemoveAt(MapView.Pins.IndexOf(pinArrive));
                                             MapView.Pins.Remove(pinArrive);
                                         }
                                         break;
@@ -1270,12 +1275,12 @@ namespace ZalnoZo.XForms.ViewModels
                         var result = MissionsListData.Where(his =>
                                     his.TrId.ToString().ToLower().Contains(key) ||
                                     (his.ServiceName ?? "").ToLower().Contains(key) ||
-                                    (his.TypeMission ?? "").Contains(key) ||
+                                    (his.TypeMission ?? "").ToLower().Contains(key) ||
                                     (his.DateDebutString ?? "").Contains(key) ||
                                     (his.DateFinString ?? "").Contains(key) ||
-                                    (his.ObjetMission ?? "").Contains(key) ||
-                                    (his.Parcours ?? "").Contains(key) ||
-                                    (his.Rembourssement ?? "").Contains(key) ||
+                                    (his.ObjetMission ?? "").ToLower().Contains(key) ||
+                                    (his.Parcours ?? "").ToLower().Contains(key) ||
+                                    (his.Rembourssement ?? "").ToLower().Contains(key) ||
                                     (his.LibelleStatut ?? "").ToLower().Contains(key)
                         ).ToList();
                         IsBusy = result.Any() ? false : true;
@@ -1411,12 +1416,12 @@ namespace ZalnoZo.XForms.ViewModels
                             result = result.Where(his =>
                                     his.TrId.ToString().ToLower().Contains(key) ||
                                     (his.ServiceName ?? "").ToLower().Contains(key) ||
-                                    (his.TypeMission ?? "").Contains(key) ||
+                                    (his.TypeMission ?? "").ToLower().Contains(key) ||
                                     (his.DateDebutString ?? "").Contains(key) ||
                                     (his.DateFinString ?? "").Contains(key) ||
-                                    (his.ObjetMission ?? "").Contains(key) ||
-                                    (his.Parcours ?? "").Contains(key) ||
-                                    (his.Rembourssement ?? "").Contains(key) ||
+                                    (his.ObjetMission ?? "").ToLower().Contains(key) ||
+                                    (his.Parcours ?? "").ToLower().Contains(key) ||
+                                    (his.Rembourssement ?? "").ToLower().Contains(key) ||
                                     (his.LibelleStatut ?? "").ToLower().Contains(key)
                         ).ToList();
                         }

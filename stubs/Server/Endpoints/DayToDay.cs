@@ -51,7 +51,7 @@ namespace ZalnoZo.Server.Endpoints
         {
             long n = 0;
             foreach (JObject x in (JArray)d[listName]) { x[idName] = ++n; x["DemandeId"] = r.Id; }
-            foreach (var k in new[] { "IsSaveToBrouillon", "demande_id", "DemandeId", "NombrePersonne" }) d.Remove(k);
+            foreach (var k in new[] { "IsSaveToBrouillon", "demande_id", "DemandeId" }) d.Remove(k);
             r.Details = d;
             if (listName == "Visiteurs")
                 r.Content = $"{n} visiteur(s) - {d["EntiteHote"]} - le {(DateTime)d["DateHeureDebutVisite"]:dd/MM/yyyy}";
@@ -221,7 +221,7 @@ namespace ZalnoZo.Server.Endpoints
                 return Api.Ok(new
                 {
                     DemandeId = r.Id, StatutActuel = r.StatusLabel, Entite = d["Entite"], ObjectReunion = d["ObjectReunion"],
-                    IdVP = (long?)d["IdVP"] is long v && v != 0 ? v : (long?)null, NombrePersonne = personnes.Count,
+                    IdVP = (long?)d["IdVP"] is long v && v != 0 ? v : (long?)null, NombrePersonne = (int?)d["NombrePersonne"] ?? personnes.Count,
                     DateDebutReunion = d["DateDebutReunion"], DateFinReunion = d["DateFinReunion"], HeureDebut = d["HeureDebutReunion"], HeureFin = d["HeureFinReunion"],
                     ListeVp = store.Ref("visitResponsibles"), MoyenSalleReunionList = Moyens(), MoyenSalleReunionSelectedList = d["MoyenSalleReunionSelectedList"],
                     ListePersonnes = personnes, IsDeleteAuthorized = false, IsSendAuthorized = false, IsSaveAuthorized = brouillon,

@@ -124,6 +124,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
             }
             catch (Exception ex)
             {
+                AppsHelper.LoadingHide();
                 AppsHelper.Snack(ex.Message, 5000, ex);
             }
         }
@@ -149,6 +150,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
             }
             catch (Exception ex)
             {
+                AppsHelper.LoadingHide();
                 AppsHelper.Snack(ex.Message, 5000, ex);
             }
         }

@@ -352,6 +352,13 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
             {
                 VisiteursListView.Children.Remove(view);
             }
+            // Then each visitor of the list is shown again through the item template.
+            foreach (DtoVisiteur visiteur in ViewModel.VisiteursList)
+            {
+                View vue = (View)BindableLayout.GetItemTemplate(VisiteursListView).CreateContent();
+                vue.BindingContext = visiteur;
+                VisiteursListView.Children.Add(vue);
+            }
         }
 
         #endregion

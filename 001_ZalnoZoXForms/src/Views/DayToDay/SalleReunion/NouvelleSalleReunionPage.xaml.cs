@@ -145,8 +145,8 @@ namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
 
                 AppsHelper.LoadingShow();
                 // The dates carry no time; the times go separately as TimeSpan strings, e.g. 09:30
-                // becomes "09:30:00". NombrePersonne comes from the participant list, not from
-                // NbrParticipants.
+                // becomes "09:30:00". NombrePersonne is the count set with the plus and minus
+                // buttons.
                 DtoApiDemandeReservationSalleReunion DemandeReservationSalleReunion = new DtoApiDemandeReservationSalleReunion
                 {
                     Entite = txtEntite.Text,
@@ -155,7 +155,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
                     DateFinReunion = dateFin.Date,
                     HeureDebutReunion = dateHeuredebut.Time.ToString(),
                     HeureFinReunion = dateHeureFin.Time.ToString(),
-                    NombrePersonne = Vm.ParticipantsList.Count,
+                    NombrePersonne = NbrParticipants,
                     ListePersonnes = new List<DtoApiParticipantUtilities>(Vm.ParticipantsList),
                     ObjectReunion = txtObjectReunion.Text,
                     MoyenSalleReunionSelectedList = Vm.MoyenSalleReunionList.Where(x => x.IsSelected == true).Select(d => d.Id).ToList(),

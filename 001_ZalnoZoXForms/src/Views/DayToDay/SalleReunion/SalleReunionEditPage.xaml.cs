@@ -82,7 +82,8 @@ namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
                         // Before the load, bindings resolve against the view model. From here on
                         // they resolve against the loaded request details.
                         BindingContext = InitierEdit;
-                        txtNbrParticipants.Text = InitierEdit.NombrePersonne.ToString();
+                        NbrParticipants = InitierEdit.NombrePersonne;
+                        txtNbrParticipants.Text = NbrParticipants.ToString();
 
                         // A null result shows the reload view instead of the form.
                         Content = ShowPageAsync();
@@ -94,6 +95,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
             catch (Exception ex)
             {
                 AppsHelper.Snack(ex.Message, 5000, ex);
+                Content = ShowReloadAsync();
             }
         }
 
@@ -125,7 +127,7 @@ namespace ZalnoZo.XForms.Views.DayToDay.SalleReunion
                 DateFinReunion = dateFin.Date,
                 HeureDebutReunion = dateHeuredebut.Time.ToString(),
                 HeureFinReunion = dateHeureFin.Time.ToString(),
-                NombrePersonne = Vm.ParticipantsList.Count,
+                NombrePersonne = NbrParticipants,
                 ListePersonnes = new List<DtoApiParticipantUtilities>(InitierEdit.ListePersonnesEdit),
                 ObjectReunion = txtObjectReunion.Text,
                 MoyenSalleReunionSelectedList = InitierEdit.MoyenSalleReunionListEdit.Where(x => x.IsSelected).Select(d => d.Id).ToList(),
