@@ -352,13 +352,9 @@ namespace ZalnoZo.XForms.Views.DayToDay.AccesSite
             {
                 VisiteursListView.Children.Remove(view);
             }
-            // Then each visitor of the list is shown again through the item template.
-            foreach (DtoVisiteur visiteur in ViewModel.VisiteursList)
-            {
-                View vue = (View)BindableLayout.GetItemTemplate(VisiteursListView).CreateContent();
-                vue.BindingContext = visiteur;
-                VisiteursListView.Children.Add(vue);
-            }
+            // Then the list is bound again, so the bindable layout shows each visitor anew.
+            BindableLayout.SetItemsSource(VisiteursListView, null);
+            VisiteursListView.SetBinding(BindableLayout.ItemsSourceProperty, "VisiteursList");
         }
 
         #endregion
